@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using DG.Tweening;
+using UnityEngine;
+
+namespace Digestion
+{
+    public class FindSame : FindSameBase
+    {
+        protected override List<string> GetIconNames()
+        {
+            // Names are used as asset names and must match the resources as spelled.
+            List<string> iconNames = new List<string>() { "anus", "gallbladder", "largeintestine", "liver",
+                    "pancreas", "samallintestine", "stomach","esophagu"};
+			return iconNames;
+        }
+
+    }
+
+}

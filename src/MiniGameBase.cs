@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty shared base type for mini games.
+/// </summary>
+public class MiniGameBase : MonoBehaviour {
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Muscle
+{
+    /// <summary>
+    /// The icon names must match the muscle art assets loaded by the base class.
+    /// </summary>
+    public class FindSame : FindSameBase
+    {
+        protected override List<string> GetIconNames()
+        {
+            var names = new List<string>() { "bicebrachii", "deltoid", "musculusgastrocnemius", "pectorales", "quadricepsfemoris", "rectusabdominis", "tricepsbrachii" };
+            return names;
+        
+        }
+    }
+}

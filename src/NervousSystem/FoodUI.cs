@@ -1,0 +1,20 @@
+using UnityEngine;
+
+namespace NervousSystem
+{
+    public class FoodUI: FoodUIBase
+    {
+        #region 食物拼合游戏事件
+
+        /// <summary>
+        /// This is the food list for the nervous system level.
+        /// </summary>
+        protected override string[] GetFoodNames()
+        {
+            string[] foodNames = new string[] { "salmon", "apple", "tomatoes", "avocado", "spinach", "egg", "carrot" };
+            return foodNames;
+        }
+
+        #endregion
+    }
+}

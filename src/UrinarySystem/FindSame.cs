@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace UrinarySystem
+{
+    public class FindSame : FindSameBase
+    {
+        protected override List<string> GetIconNames()
+        {
+            // These are the urinary system icon names given to FindSameBase.
+            List<string> icons = new List<string> { "bladder", "kidney", "ureter", "urethra" };
+            return icons;
+        }
+    }
+}
