@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Common;
 using UnityEngine.Events;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using Tools;
-using Common;
 using UnityEngine.EventSystems;
 
 /// <summary>

@@ -21,11 +21,11 @@ namespace BodyDepartment{
 				break;
 			}
 
-			puzzleParent.GetComponent<SpriteRenderer>().sprite = GetPuzzleSprite(puzzleName);
+			ha.GetComponent<SpriteRenderer>().sprite = GetPuzzleSprite(puzzleName);
 
 			// Only two levels below the parent get sprites; each child is looked up by its own
 			// object name.
-			foreach (Transform tf1 in puzzleParent) {
+			foreach (Transform tf1 in ha) {
 				if (tf1.GetComponent<SpriteRenderer>() != null) {
 					tf1.GetComponent<SpriteRenderer>().sprite = GetPuzzleSprite(tf1.name);
 				}
@@ -85,8 +85,8 @@ namespace BodyDepartment{
 
 			// Both "hair/hair1" and "hair/hair2" must exist under the parent, or Find returns null
 			// and this throws.
-			puzzleParent.Find("hair/hair1").localPosition = positionHair1;
-			puzzleParent.Find("hair/hair2").localPosition = positionHair2;
+			ha.Find("hair/hair1").localPosition = positionHair1;
+			ha.Find("hair/hair2").localPosition = positionHair2;
 		}
 
 		/// <summary>

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using DigestionScore;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

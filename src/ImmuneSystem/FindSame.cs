@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TransformExtension;
 
 namespace ImmuneSystem {
 	public class FindSame : FindSameBase {

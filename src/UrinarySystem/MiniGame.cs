@@ -2,7 +2,6 @@ using Bones2D;
 using DG.Tweening;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
-using QuestionSystem;
 using System;
 using System.Linq;
 using UnityEngine;

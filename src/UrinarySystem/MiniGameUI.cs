@@ -1,7 +1,6 @@
 using DG.Tweening;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
-using SimpleJSON;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,0 +1,109 @@
+// The host's part for the tests: builds the objects a scene or prefab would hold and resets the
+// engine and the game's own singletons between tests.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Bones2D;
+
+public static class Scene
+{
+    /// <summary>Slots the character armature carries (SexAndSkinSelect and AnimationEventUtil look them up).</summary>
+    public static readonly string[] CharacterSlots = {
+        "white", "hair_boy", "hair_girl_1", "hairs_girl_2", "hairs_girl_3", "bro_hairs_g_3", "bro_hairs_g_2",
+        "hair_girl_2", "body_close", "lower_limbs_close", "forearm_l_close", "forearm_r_close" };
+
+    public static void Reset()
+    {
+        Host.Reset();
+        typeof(GameData).GetField("inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        UnityEngine.Random.InitState(1);
+    }
+
+    public static Camera Camera()
+    {
+        var cam = Go("Main Camera", null, new Vector3(0, 0, -10)).AddComponent<UnityEngine.Camera>();
+        cam.gameObject.tag = "MainCamera";
+        cam.orthographic = true;
+        return cam;
+    }
+
+    public static GameObject Go(string name, Transform parent = null, Vector3 localPos = default(Vector3))
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        go.transform.localPosition = localPos;
+        return go;
+    }
+
+    public static T Add<T>(string name, Transform parent = null, Vector3 localPos = default(Vector3)) where T : Component
+    {
+        return Go(name, parent, localPos).AddComponent<T>();
+    }
+
+    /// <summary>A UI object with a RectTransform of the given size.</summary>
+    public static RectTransform UI(string name, Transform parent = null, float w = 100, float h = 100)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        if (parent != null) go.transform.SetParent(parent, false);
+        var rt = (RectTransform)go.transform;
+        rt.sizeDelta = new Vector2(w, h);
+        return rt;
+    }
+
+    /// <summary>A screen-sized overlay canvas, with an EventSystem in the scene.</summary>
+    public static RectTransform Canvas(string name = "Canvas")
+    {
+        var rt = UI(name, null, Screen.width, Screen.height);
+        rt.gameObject.AddComponent<Canvas>();
+        rt.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        if (UnityEngine.Object.FindObjectOfType<EventSystem>() == null) Add<EventSystem>("EventSystem");
+        return rt;
+    }
+
+    public static AnimationClip Clip(string name, float length = 1f, bool loop = false)
+    {
+        return new AnimationClip(name, length, loop);
+    }
+
+    /// <summary>
+    /// The boy/girl figure: root (tappable, with SpriteTouch) / "Armature" (Armature, Animator with the clips,
+    /// AnimationEventUtil, SexAndSkinSelect) / "slots" with every character slot. The first clip is the idle one.
+    /// </summary>
+    public static Transform Character(string name, Transform parent, Vector3 pos, params string[] clips)
+    {
+        var root = Go(name, parent, pos);
+        root.SetActive(false);
+        root.AddComponent<BoxCollider2D>().size = new Vector2(2, 4);
+        var arm = Go("Armature", root.transform);
+        arm.AddComponent<Armature>();
+        var anim = arm.AddComponent<Animator>();
+        var list = new AnimationClip[clips.Length];
+        for (int i = 0; i < clips.Length; i++) list[i] = Clip(clips[i]);
+        anim.runtimeAnimatorController = new RuntimeAnimatorController(list);
+        anim.runtimeAnimatorController.defaultState = null;
+        var slots = Go("slots", arm.transform);
+        foreach (var s in CharacterSlots) Go(s, slots.transform).AddComponent<Slot>();
+        arm.AddComponent<AnimationEventUtil>();
+        arm.AddComponent<SexAndSkinSelect>();
+        root.SetActive(true);
+        return root.transform;
+    }
+
+    /// <summary>The lock overlay prefab the locks instantiate.</summary>
+    public static void LockPrefab()
+    {
+        Host.Prefab("Prefabs/Lock", () => Go("Lock"));
+    }
+
+    /// <summary>Taps the world point of a transform through the mouse (press one frame, release the next).</summary>
+    public static void Tap(Transform t)
+    {
+        Host.Tap(UnityEngine.Camera.main.WorldToScreenPoint(t.position));
+    }
+
+    public static void NoErrors()
+    {
+        if (Host.exceptions.Count > 0) throw new Exception("game code threw", Host.exceptions[0]);
+    }
+}
