@@ -274,7 +274,7 @@ public class HandHurt : MonoBehaviour
 	{
 		for (int i = 0; i < target.Length; i++)
 		{
-			var component = target[i].GetComponentInChildren<SpriteDragLine>();
+			var component = target[i].GetComponentInChildren<SpriteDragLine>(true);
 			if (component == null)
 				continue;
 			

@@ -163,6 +163,18 @@ public class IapManager : MonoBehaviour
             {
                 iapId = "1";
             }break;
+            case IAPID_COMPLEXION:
+            {
+                iapId = "2";
+            }break;
+            case IAPID_SYSTEM:
+            {
+                iapId = "3";
+            }break;
+            case IAPID_NO_ADS:
+            {
+                iapId = "4";
+            }break;
             default:
                 break;
         }

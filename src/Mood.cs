@@ -61,7 +61,8 @@ public class Mood : MonoBehaviour
     void CheckMatch()
     {
         // A match is judged only when one icon from each side is selected.
-        if (leftIcon == null || rightIcon == null)
+        // Both picks' grow tweens call this; a pair already being judged has its touches off.
+        if (leftIcon == null || rightIcon == null || !leftIcon.GetComponent<SpriteTouch>().enabled)
             return;
 
         if (leftIcon.name == rightIcon.name)

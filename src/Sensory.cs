@@ -75,7 +75,8 @@ public class Sensory : MonoBehaviour
 
     void CheckMatch()
     {
-        if (leftIcon == null || rightIcon == null)
+        // Both picks' grow tweens call this; a pair already being judged has its touches off.
+        if (leftIcon == null || rightIcon == null || !leftIcon.GetComponent<SpriteTouch>().enabled)
             return;
 
         if (leftIcon.name == rightIcon.name)

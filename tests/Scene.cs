@@ -5,6 +5,10 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Bones2D;
+using Xunit;
+
+// The engine is one process-wide world: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public static class Scene
 {

@@ -162,7 +162,8 @@ namespace UnityEngine
                 for (int i = 1; i < parts.Length && t != null; i++)
                 {
                     Transform next = null;
-                    foreach (var ch in t.children) if (ch.go.objName == parts[i] && ch.go.activeFlag && !ch.destroyed) { next = ch; break; }
+                    // Below the first name Unity walks the path as Transform.Find does: inactive children are found.
+                    foreach (var ch in t.children) if (ch.go.objName == parts[i] && !ch.destroyed) { next = ch; break; }
                     t = next;
                 }
                 if (t != null) return t.go;

@@ -166,7 +166,7 @@ namespace UnityEngine
             go.destroyed = true;
             var t = go.transform;
             if (t != null) t.destroyed = true;
-            if (t != null && t.parentT != null && !t.parentT.destroyed) { t.parentT.children.Remove(t); t.parentT = null; }
+            if (!ReferenceEquals(t, null) && t.parentT != null && !t.parentT.destroyed) { t.parentT.children.Remove(t); t.parentT = null; }
             Host.Unregister(go);
         }
     }

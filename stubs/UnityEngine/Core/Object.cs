@@ -25,7 +25,8 @@ namespace UnityEngine
         public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
         public override int GetHashCode() { return instanceId; }
 
-        internal static bool IsAlive(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
+        // Like Unity, a component made with `new` (never attached to a GameObject) also counts as null.
+        internal static bool IsAlive(Object o) { return !ReferenceEquals(o, null) && !o.destroyed && !(o is Component c && ReferenceEquals(c.go, null)); }
         public static implicit operator bool(Object o) { return IsAlive(o); }
         public static bool operator ==(Object a, Object b)
         {

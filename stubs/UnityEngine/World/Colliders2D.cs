@@ -30,7 +30,8 @@ namespace UnityEngine
             }
         }
 
-        public bool OverlapPoint(Vector2 point) { FitToSprite(); return Contains(point); }
+        // A collider scaled to zero on an axis has no shape in the physics world and is never hit.
+        public bool OverlapPoint(Vector2 point) { FitToSprite(); Vector3 s = transform.lossyScale; return s.x != 0 && s.y != 0 && Contains(point); }
         public bool IsTouching(Collider2D other) { return other != null && Physics2D.BoxesOverlap(this, other); }
 
         // Like Unity adding a collider to a sprite: an unset shape takes the sprite's size the first time it's needed.
