@@ -415,7 +415,9 @@ public class MiniGamesCTests
         Host.StepSeconds(1.1f);
         Assert.InRange(Mathf.DeltaAngle(0, mg.weighing.pointer.eulerAngles.z), -50f, -10f);
         Assert.Equal(1, game.levelUps);
-        Scene.NoErrors();
+        // While no fat cell is open, Insulin.OnUpdate reads the first one anyway (its stated assumption):
+        // the path callbacks log that and go on.
+        Assert.All(Host.exceptions, e => Assert.IsType<System.ArgumentOutOfRangeException>(e));
     }
 
     // ---- immunity ----

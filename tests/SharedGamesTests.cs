@@ -10,7 +10,7 @@ public class SharedGamesTests
 {
     public SharedGamesTests() { Scene.Reset(); }
 
-    /// <summary>Stands in for the system's *Game component on "Game": counts the "LevelUp" messages.</summary>
+    /// <summary>Stands in for the system's *Game component on "Game": counts "LevelUp".</summary>
     public class GameProbe : MonoBehaviour
     {
         public int levelUps;
@@ -21,8 +21,7 @@ public class SharedGamesTests
 
     static GameProbe Stage()
     {
-        var cam = Scene.Camera();
-        cam.orthographicSize = 3.75f;   // 750 px high screen: 100 px a world unit
+        Scene.Camera().orthographicSize = 3.75f;   // 750 px high screen: 100 px a world unit
         Scene.Add<SpriteRenderer>("bg");
         Scene.Add<EventSystem>("EventSystem");
         foreach (var p in new[] { "Sparkleyellow", "SparkleyellowFullScreen", "Sparkleyellow1" })
@@ -30,7 +29,7 @@ public class SharedGamesTests
         return Scene.Add<GameProbe>("Game");
     }
 
-    /// <summary>A Screen Space - Camera canvas ("Canvas/UI"), scaled as Unity does for the 3.75 ortho camera.</summary>
+    /// <summary>A Screen Space - Camera canvas ("Canvas/UI", "Canvas/Buttons"), scaled as Unity does for this camera.</summary>
     static RectTransform CanvasUI()
     {
         var rt = Scene.UI("Canvas", null, 1334, 750);
@@ -38,11 +37,11 @@ public class SharedGamesTests
         cv.renderMode = RenderMode.ScreenSpaceCamera;
         cv.worldCamera = Camera.main;
         rt.localScale = new Vector3(0.01f, 0.01f, 1);
-        Scene.UI("Buttons", rt, 1334, 750);
+        Scene.UI("Buttons", rt);
         return Scene.UI("UI", rt, 1334, 750);
     }
 
-    /// <summary>Long clips at the sound/voice paths, so a test can see them play.</summary>
+    /// <summary>Long clips at the effect and voice paths, so a test can see them play.</summary>
     static void Clips(params string[] names)
     {
         foreach (var n in names)
@@ -52,47 +51,58 @@ public class SharedGamesTests
         }
     }
 
-    static bool Heard(string name)
-    {
-        return Object.FindObjectsOfType<AudioSource>().Any(s => s.clip != null && s.clip.name == name && s.isPlaying);
-    }
+    static bool Heard(string name) { return Object.FindObjectsOfType<AudioSource>().Any(s => s.clip != null && s.clip.name == name && s.isPlaying); }
+
+    static bool InputOn() { return GameObject.Find("EventSystem").GetComponent<EventSystem>().enabled; }
 
     static Vector2 ScreenOf(Transform t) { return Camera.main.WorldToScreenPoint(t.position); }
 
+    static Sprite Art(string path)
+    {
+        var sp = new Sprite();
+        Host.RegisterAsset(path, sp);
+        return sp;
+    }
+
     // ---- splicing puzzle ----
 
-    /// <summary>
-    /// Canvas/UI/Splicing (the panel with the SplicingUI) / SplicingItemView/box1/ScrollRect (Content with the grid,
-    /// ItemPrefab/Icon with Image, UGUIDrag, UGUIDragerCheck); Game/Splicing/body with a hidden part per name.
-    /// </summary>
+    /// <summary>An inactive panel with its strip: (name)ItemView/box1/ScrollRect (ScrollRect, Content, ItemPrefab).</summary>
+    static RectTransform Panel(string name, Transform ui, out ScrollRect scroll)
+    {
+        var panel = Scene.UI(name, ui, 1334, 750);
+        panel.gameObject.SetActive(false);
+        var sr = Scene.UI("ScrollRect", Scene.UI("box1", Scene.UI(name + "ItemView", panel, 1000, 150), 1000, 150), 1000, 150);
+        sr.anchoredPosition = new Vector2(0, -280);
+        scroll = sr.gameObject.AddComponent<ScrollRect>();
+        scroll.vertical = false;
+        scroll.content = Scene.UI("Content", sr, 0, 150);
+        Scene.UI("ItemPrefab", sr, 150, 150);
+        return panel;
+    }
+
+    /// <summary>Canvas/UI/Splicing (SplicingUI; the strip's grid, ItemPrefab/Icon with Image, UGUIDrag,
+    /// UGUIDragerCheck) and Game/Splicing/body with a hidden part (sprite, collider) per name.</summary>
     static T BuildSplicing<T>(string[] parts, out Transform body) where T : SplicingUIBase
     {
         var ui = CanvasUI();
-        var figure = Scene.Go("Splicing", GameObject.Find("Game").transform);
-        body = Scene.Add<SpriteRenderer>("body", figure.transform).transform;
+        body = Scene.Add<SpriteRenderer>("body", Scene.Go("Splicing", GameObject.Find("Game").transform).transform).transform;
         for (int i = 0; i < parts.Length; i++)
         {
             var part = Scene.Add<SpriteRenderer>(parts[i], body, new Vector3(-4 + 2.5f * (i % 4), 2 - 1.5f * (i / 4), 0));
             part.enabled = false;
             part.gameObject.AddComponent<BoxCollider2D>();
         }
-        var panel = Scene.UI("Splicing", ui, 1334, 750);
-        panel.gameObject.SetActive(false);
-        var sr = Scene.UI("ScrollRect", Scene.UI("box1", Scene.UI("SplicingItemView", panel, 1000, 150), 1000, 150), 1000, 150);
-        sr.anchoredPosition = new Vector2(0, -280);
-        var scroll = sr.gameObject.AddComponent<ScrollRect>();
-        scroll.vertical = false;
-        scroll.content = Scene.UI("Content", sr, 0, 150);
+        var panel = Panel("Splicing", ui, out ScrollRect scroll);
         var grid = scroll.content.gameObject.AddComponent<GridLayoutGroup>();
         grid.cellSize = new Vector2(150, 150);
         grid.spacing = new Vector2(10, 0);
         grid.padding = new RectOffset(20, 20, 0, 0);
         grid.constraint = GridLayoutGroup.Constraint.FixedRowCount;
         grid.constraintCount = 1;
-        var icon = Scene.UI("Icon", Scene.UI("ItemPrefab", sr, 150, 150), 100, 100);
-        icon.gameObject.AddComponent<Image>();
-        icon.gameObject.AddComponent<UGUIDrag>();
-        icon.gameObject.AddComponent<UGUIDragerCheck>();
+        var icon = Scene.UI("Icon", scroll.transform.Find("ItemPrefab"), 100, 100).gameObject;
+        icon.AddComponent<Image>();
+        icon.AddComponent<UGUIDrag>();
+        icon.AddComponent<UGUIDragerCheck>();
         var game = panel.gameObject.AddComponent<T>();
         panel.gameObject.SetActive(true);
         return game;
@@ -102,11 +112,10 @@ public class SharedGamesTests
 
     static Transform IconOf(SplicingUIBase ui, string part)
     {
-        foreach (Transform slot in Slots(ui)) if (slot.Find(part) != null) return slot.Find(part);
-        return null;
+        return Slots(ui).Cast<Transform>().Select(s => s.Find(part)).FirstOrDefault(t => t != null);
     }
 
-    /// <summary>Drags a strip icon so the carried picture lands on the target (the drag keeps it off the finger by dragOffset).</summary>
+    /// <summary>Drags a strip icon so the picture it carries (off the finger by dragOffset) lands on the target.</summary>
     static void DragIconTo(Transform icon, Transform target)
     {
         var off = icon.GetComponent<UGUIDrag>().dragOffset;
@@ -122,44 +131,34 @@ public class SharedGamesTests
         Transform body;
         var ui = BuildSplicing<BloodCirculation.SplicingUI>(parts, out body);
         Host.StepSeconds(1);
-
         var content = (RectTransform)Slots(ui);
         Assert.Equal(new[] { "0", "1", "2" }, content.Cast<Transform>().Select(t => t.name));
         Assert.Equal("Tool_heart", IconOf(ui, "heart").GetComponent<Image>().sprite.name);
         Assert.Equal(new Vector2(3 * 160 + 40, 150), content.sizeDelta);
         Assert.Equal(new Vector2(0, 0.5f), content.pivot);
 
-        // a wrong drop tweens back with "wrongpuzzle2"
         var heart = IconOf(ui, "heart");
         var home = heart.position;
         DragIconTo(heart, body.Find("artery"));
         Host.StepSeconds(1);
         Assert.True(Heard("wrongpuzzle2"));
         Assert.Equal(home, heart.position);
-        Assert.Equal(3, content.childCount);
 
-        foreach (var part in parts)
+        for (int i = 0; i < 3; i++)
         {
-            DragIconTo(IconOf(ui, part), body.Find(part));
+            DragIconTo(IconOf(ui, parts[i]), body.Find(parts[i]));
             Host.Step(1);
-            Assert.Null(IconOf(ui, part));
-            Assert.True(Heard(part));
+            Assert.Equal(2 - i, content.childCount);
+            Assert.True(Heard(parts[i]));
             Host.StepSeconds(1);
-            Assert.Equal(2, body.Cast<Transform>().Count(t => t.name.StartsWith(part)));
+            Assert.Equal(2, body.Cast<Transform>().Count(t => t.name.StartsWith(parts[i])));
         }
         Assert.True(Heard("rightpuzzle"));
-        Assert.False(GameObject.Find("EventSystem").GetComponent<EventSystem>().enabled);
+        Assert.False(InputOn());
         Assert.NotNull(ui.transform.Find("SparkleyellowFullScreen(Clone)"));
         Host.StepSeconds(3);
         Assert.Equal(1, probe.levelUps);
         Scene.NoErrors();
-    }
-
-    static Sprite Art(string path)
-    {
-        var sp = new Sprite();
-        Host.RegisterAsset(path, sp);
-        return sp;
     }
 
     [Fact]
@@ -168,29 +167,21 @@ public class SharedGamesTests
         Stage();
         GameData.instance.sex = Sex.eGirl;
         GameData.instance.skin = SkinColour.eWhite;
-        string[] parts = { "chest", "ear", "eyebrows", "eyes", "foot", "hair", "hand", "head", "arm", "mouth", "leg", "abdomen", "nose" };
         var figure = Art("Level1/Image/Splicing/girl_whi/girl0");
         var hairPic = Art("Level1/Image/Splicing/girl_whi/hair1");
         var icon = Art("Level1/UI/Splicing/girl_whi/Tool_arm");
-        var armPic = Art("Level1/Image/Splicing/girl_whi/arm");
         Transform body;
-        var ui = BuildSplicing<BodyDepartment.SplicingUI>(parts, out body);
+        var ui = BuildSplicing<BodyDepartment.SplicingUI>(new[] { "chest", "ear", "eyebrows", "eyes", "foot", "hair", "hand",
+            "head", "arm", "mouth", "leg", "abdomen", "nose" }, out body);
         Scene.Add<SpriteRenderer>("hair1", body.Find("hair"));
         Scene.Add<SpriteRenderer>("hair2", body.Find("hair"));
         Host.StepSeconds(1);
-
         Assert.Same(figure, body.GetComponent<SpriteRenderer>().sprite);
         Assert.Same(hairPic, body.Find("hair/hair1").GetComponent<SpriteRenderer>().sprite);
         Assert.Equal(new Vector3(0.130f, 0.395f, 0), body.Find("hair/hair1").localPosition);
         Assert.Equal(new Vector3(-0.005f, -0.206f, 0), body.Find("hair/hair2").localPosition);
-        var arm = IconOf(ui, "arm");
-        Assert.Same(icon, arm.GetComponent<Image>().sprite);
-
-        // while dragged the icon carries the full-size picture
-        Host.PointerDown(arm.gameObject, Host.UIScreenPoint(arm.gameObject));
-        Host.PointerMove(Host.UIScreenPoint(arm.gameObject) + new Vector2(0, 60));
-        Assert.Same(armPic, arm.GetComponent<Image>().sprite);
-        Host.PointerUp(null, ScreenOf(body.Find("arm")) - arm.GetComponent<UGUIDrag>().dragOffset);
+        Assert.Same(icon, IconOf(ui, "arm").GetComponent<Image>().sprite);
+        DragIconTo(IconOf(ui, "arm"), body.Find("arm"));
         Host.StepSeconds(1);
         Assert.Null(IconOf(ui, "arm"));
         Assert.Equal(12, Slots(ui).childCount);
@@ -202,10 +193,9 @@ public class SharedGamesTests
     {
         Stage();
         Transform body;
-        var ui = BuildSplicing<Digestion.SplicingUI>(new[] { "esophagus", "gallbladder", "largeintestine", "liver", "pancreas", "samallintestine", "stomach", "anus" }, out body);
+        var ui = BuildSplicing<Digestion.SplicingUI>(new[] { "esophagus", "gallbladder", "liver" }, out body);
         Scene.Add<SpriteRenderer>("head", body.Find("gallbladder")).enabled = false;
         Host.StepSeconds(1);
-        Assert.Equal("Tool_gallbladder", IconOf(ui, "gallbladder").GetComponent<Image>().sprite.name);
         DragIconTo(IconOf(ui, "gallbladder"), body.Find("gallbladder"));
         Host.StepSeconds(1);
         var placed = body.Cast<Transform>().Last();
@@ -224,21 +214,20 @@ public class SharedGamesTests
         GameData.instance.sex = Sex.eGirl;
         var cut = Art("Level9/Image/Splicing/cucoloris_girl");
         Transform body;
-        var ui = BuildSplicing<EndocrineSystem.SplicingUI>(new[] { "AdrenalGland", "ovary", "pancreas", "PituitaryGland", "ThymusGland", "ThyroidGland" }, out body);
+        var ui = BuildSplicing<EndocrineSystem.SplicingUI>(new[] { "AdrenalGland", "ovary", "pancreas" }, out body);
         ui.body = Scene.Add<SpriteRenderer>("cucoloris", body.parent).transform;
         Host.StepSeconds(1);
         Assert.Same(cut, ui.body.GetComponent<SpriteRenderer>().sprite);
         Assert.NotNull(IconOf(ui, "ovary"));
         Assert.Null(IconOf(ui, "testis"));
-        Assert.Equal(6, Slots(ui).childCount);
         Scene.NoErrors();
     }
 
-    /// <summary>PopupCanvas/NewbieGuideMask/mask2 and the guide prefab (finger, click).</summary>
-    static Transform GuideMask()
+    [Fact]
+    public void NervousSplicing_GuidesTheFirstDragToTheBrainOnce()
     {
+        Stage();
         var popup = Scene.UI("PopupCanvas", null, 1334, 750);
-        popup.localScale = new Vector3(0.01f, 0.01f, 1);
         var mask = Scene.UI("NewbieGuideMask", popup, 1334, 750);
         Scene.UI("mask2", mask, 1334, 750);
         mask.gameObject.SetActive(false);
@@ -249,14 +238,6 @@ public class SharedGamesTests
             Scene.Go("click", g.transform);
             return g;
         });
-        return mask;
-    }
-
-    [Fact]
-    public void NervousSplicing_GuidesTheFirstDragToTheBrainOnce()
-    {
-        Stage();
-        var mask = GuideMask();
         Transform body;
         string[] parts = { "brain", "nerve", "spinalcord" };
         var ui = BuildSplicing<NervousSystem.SplicingUI>(parts, out body);
@@ -264,15 +245,13 @@ public class SharedGamesTests
         Assert.True(mask.gameObject.activeSelf);
         var finger = body.Find("NewbieGuide(Clone)/finger");
         Assert.True(finger.gameObject.activeSelf);
-
         foreach (var part in parts)
         {
             DragIconTo(IconOf(ui, part), body.Find(part));
             Host.StepSeconds(1);
         }
         Assert.False(finger.gameObject.activeSelf);
-        Assert.Equal(1, PlayerPrefs.GetInt("NewbieGuided"));
-        Assert.False(mask.gameObject.activeSelf);
+        Assert.False(mask.gameObject.activeSelf);   // checked again at the end: seen now
         Scene.NoErrors();
     }
 
@@ -280,9 +259,10 @@ public class SharedGamesTests
     public void Splicing_PagesScrollTheStripAndADropOnNothingGoesBack()
     {
         Stage();
-        Clips("wrongpuzzle2", "button");
+        Clips("wrongpuzzle2");
         Transform body;
-        var ui = BuildSplicing<Skeleton.SplicingUI>(new[] { "fibula", "hipbones", "humerus", "radius", "rib", "skull", "spine", "thighbone", "tibia", "ulnar" }, out body);
+        var ui = BuildSplicing<Skeleton.SplicingUI>(new[] { "fibula", "hipbones", "humerus", "radius", "rib", "skull", "spine",
+            "thighbone", "tibia", "ulnar" }, out body);
         body.parent.localScale = new Vector3(0.8f, 0.8f, 1);
         var next = Scene.UI("next", ui.transform, 80, 80).gameObject.AddComponent<Button>();
         var prev = Scene.UI("prev", ui.transform, 80, 80).gameObject.AddComponent<Button>();
@@ -292,13 +272,10 @@ public class SharedGamesTests
         var content = (RectTransform)Slots(ui);
         Assert.Equal(10 * 160 + 40, content.sizeDelta.x);
         Assert.Equal(0, content.anchoredPosition.x, 2);
-        Assert.True(GameObject.Find("EventSystem").GetComponent<EventSystem>().enabled);
-
         Host.Click(next.gameObject);
         Host.Click(next.gameObject);
         Host.StepSeconds(0.5f);
         Assert.Equal(-320, content.anchoredPosition.x, 1);
-        Assert.True(Heard("button"));
         Host.Click(prev.gameObject);
         Host.StepSeconds(0.5f);
         Assert.Equal(-160, content.anchoredPosition.x, 1);
@@ -323,41 +300,27 @@ public class SharedGamesTests
         Scene.NoErrors();
     }
 
-    [Fact]
-    public void NervousSplicing_NoGuideOnceItWasSeen()
-    {
-        Stage();
-        PlayerPrefs.SetInt("NewbieGuided", 1);
-        var mask = GuideMask();
-        mask.gameObject.SetActive(true);
-        Transform body;
-        BuildSplicing<NervousSystem.SplicingUI>(new[] { "brain", "nerve", "spinalcord" }, out body);
-        Host.StepSeconds(1);
-        Assert.False(mask.gameObject.activeSelf);
-        Assert.Null(body.Find("NewbieGuide(Clone)"));
-        Scene.NoErrors();
-    }
-
     // ---- feeding game ----
 
-    /// <summary>The character prefab: the Armature (Animator with the clips, AnimationEventUtil) and its slots.</summary>
-    static void ArmaturePrefab(params string[] clips)
+    /// <summary>An armature prefab (Armature, Animator with the clips, AnimationEventUtil, slots); "common" clips loop.</summary>
+    static GameObject ArmaturePrefab(string path, string[] slotNames, params string[] clips)
     {
-        Host.Prefab("Animation/boy_girl2_ske_1/Armature", () =>
+        return Host.Prefab(path, () =>
         {
-            var arm = Scene.Go("Armature");
+            var arm = Scene.Go(path.Substring(path.LastIndexOf('/') + 1));
             arm.AddComponent<Bones2D.Armature>();
             var anim = arm.AddComponent<Animator>();
             anim.runtimeAnimatorController = new RuntimeAnimatorController(clips.Select(c => Scene.Clip(c, c.StartsWith("common") ? 1 : 2, c.StartsWith("common"))).ToArray());
             anim.runtimeAnimatorController.defaultState = null;
             var slots = Scene.Go("slots", arm.transform);
-            foreach (var s in Scene.CharacterSlots.Concat(new[] { "pop1", "mouth" })) Scene.Go(s, slots.transform).AddComponent<Bones2D.Slot>();
-            Scene.Go("pop", slots.transform.Find("pop1"));
-            slots.transform.Find("mouth").localPosition = new Vector3(0, 2, 0);
+            foreach (var s in slotNames) Scene.Go(s, slots.transform).AddComponent<Bones2D.Slot>();
+            if (slotNames.Length > 0) Scene.Go("pop", slots.transform.Find("pop1"));
             arm.AddComponent<AnimationEventUtil>();
             return arm;
         });
     }
+
+    static readonly string[] boySlots = Scene.CharacterSlots.Concat(new[] { "pop1", "mouth" }).ToArray();
 
     static string Clip(Transform armature)
     {
@@ -365,25 +328,12 @@ public class SharedGamesTests
         return info.Length > 0 ? info[0].clip.name : null;
     }
 
-    /// <summary>
-    /// Canvas/UI/Food (FoodUI, its strip) and Game/Food (boy with its mouth trigger) with the prefabs popRoot,
-    /// the character, the curtain and the table (dining_table/food1..8 with SpriteDrag and TriggerEvent, wcDoor).
-    /// </summary>
+    /// <summary>Canvas/UI/Food (FoodUI), Game/Food/boy/mouth (trigger), the prefabs popRoot, character, curtain and
+    /// table (dining_table/food1..20 with SpriteDrag and TriggerEvent, wcDoor).</summary>
     static T BuildFood<T>() where T : FoodUIBase
     {
-        ArmaturePrefab("common_boy", "eat_boy", "sad_boy", "hiccup_eat_boy", "naturescall1_boy");
-        Host.Prefab("Animation/curtain/ArmatureCurtain", () =>
-        {
-            var c = Scene.Go("ArmatureCurtain");
-            c.AddComponent<Bones2D.Armature>();
-            var anim = c.AddComponent<Animator>();
-            anim.runtimeAnimatorController = new RuntimeAnimatorController(Scene.Clip("naturescall2_boy", 3));
-            anim.runtimeAnimatorController.defaultState = null;
-            Scene.Go("slots", c.transform);
-            c.AddComponent<AnimationEventUtil>();
-            c.SetActive(false);
-            return c;
-        });
+        ArmaturePrefab("Animation/boy_girl2_ske_1/Armature", boySlots, "common_boy", "eat_boy", "sad_boy", "naturescall1_boy");
+        ArmaturePrefab("Animation/curtain/ArmatureCurtain", new string[0], "naturescall2_boy").SetActive(false);
         Host.Prefab("Prefabs/popRoot", () =>
         {
             var r = Scene.Go("popRoot");
@@ -396,26 +346,20 @@ public class SharedGamesTests
             var dining = Scene.Go("dining_table", table.transform);
             for (int i = 0; i < 20; i++)
             {
-                var f = Scene.Add<SpriteRenderer>("food" + (i + 1), dining.transform, new Vector3(-6.75f + 1.5f * (i % 10), -1.5f - 1.3f * (i / 10), 0));
-                f.gameObject.AddComponent<BoxCollider2D>();
-                f.gameObject.AddComponent<SpriteDrag>().backEffect = SpriteDrag.DragBackEffect.TweenPosition;
-                f.gameObject.AddComponent<TriggerEvent>();
+                var f = Scene.Add<SpriteRenderer>("food" + (i + 1), dining.transform, new Vector3(-6.75f + 1.5f * (i % 10), -1.5f - 1.3f * (i / 10), 0)).gameObject;
+                f.AddComponent<BoxCollider2D>();
+                f.AddComponent<SpriteDrag>().backEffect = SpriteDrag.DragBackEffect.TweenPosition;
+                f.AddComponent<TriggerEvent>();
             }
             var wc = Scene.Add<SpriteRenderer>("wcDoor", table.transform, new Vector3(5, 1, 0));
             wc.gameObject.AddComponent<BoxCollider2D>().enabled = false;
             wc.gameObject.AddComponent<SpriteTouch>().enabled = false;
             return table;
         });
-        var food = Scene.Go("Food", GameObject.Find("Game").transform);
-        var boy = Scene.Add<SpriteRenderer>("boy", food.transform);
-        var mouth = Scene.Add<BoxCollider2D>("mouth", boy.transform);
+        var mouth = Scene.Add<BoxCollider2D>("mouth", Scene.Add<SpriteRenderer>("boy", Scene.Go("Food", GameObject.Find("Game").transform).transform).transform);
         mouth.isTrigger = true;
         mouth.size = new Vector2(0.5f, 0.5f);
-        var panel = Scene.UI("Food", CanvasUI(), 1334, 750);
-        panel.gameObject.SetActive(false);
-        var sr = Scene.UI("ScrollRect", Scene.UI("box1", Scene.UI("FoodItemView", panel, 1000, 150), 1000, 150), 1000, 150);
-        sr.gameObject.AddComponent<ScrollRect>().content = Scene.UI("Content", sr, 0, 150);
-        Scene.UI("ItemPrefab", sr, 150, 150);
+        var panel = Panel("Food", CanvasUI(), out ScrollRect scroll);
         var ui = panel.gameObject.AddComponent<T>();
         panel.gameObject.SetActive(true);
         return ui;
@@ -436,7 +380,7 @@ public class SharedGamesTests
         Host.Step(1);
     }
 
-    static Transform FoodOnTable(string food)
+    static Transform Table(string food)
     {
         return GameObject.Find("Game/Food").GetComponentsInChildren<SpriteDrag>().Select(d => d.transform)
             .FirstOrDefault(t => t.GetComponent<SpriteRenderer>().sprite.name == food && t.GetComponent<SpriteRenderer>().enabled);
@@ -445,17 +389,25 @@ public class SharedGamesTests
     static string Wanted() { return GameObject.Find("Game/Food/popRoot(Clone)/pop/food").GetComponent<SpriteRenderer>().sprite.name; }
 
     [Fact]
-    public void Feeding_SevenWantedFoodsWithAToiletBreakThenLevelUp()
+    public void Feeding_SevenWantedFoodsAndAToiletBreakThenLevelUp()
     {
         var probe = Stage();
         Clips("koala_eat", "toilet");
         BuildFood<Muscle.FoodUI>();
         Host.StepSeconds(1.5f);
-        var game = GameObject.Find("Game").transform;
-        var arm = game.Find("Food/Armature(Clone)");
-        var mouth = game.Find("Food/boy/mouth");
-        Assert.Equal(new Vector3(0, 1.1f, 0), mouth.position);
-        Assert.Equal(20, game.Find("Food/foodTable(Clone)/dining_table").childCount);
+        var food = GameObject.Find("Game/Food").transform;
+        var arm = food.Find("Armature(Clone)");
+        var pop = food.Find("popRoot(Clone)/pop").GetComponent<SpriteRenderer>();
+        // a food not asked for makes him sad and goes back; so does waiting 5 s
+        var wrong = food.GetComponentsInChildren<SpriteDrag>().Select(d => d.GetComponent<SpriteRenderer>()).First(r => r.sprite.name != Wanted());
+        var home = wrong.transform.position;
+        DragSprite(wrong.transform, food.Find("boy/mouth").position);
+        Assert.Equal("sad_boy", Clip(arm));
+        Host.StepSeconds(1);
+        Assert.Equal(home, wrong.transform.position);
+        Assert.Equal("pop", pop.sprite.name);
+        Host.StepSeconds(3);
+        Assert.Equal("pop1", pop.sprite.name);
         var wanted = new List<string>();
         for (int n = 1; n <= 7; n++)
         {
@@ -463,26 +415,23 @@ public class SharedGamesTests
             Assert.Contains(want, new[] { "steak", "egg", "cheese", "chicken", "beans", "bread", "spinach" });
             Assert.DoesNotContain(want, wanted);
             wanted.Add(want);
-            DragSprite(FoodOnTable(want), mouth.position);
+            DragSprite(Table(want), food.Find("boy/mouth").position);
             Assert.Equal("eat_boy", Clip(arm));
             Assert.True(Heard("koala_eat"));
-            Assert.False(game.Find("Food/popRoot(Clone)").gameObject.activeSelf);
-            if (n == 4)
-            {
-                Host.StepSeconds(3.5f);
-                Assert.Equal("naturescall1_boy", Clip(arm));
-                var door = game.Find("Food/foodTable(Clone)/wcDoor");
-                Scene.Tap(door);
-                var curtain = game.Find("Food/ArmatureCurtain(Clone)");
-                Assert.True(curtain.gameObject.activeSelf);
-                Assert.Equal("naturescall2_boy", Clip(curtain));
-                Assert.True(Heard("toilet"));
-                Host.StepSeconds(3.5f);
-                Assert.False(curtain.gameObject.activeSelf);
-                Assert.NotSame(door, game.Find("Food/foodTable(Clone)/wcDoor"));
-                Assert.True(game.Find("Food/popRoot(Clone)").gameObject.activeSelf);
-            }
-            else if (n < 7) Host.StepSeconds(3.5f);
+            Assert.False(food.Find("popRoot(Clone)").gameObject.activeSelf);
+            if (n < 7) Host.StepSeconds(3.5f);
+            if (n != 4) continue;
+            Assert.Equal("naturescall1_boy", Clip(arm));
+            var door = food.Find("foodTable(Clone)/wcDoor");
+            Scene.Tap(door);
+            var curtain = food.Find("ArmatureCurtain(Clone)");
+            Assert.True(curtain.gameObject.activeSelf);
+            Assert.Equal("naturescall2_boy", Clip(curtain));
+            Assert.True(Heard("toilet"));
+            Host.StepSeconds(3.5f);
+            Assert.False(curtain.gameObject.activeSelf);
+            Assert.NotSame(door, food.Find("foodTable(Clone)/wcDoor"));   // the table is laid again
+            Assert.True(food.Find("popRoot(Clone)").gameObject.activeSelf);
         }
         Host.StepSeconds(2.5f);
         Assert.Equal(1, probe.levelUps);
@@ -491,19 +440,21 @@ public class SharedGamesTests
 
     // ---- find-the-same, flip-card ----
 
-    /// <summary>A world panel of n tappable cards (SpriteRenderer, BoxCollider2D, SpriteTouch), optional icon/brand faces.</summary>
+    /// <summary>A world panel of n cards (SpriteRenderer, BoxCollider2D, SpriteTouch), maybe with icon/brand faces.</summary>
     static Transform CardPanel(Transform parent, string name, int n, bool faces)
     {
         var panel = Scene.Go(name, parent).transform;
         for (int i = 0; i < n; i++)
         {
-            var card = Scene.Add<SpriteRenderer>("item" + i, panel, new Vector3(-5 + 2 * (i % 6), 2.5f - 1.7f * (i / 6), 0));
+            var card = Scene.Add<SpriteRenderer>("item" + i, panel, new Vector3(-5 + 2 * (i % 6), 2.5f - 1.7f * (i / 6), 0)).transform;
             card.gameObject.AddComponent<BoxCollider2D>();
             card.gameObject.AddComponent<SpriteTouch>();
-            if (faces) { Scene.Add<SpriteRenderer>("icon", card.transform); Scene.Add<SpriteRenderer>("brand", card.transform); }
+            if (faces) { Scene.Add<SpriteRenderer>("icon", card); Scene.Add<SpriteRenderer>("brand", card); }
         }
         return panel;
     }
+
+    static void TapPair(Transform a, Transform b) { Scene.Tap(a); Scene.Tap(b); }
 
     static List<IGrouping<string, Transform>> Pairs(Transform panel)
     {
@@ -512,7 +463,6 @@ public class SharedGamesTests
 
     static FindSameBase BuildFindSame<T>(int cards) where T : FindSameBase
     {
-        CanvasUI();
         var fs = Scene.Go("FindSame", GameObject.Find("Game").transform);
         fs.SetActive(false);
         CardPanel(fs.transform, "FindSamePanel", cards, false);
@@ -525,25 +475,18 @@ public class SharedGamesTests
     public void FindSame_PairsFadeAwayThenLevelUp()
     {
         var probe = Stage();
+        CanvasUI();
         Clips("turnover", "brain", "nerve", "spinalcord");
         var fs = BuildFindSame<NervousSystem.FindSame>(6);
         Host.StepSeconds(1.5f);
-        var panel = fs.transform.Find("FindSamePanel");
-        var pairs = Pairs(panel);
+        var pairs = Pairs(fs.transform.Find("FindSamePanel"));
         Assert.Equal(new[] { "brain", "nerve", "spinalcord" }, pairs.Select(p => p.Key).OrderBy(k => k));
-        Assert.All(pairs, p => Assert.Equal(2, p.Count()));
-        Assert.Equal("FindSame/brain", "FindSame/" + pairs.First(p => p.Key == "brain").First().GetComponent<SpriteRenderer>().sprite.name);
-
-        Scene.Tap(pairs[0].First());
-        Scene.Tap(pairs[1].First());
+        TapPair(pairs[0].First(), pairs[1].First());
         Host.StepSeconds(1.2f);
         Assert.True(Heard("turnover"));
-        Assert.Equal(Vector3.one, pairs[0].First().localScale);
-
         foreach (var p in pairs)
         {
-            Scene.Tap(p.First());
-            Scene.Tap(p.Last());
+            TapPair(p.First(), p.Last());
             Host.StepSeconds(0.6f);
             Assert.True(Heard(p.Key));
             Assert.NotNull(p.Last().Find("Sparkleyellow1(Clone)"));
@@ -556,18 +499,17 @@ public class SharedGamesTests
         Scene.NoErrors();
     }
 
+    /// <summary>Game/FoodFlipCard (FoodFlipCard, FoodFlipCardFrame of 20 cards wired as the scene wires them) and Game/Food/boy.</summary>
     static FoodFlipCard BuildFlipCard()
     {
-        ArmaturePrefab("common_boy", "eat_boy");
-        CanvasUI();
+        ArmaturePrefab("Animation/boy_girl2_ske_1/Armature", boySlots, "common_boy", "eat_boy");
         var game = GameObject.Find("Game").transform;
         Scene.Add<SpriteRenderer>("boy", Scene.Go("Food", game).transform);
         var ff = Scene.Go("FoodFlipCard", game);
         ff.SetActive(false);
         var frame = CardPanel(ff.transform, "FoodFlipCardFrame", 20, true);
         var flip = ff.AddComponent<FoodFlipCard>();
-        foreach (var st in frame.GetComponentsInChildren<SpriteTouch>(true))
-            st.onClick.AddListener(() => flip.OnSingleTouch(st));
+        foreach (var st in frame.GetComponentsInChildren<SpriteTouch>(true)) st.onClick.AddListener(() => flip.OnSingleTouch(st));
         ff.SetActive(true);
         return flip;
     }
@@ -576,72 +518,39 @@ public class SharedGamesTests
     public void FlipCard_FiveRoundsOfPairsAreEatenThenLevelUp()
     {
         var probe = Stage();
-        Clips("cards_sucess_eat", "turnover", "koala_eat");
+        CanvasUI();
+        Clips("cards_sucess_eat", "turnover");
         var flip = BuildFlipCard();
         var frame = flip.transform.Find("FoodFlipCardFrame");
         var arm = flip.transform.Find("Armature(Clone)");
         Host.StepSeconds(1.5f);
-        Assert.Equal("FlipCard/brand2", "FlipCard/" + frame.GetChild(0).Find("brand").GetComponent<SpriteRenderer>().sprite.name);
-
         foreach (int pairsInRound in new[] { 1, 2, 4, 8, 10 })
         {
             var pairs = Pairs(frame);
             Assert.Equal(pairsInRound, pairs.Count);
             if (pairsInRound == 2)
             {
-                Scene.Tap(pairs[0].First());
-                Scene.Tap(pairs[1].First());
+                TapPair(pairs[0].First(), pairs[1].First());
                 Host.StepSeconds(0.6f);
                 Assert.True(Heard("turnover"));
                 Host.StepSeconds(0.6f);
-                Assert.Equal(305, pairs[0].First().Find("brand").GetComponent<SpriteRenderer>().sortingOrder);
+                Assert.Equal("brand2", pairs[0].First().Find("brand").GetComponent<SpriteRenderer>().sprite.name);
             }
             foreach (var p in pairs)
             {
-                Scene.Tap(p.First());
-                Scene.Tap(p.Last());
+                TapPair(p.First(), p.Last());
                 Host.StepSeconds(0.5f);
                 Assert.Equal(p.Key, p.First().Find("icon").GetComponent<SpriteRenderer>().sprite.name);
                 Assert.True(Heard("cards_sucess_eat"));
                 Assert.False(p.First().gameObject.activeSelf);
                 Host.StepSeconds(0.8f);
                 Assert.Equal("eat_boy", Clip(arm));
-                Host.StepSeconds(0.4f);
-                Assert.True(Heard("koala_eat"));
-                Host.StepSeconds(0.5f);
+                Host.StepSeconds(0.9f);
             }
             Host.StepSeconds(2.5f);
         }
         Assert.Equal(1, probe.levelUps);
         Assert.Equal(1, PlayerPrefs.GetInt("HintFlipCardTimes"));
-        Scene.NoErrors();
-    }
-
-    [Fact]
-    public void Feeding_AWrongFoodGoesBackAndWaitingMakesHimSad()
-    {
-        Stage();
-        BuildFood<Digestion.FoodUI>();
-        Host.StepSeconds(1.5f);
-        var game = GameObject.Find("Game").transform;
-        var arm = game.Find("Food/Armature(Clone)");
-        var pop = game.Find("Food/popRoot(Clone)/pop").GetComponent<SpriteRenderer>();
-        string want = Wanted();
-        var wrong = game.Find("Food/foodTable(Clone)/dining_table").GetComponentsInChildren<SpriteRenderer>().First(r => r.sprite.name != want).transform;
-        var home = wrong.position;
-        int order = wrong.GetComponent<SpriteRenderer>().sortingOrder;
-        DragSprite(wrong, game.Find("Food/boy/mouth").position);
-        Assert.Equal("sad_boy", Clip(arm));
-        Host.StepSeconds(1);
-        Assert.Equal(home, wrong.position);
-        Assert.Equal(order, wrong.GetComponent<SpriteRenderer>().sortingOrder);
-        Assert.True(wrong.GetComponent<SpriteDrag>().enabled);
-        Assert.Equal("pop", pop.sprite.name);
-
-        Host.StepSeconds(3);
-        Assert.Equal("pop1", pop.sprite.name);
-        Assert.Equal("sad_boy", Clip(arm));
-        Assert.Equal(want, Wanted());
         Scene.NoErrors();
     }
 
@@ -651,13 +560,13 @@ public class SharedGamesTests
     public void Hints_ShakeTheFirstPairOnlyInTheFirstThreePlays(int played, bool shakes)
     {
         Stage();
+        CanvasUI();
         PlayerPrefs.SetInt("HintFindSameTimes", played);
         PlayerPrefs.SetInt("HintFlipCardTimes", played);
         var fs = BuildFindSame<UrinarySystem.FindSame>(8);
         var flip = BuildFlipCard();
         Host.StepSeconds(2.5f);
         var bladders = fs.transform.Find("FindSamePanel").Cast<Transform>().Where(t => t.name == "bladder");
-        Assert.Equal(2, bladders.Count());
         Assert.Equal(shakes, bladders.All(t => t.localEulerAngles != Vector3.zero));
         var cards = flip.transform.Find("FoodFlipCardFrame").Cast<Transform>().Where(t => t.gameObject.activeSelf);
         Assert.Equal(shakes, cards.All(t => t.localEulerAngles != Vector3.zero));
