@@ -6,26 +6,13 @@ using UnityEngine.EventSystems;
 using Bones2D;
 using Xunit;
 
-// The level object "Game": counts the "LevelUp" messages the mini games send it.
-public class MiniAGame : MonoBehaviour
-{
-    public int levelUps;
-    void LevelUp() { levelUps++; }
-}
-
 public class MiniGamesATests
 {
     public MiniGamesATests() { Scene.Reset(); }
 
-    static void Game()
-    {
-        Scene.Camera();
-        foreach (var p in new[] { "InLevel", "LevelupStar" })
-            Host.Prefab("Particle/Prefab/" + p, () => Scene.Add<Particle2DSystem>(p).gameObject);
-        Scene.Add<MiniAGame>("Game");
-    }
+    static void Game() { Scene.Stage("InLevel", "LevelupStar"); }
 
-    static int LevelUps => GameObject.Find("Game").GetComponent<MiniAGame>().levelUps;
+    static int LevelUps => GameObject.Find("Game").GetComponent<GameProbe>().levelUps;
     static bool Shown(string name) => GameObject.Find(name + "(Clone)") != null;
     static bool On(Component c) => c.gameObject.activeSelf;
     static Vector3 Scr(Vector3 world) => Camera.main.WorldToScreenPoint(world);

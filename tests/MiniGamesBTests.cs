@@ -5,13 +5,6 @@ using Xunit;
 
 namespace MiniGamesB
 {
-/// <summary>The level's "Game" object: counts the "LevelUp" messages it gets.</summary>
-public class GameProbe : MonoBehaviour
-{
-    public int levelUps;
-    void LevelUp() { levelUps++; }
-}
-
 /// <summary>The scene's path tween on a digestion food piece: 1 s, then its stage's end handler.</summary>
 public class FoodPath : MonoBehaviour
 {
@@ -31,13 +24,6 @@ public class FoodPath : MonoBehaviour
 public class MiniGamesBTests
 {
     public MiniGamesBTests() { Scene.Reset(); }
-
-    static GameProbe Stage()
-    {
-        Scene.Camera();
-        Host.Prefab("Particle/Prefab/InLevel", () => Scene.Add<Particle2DSystem>("InLevel").gameObject);
-        return Scene.Add<GameProbe>("Game");
-    }
 
     static Transform Box(string name, Transform parent, Vector3 pos, float size, bool trigger = false)
     {
@@ -218,7 +204,7 @@ public class MiniGamesBTests
     [Fact]
     public void BloodOxygenRedBloodToTheOrganThenPurpleToTheLungLevelsUp()
     {
-        var game = Stage();
+        var game = Scene.Stage();
         Random.InitState(2);   // the oxygen half of the pick
         var b = BuildBlood();
         Host.Step(2);
@@ -245,7 +231,7 @@ public class MiniGamesBTests
     [Fact]
     public void RedBloodFollowsOnlyCloseOverAllowedVesselsAndTheHeartSwitchesMaskAndOrder()
     {
-        Stage();
+        Scene.Stage();
         Random.InitState(2);
         var b = BuildBlood();
         Host.Step(2);
@@ -268,7 +254,7 @@ public class MiniGamesBTests
     [Fact]
     public void EcgStethoscopePartsThenTheMatchingLineToolLevelsUp()
     {
-        var game = Stage();
+        var game = Scene.Stage();
         Random.InitState(4);   // the ECG half of the pick
         var b = BuildBlood();
         Host.Step(2);
@@ -305,7 +291,7 @@ public class MiniGamesBTests
     [Fact]
     public void EcgPuzzleGapTakesOnlyTheToolOfItsName()
     {
-        var game = Stage();
+        var game = Scene.Stage();
         Random.InitState(4);
         var b = BuildBlood();
         b.puzzle.gameObject.SetActive(true);
@@ -384,7 +370,7 @@ public class MiniGamesBTests
     [Fact]
     public void DigestionAllFourFoodsEatenLevelsUp()
     {
-        var game = Stage();
+        var game = Scene.Stage();
         var d = BuildDigestion();
         Host.Step(2);
         Assert.Equal(4, d.content.childCount);
@@ -424,7 +410,7 @@ public class MiniGamesBTests
     [Fact]
     public void DigestionDrinkDrainsInFortyStepsAndOnlyUpwardDropsOfNewFoodsCount()
     {
-        Stage();
+        Scene.Stage();
         var d = BuildDigestion();
         Host.Step(2);
         var soda = Food(d, "soda");
@@ -510,7 +496,7 @@ public class MiniGamesBTests
     [Fact]
     public void BreathingCakeBubbleAndBalloonLevelUp()
     {
-        var game = Stage();
+        var game = Scene.Stage();
         var b = BuildBreathing();
         Host.Step(2);
         var slot = b.cake.localPosition;
@@ -554,7 +540,7 @@ public class MiniGamesBTests
     [Fact]
     public void BreathingRepeatedItemAddsNoStep()
     {
-        var game = Stage();
+        var game = Scene.Stage();
         var b = BuildBreathing();
         Host.Step(2);
         DragTo(b.cake, b.mouth.position);

@@ -7,21 +7,7 @@ using Xunit;
 
 public class MiniGamesCTests
 {
-    // The level's "Game" object: counts the "LevelUp" messages it gets.
-    public class LevelUpProbe : MonoBehaviour
-    {
-        public int levelUps;
-        void LevelUp() { levelUps++; }
-    }
-
     public MiniGamesCTests() { Scene.Reset(); }
-
-    static LevelUpProbe Stage()
-    {
-        Scene.Camera();
-        Host.Prefab("Particle/Prefab/InLevel", () => Scene.Add<Particle2DSystem>("InLevel").gameObject);
-        return Scene.Add<LevelUpProbe>("Game");
-    }
 
     static Transform Icon(string name, Transform parent, Vector3 pos, System.Action<SpriteTouch> onClick)
     {
@@ -120,7 +106,7 @@ public class MiniGamesCTests
     [Fact]
     public void NervesSensesThenMoodsMatchedLevelUp()
     {
-        var game = Stage();
+        var game = Scene.Stage();
         var mg = BuildNerves(out var sensory, out var mood);
         Host.Step(2);
         Scene.Tap(mg.transform.Find("sensory/description"));
@@ -226,7 +212,7 @@ public class MiniGamesCTests
     [Fact]
     public void UrineThreeDrinksFillTheBladderAndTheToiletLevelsUp()
     {
-        var game = Stage();
+        var game = Scene.Stage();
         var mg = BuildUrine(Camera.main, out var cups);
         var urine = mg.urine.GetComponent<SpriteMask>();
         var es = Object.FindObjectOfType<EventSystem>();
@@ -263,7 +249,7 @@ public class MiniGamesCTests
     [Fact]
     public void UrineACupDroppedAwayFromTheMouthGoesBackUndrunk()
     {
-        Stage();
+        Scene.Stage();
         var mg = BuildUrine(Camera.main, out var cups);
         Host.Step(2);
         var home = cups[1].position;
@@ -338,9 +324,9 @@ public class MiniGamesCTests
 
     static Transform SlotOf(GrowthPuzzle gp, string age) { return gp.game.GetChild(2 * System.Array.IndexOf(ages, age) + 1); }
 
-    static GrowthPuzzle StartGrowth(out LevelUpProbe game)
+    static GrowthPuzzle StartGrowth(out GameProbe game)
     {
-        game = Stage();
+        game = Scene.Stage();
         var mg = BuildEndocrine(out var gp);
         Host.Step(2);
         Assert.False(mg.insulin.transform.parent.gameObject.activeSelf);
@@ -391,7 +377,7 @@ public class MiniGamesCTests
     [Fact]
     public void HormonesStepsJunkFoodInsulinAndWeighingRunWhereTheSceneShowsThem()
     {
-        var game = Stage();
+        var game = Scene.Stage();
         var mg = BuildEndocrine(out _);
         Host.Step(2);
         mg.insulin.transform.parent.gameObject.SetActive(true);
@@ -503,7 +489,7 @@ public class MiniGamesCTests
     [Fact]
     public void ImmunityWoundCareThenBacteriaEatenLevelUp()
     {
-        var game = Stage();
+        var game = Scene.Stage();
         var mg = BuildImmune(out var finger, out var bi);
         Host.Step(2);
         int[] holds = { 560, 130, 130, 30 };
@@ -536,7 +522,7 @@ public class MiniGamesCTests
     [Fact]
     public void ImmunityToolsGoInOrderAndTheHoldCountCarriesOverReleases()
     {
-        Stage();
+        Scene.Stage();
         BuildImmune(out var finger, out _);
         Host.Step(2);
         Transform tap = finger.gypsumTool[0], cotton = finger.gypsumTool[1], swollen = finger.transform.Find("swollen");

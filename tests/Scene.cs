@@ -10,6 +10,13 @@ using Xunit;
 // The engine is one process-wide world: tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+/// <summary>The level's "Game" object where a test only needs to hear the "LevelUp" messages.</summary>
+public class GameProbe : MonoBehaviour
+{
+    public int levelUps;
+    void LevelUp() { levelUps++; }
+}
+
 public static class Scene
 {
     /// <summary>Slots the character armature carries (SexAndSkinSelect and AnimationEventUtil look them up).</summary>
@@ -30,6 +37,15 @@ public static class Scene
         cam.gameObject.tag = "MainCamera";
         cam.orthographic = true;
         return cam;
+    }
+
+    /// <summary>A mini game's stage: the camera, the particle prefabs it shows and the "Game" object.</summary>
+    public static GameProbe Stage(params string[] particles)
+    {
+        Camera();
+        foreach (var p in particles.Length > 0 ? particles : new[] { "InLevel" })
+            Host.Prefab("Particle/Prefab/" + p, () => Add<Particle2DSystem>(p).gameObject);
+        return Add<GameProbe>("Game");
     }
 
     public static GameObject Go(string name, Transform parent = null, Vector3 localPos = default(Vector3))

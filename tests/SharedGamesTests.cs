@@ -10,13 +10,6 @@ public class SharedGamesTests
 {
     public SharedGamesTests() { Scene.Reset(); }
 
-    /// <summary>Stands in for the system's *Game component on "Game": counts "LevelUp".</summary>
-    public class GameProbe : MonoBehaviour
-    {
-        public int levelUps;
-        void LevelUp() { levelUps++; }
-    }
-
     // ---- shared builders ----
 
     static GameProbe Stage()
