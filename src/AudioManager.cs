@@ -181,9 +181,5 @@ public class AudioManager : MonoBehaviour {
             }
         }
     }
-
-    public void StopSound(string path) {
-        StopSoundEffect(path);
-    }
     #endregion
 }

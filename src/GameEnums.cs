@@ -70,8 +70,7 @@ public enum Project {
 /// Background music file names (under Sound/BgMusic/).
 /// </summary>
 public enum BgAudio {
-    bgm_ui,
-    bgm_game
+    bgm_ui
 }
 
 /// <summary>

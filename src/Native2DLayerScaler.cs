@@ -1,14 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// Scales a layer of 2D sprites laid out for designWidth x designHeight so it fits the camera's
+/// Scales a layer of 2D sprites laid out for 1334 x 750 so it fits the camera's
 /// view: on a screen narrower than the design the layer shrinks to fit the width, otherwise it
 /// keeps scale 1. Runs while enabled.
 /// </summary>
 public class Native2DLayerScaler : MonoBehaviour {
 
-    public float designWidth = 1334f;
-    public float designHeight = 750f;
+    private const float DESIGN_WIDTH = 1334f;
+    private const float DESIGN_HEIGHT = 750f;
 
     void Start() {
         Fit();
@@ -19,12 +19,9 @@ public class Native2DLayerScaler : MonoBehaviour {
     }
 
     void Fit() {
-        if (designWidth <= 0f || designHeight <= 0f) {
-            return;
-        }
         Camera cam = Camera.main;
         float aspect = cam != null ? cam.aspect : (float)Screen.width / Mathf.Max(1, Screen.height);
-        float scale = Mathf.Min(1f, aspect / (designWidth / designHeight));
+        float scale = Mathf.Min(1f, aspect / (DESIGN_WIDTH / DESIGN_HEIGHT));
         transform.localScale = new Vector3(scale, scale, 1f);
     }
 }

@@ -6,7 +6,7 @@ using DG.Tweening;
 /// Sprite拖动脚本.用于拖动精灵: the sprite follows the pointer freely (SpriteDragLine is the copy
 /// bound to a line). Press on the sprite's collider, drag, release; OnPrevBeginDragAction,
 /// OnBeginDragAction, OnDragAction and OnEndDragAction report it, and with releaseAutoBack the
-/// sprite goes back by backEffect, raising OnTweenBackAction when a tween ends.
+/// sprite goes back by backEffect, raising OnTweenBackAction when the tween ends.
 /// </summary>
 public class SpriteDrag : MonoBehaviour {
 
@@ -14,7 +14,6 @@ public class SpriteDrag : MonoBehaviour {
     public event Action<SpriteDrag> OnBeginDragAction;
     public event Action<SpriteDrag> OnDragAction;
     public event Action<SpriteDrag> OnEndDragAction;
-    public event Action<SpriteDrag> OnTweenStartAction;
     public event Action<SpriteDrag> OnTweenBackAction;
     /// <summary>
     /// 拖动时的阻尼
@@ -25,121 +24,17 @@ public class SpriteDrag : MonoBehaviour {
     /// 缓存的位置大小,旋转
     /// </summary>
     private Vector3 m_cachePosition, m_cacheScale, m_cacheRotation;
-    /// <summary>
-    /// 缓存的默认位置大小,旋转
-    /// </summary>
-    private Vector3 m_defaultPosition, m_defaultScale, m_defaultRotation;
-
-    [Tooltip("拖动的对象，默认为自己.")]
-    public Transform dragTarget;
 
     /// <summary>
     /// 偏移值
     /// </summary>
     private Vector3 m_dragOffset;
-    /// <summary>
-    /// 位置的Z坐标值
-    /// </summary>
-    private Vector3 m_screenPosition;
-    private Vector3 m_currentPosition;
 
     /// <summary>
-    /// 射线检测相机.对于2d游戏来说，可以使用main camera
+    /// 射线检测相机: the main camera.
     /// </summary>
-    [Tooltip("如果为null，则使用mainCamera.")]
-    public Camera rayCastCamera;
+    private Camera m_rayCastCamera;
 
-    [Header("Drag Setting")]
-    [Tooltip("在拖动时是否固定在拖动物的原点.")]
-    public bool isDragOriginPoint;
-
-    /// <summary>
-    /// 拖动的坐标偏移
-    /// </summary>
-    [Tooltip("当isDragOriginPoint为true时，拖动时的偏移值.")]
-    public Vector2 dragOffset;
-
-    /// <summary>
-    /// 主要影响层级显示
-    /// </summary>
-    [Tooltip("主要用于影响层级显示.")]
-    public float dragOffsetZ;
-
-    /// <summary>
-    /// Drag时的变化的大小
-    /// </summary>
-    [Tooltip("Drag时的变化的大小.")]
-    public float dragChangeScale = 1f;
-
-    /// <summary>
-    /// Drag时角度的变化值
-    /// </summary>
-    [Tooltip("Drag时角度的变化值")]
-    public float dragChangeRotate;
-
-    /// <summary>
-    /// 射线检测的Layer
-    /// </summary>
-    [Tooltip("射线检测的Layer")]
-    public LayerMask dragRayCastMask = -1;
-
-    public LayerMask dropRayCastMask = -1;
-
-    /// <summary>
-    /// 射线检测的深度(-raycastDepth,raycastDepth)
-    /// </summary>
-    [Tooltip("射线检测的深度(-raycastDepth,raycastDepth)")]
-    public float raycastDepth = 100;
-
-    [Tooltip("拖动的时候在哪个层.没有设置的话为当前Sort Layer")]
-    public string dragSortLayerName;
-
-    /// <summary>
-    /// 设置是否check uGUI元素。对于在uGUI上的放置的sprite来说，开启此项，可避免穿透
-    /// </summary>
-    public bool dragCheckUGUI = true;
-
-    [Tooltip("拖动时变化的层级数")]
-    public int dragChangeOrder;
-
-    /// <summary>
-    /// 判断drag时是否忽略上面
-    /// </summary>
-    [Tooltip("判断drag时是否忽略上面")]
-    public bool dragIgnoreTop = true;
-
-    /// <summary>
-    /// 判断drop时是否忽略下面
-    /// </summary>
-    [Tooltip("判断drop时是否忽略下面")]
-    public bool dropIgnoreBottom = true;
-
-    [Tooltip("触发的原点，默认为当前对象")]
-    public Transform triggerPos;
-
-    [Tooltip("触发的类型")]
-    public TriggerType triggerType = TriggerType.Point;
-
-    [Tooltip("当触发类型为圆时,设置半径")]
-    public float triggerRadius = 0.5f;
-    /// <summary>
-    /// 当触发范围时,设置触发范围为宽高
-    /// </summary>
-    [Tooltip("当触发类型为范围时,设置宽高")]
-    public Vector2 triggerRange = new Vector2(0.5f, 0.5f);
-
-    /// <summary>
-    /// 发送hover事件
-    /// </summary>
-    [Header("Event")]
-    public bool sendHoverEvent;
-    public string onHoverMethodName = "OnHover";
-    public string onHoverOutMethodName = "OnHoverOut";
-    public string onDropMethodName = "OnDrop";
-
-    private bool m_canDrag = true;
-
-    private float m_downTime;
     /// <summary>
     /// 是否按下
     /// </summary>
@@ -149,23 +44,6 @@ public class SpriteDrag : MonoBehaviour {
     /// 是否拖动中
     /// </summary>
     private bool m_isDragging;
-    public float mouseDownTime { get { return m_downTime; } }
-    public Vector3 mousePressPosition { get { return m_mousePressPosition; } }
-
-    public bool isDragging { get { return m_isDragging && m_isDown; } }
-
-    public bool canDrag {
-        get { return m_canDrag; }
-        set {
-            m_canDrag = value;
-            if (!value) {
-                m_isDragging = false; m_isDown = false;
-            }
-        }
-    }
-
-    private string m_sortLayerName;
-    private Vector3 m_mousePressPosition;
 
     /// <summary>
     /// 释放时，是否自动返回
@@ -181,35 +59,12 @@ public class SpriteDrag : MonoBehaviour {
     public DragBackEffect backEffect = DragBackEffect.None;
     public enum DragBackEffect {
         None,
-        Immediately,
-        TweenPosition,
-        TweenScale,
-        ScaleDestroy,
-        FadeOutDestroy,
-        Destroy
+        TweenPosition
     }
     /// <summary>
     /// 效果时间
     /// </summary>
-    [Tooltip("效果时间")]
-    public float backDuring = 0.5f;
-    /// <summary>
-    /// Tween 的效果
-    /// </summary>
-    [Tooltip("Tween 的效果")]
-    public Ease tweenEase = Ease.Linear;
-
-
-    public enum TriggerType {
-        Point,
-        Circle,
-        Range
-    }
-
-
-    public Vector3 orginToTriggerOffset {
-        get { return dragTarget.position - triggerPos.position; }
-    }
+    private const float BACK_DURING = 0.5f;
 
     void OnEnable() {
         m_isDown = false;
@@ -222,75 +77,16 @@ public class SpriteDrag : MonoBehaviour {
     }
 
     void Start() {
-
-        if (!dragTarget) {
-            dragTarget = transform;
-        }
-
-        if (!triggerPos) {
-            triggerPos = dragTarget;
-        }
-
-        if (!rayCastCamera) {
-            rayCastCamera = Camera.main;
-        }
-        //获取到拖动对象的默认信息,包括 缩放，选择角度和位置
-        m_defaultScale = dragTarget.localScale;
-        m_defaultRotation = dragTarget.localEulerAngles;
-        m_defaultPosition = dragTarget.position;
-
-        SpriteRenderer sr = dragTarget.GetComponentInChildren<SpriteRenderer>();
-        // The original layer is kept so release can restore it.
-        m_sortLayerName = sr != null ? sr.sortingLayerName : string.Empty;
-        if (string.IsNullOrEmpty(dragSortLayerName)) {
-            dragSortLayerName = m_sortLayerName;
-        }
+        m_rayCastCamera = Camera.main;
     }
-
-    /// <summary>
-    /// 设置为当前对象的默认位置
-    /// </summary>
-    public void SetDefaultPosition() {
-        if (dragTarget) {
-            dragTarget.position = m_defaultPosition;
-            return;
-        }
-    }
-
-    /// <summary>
-    /// 设置为当前对象的默认旋转
-    /// </summary>
-    public void SetDefaultRotation() {
-        if (dragTarget) {
-            dragTarget.localEulerAngles = m_defaultRotation;
-            return;
-        }
-    }
-
-    /// <summary>
-    /// 设置为当前对象的默认大小
-    /// </summary>
-    public void SetDefaultScale() {
-        if (dragTarget) {
-            dragTarget.localScale = m_defaultScale;
-            return;
-        }
-    }
-
-    /// <summary>
-    /// 拖动有效校验
-    /// </summary>
-    public delegate bool DragValidCheck();
-
-    public event DragValidCheck DragValidCheckEvent;
 
     private void Update() {
         if (!isActiveAndEnabled) {
             return;
         }
-        if (!rayCastCamera) {
-            rayCastCamera = Camera.main;
-            if (!rayCastCamera) {
+        if (!m_rayCastCamera) {
+            m_rayCastCamera = Camera.main;
+            if (!m_rayCastCamera) {
                 return;
             }
         }
@@ -299,26 +95,16 @@ public class SpriteDrag : MonoBehaviour {
         if (Input.touchCount < 2) {
             if (Input.GetMouseButtonDown(0)) {
                 if (!m_isDown && !InputUtil.isOnUI) {
-                    if (dragCheckUGUI) {
-                        if (InputUtil.CheckMouseOnUI()) {
-                            return;
-                        }
+                    // A sprite under a uGUI element is not pressed through it.
+                    if (InputUtil.CheckMouseOnUI()) {
+                        return;
                     }
-                    // A zero-length ray at the pointer's world point acts as a point query against
-                    // dragRayCastMask.
-                    RaycastHit2D[] aRaycastHits = Physics2D.RaycastAll(rayCastCamera.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, 0f, dragRayCastMask);
+                    // A zero-length ray at the pointer's world point acts as a point query on every
+                    // layer; only the top collider counts.
+                    RaycastHit2D[] aRaycastHits = Physics2D.RaycastAll(m_rayCastCamera.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, 0f, -1);
 
-                    if (aRaycastHits != null && aRaycastHits.Length > 0) {
-                        foreach (var item in aRaycastHits) {
-                            if (item.collider.gameObject == gameObject) {
-                                m_isDown = true;
-                                m_downTime = Time.realtimeSinceStartup;
-                                m_mousePressPosition = Input.mousePosition;
-                                break;
-                            } else if (dragIgnoreTop) {
-                                break;
-                            }
-                        }
+                    if (aRaycastHits != null && aRaycastHits.Length > 0 && aRaycastHits[0].collider.gameObject == gameObject) {
+                        m_isDown = true;
                     }
                 }
             }
@@ -340,60 +126,26 @@ public class SpriteDrag : MonoBehaviour {
         if (!m_isDown) {
             return;
         }
-        //拖动校验
-        if (DragValidCheckEvent != null && !DragValidCheckEvent()) {
-            // A rejecting validator clears m_canDrag but leaves m_isDown set, so the check runs
-            // again on every held frame.
-            m_canDrag = false;
-            return;
-        }
         if (OnPrevBeginDragAction != null) { OnPrevBeginDragAction(this); }
         // The lerp factor starts at 0.3 and grows by 0.01 per drag frame, reaching 1 after about
         // 70 frames, so the sprite eases in behind the pointer.
         m_dragMoveDamp = 0.3f;
-        m_canDrag = true;
         m_isDragging = true;
         //如果还有正在做动画的，立刻结束
-        dragTarget.DOKill();
+        transform.DOKill();
 
         //缓存起来
-        m_cachePosition = dragTarget.position;
-        m_cacheScale = dragTarget.localScale;
-        m_cacheRotation = dragTarget.localEulerAngles;
+        m_cachePosition = transform.position;
+        m_cacheScale = transform.localScale;
+        m_cacheRotation = transform.localEulerAngles;
 
-        if (dragChangeScale != 1) {
-            dragTarget.DOScale(m_cacheScale * dragChangeScale, 0.25f);
-        }
-
-        if (dragChangeRotate != 0) {
-            Vector3 targetRotate = m_cacheRotation + new Vector3(0, 0, dragChangeRotate);
-            dragTarget.DOLocalRotate(targetRotate, 0.4f, RotateMode.Fast);
-        }
-
-        // Shifted in z by dragOffsetZ while dragging; release either subtracts it or returns to
-        // the cached position.
-        dragTarget.position += new Vector3(0, 0, dragOffsetZ);
-        //位置变化
-        m_currentPosition = m_cachePosition;
-        m_dragOffset = Vector3.zero;
-
-        //是否放置到层最上,方便拖动
-        foreach (SpriteRenderer item in dragTarget.GetComponentsInChildren<SpriteRenderer>()) {
-            item.sortingLayerName = dragSortLayerName;
-            // Order is added here and subtracted on release; skipping either side makes
-            // sortingOrder drift each drag.
-            item.sortingOrder += dragChangeOrder;
-        }
         //计算2D坐标转为屏幕坐标
-        m_screenPosition = rayCastCamera.WorldToScreenPoint(dragTarget.position);
+        Vector3 screenPosition = m_rayCastCamera.WorldToScreenPoint(transform.position);
 
-        //计算偏移值
-        if (!isDragOriginPoint) {
-            // Keeps the grab point under the pointer instead of snapping the origin to it.
-            // Example: target at (2,0), pointer at (1.5,0) gives offset (0.5,0).
-            m_dragOffset = dragTarget.position - rayCastCamera.ScreenToWorldPoint(
-                new Vector3(Input.mousePosition.x, Input.mousePosition.y, m_screenPosition.z));
-        }
+        // Keeps the grab point under the pointer instead of snapping the origin to it.
+        // Example: target at (2,0), pointer at (1.5,0) gives offset (0.5,0).
+        m_dragOffset = transform.position - m_rayCastCamera.ScreenToWorldPoint(
+            new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPosition.z));
         if (OnBeginDragAction != null) { OnBeginDragAction(this); }
     }
 
@@ -414,59 +166,21 @@ public class SpriteDrag : MonoBehaviour {
             m_dragMoveDamp += 0.01f;
         }
         //实时获取2D坐标转为屏幕坐标 
-        m_screenPosition = rayCastCamera.WorldToScreenPoint(
-            dragTarget.position);
+        Vector3 screenPosition = m_rayCastCamera.WorldToScreenPoint(transform.position);
 
         //转为世界坐标
-        Vector3 mousePos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, m_screenPosition.z);
+        Vector3 mousePos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPosition.z);
 
-        m_currentPosition = rayCastCamera.ScreenToWorldPoint(mousePos);
-        if (!isDragOriginPoint) {
-            m_currentPosition += m_dragOffset;
-        }
-        else {
-            m_currentPosition += (Vector3)(dragOffset);
-        }
+        Vector3 currentPosition = m_rayCastCamera.ScreenToWorldPoint(mousePos) + m_dragOffset;
 
-        dragTarget.position = Vector3.Lerp(dragTarget.position, m_currentPosition, m_dragMoveDamp);
+        transform.position = Vector3.Lerp(transform.position, currentPosition, m_dragMoveDamp);
 
-        if (sendHoverEvent) {
-            Collider2D[] colliders = null;
-            if (triggerType == TriggerType.Point) {
-                colliders = Physics2D.OverlapPointAll(triggerPos.position, (int)dropRayCastMask, -raycastDepth, raycastDepth);
-            } else if (triggerType == TriggerType.Circle) {
-                colliders = Physics2D.OverlapCircleAll(triggerPos.position, triggerRadius, (int)dropRayCastMask, -raycastDepth, raycastDepth);
-            } else if (triggerType == TriggerType.Range) {
-                colliders = Physics2D.OverlapBoxAll(triggerPos.position, triggerRange * 2,
-                    triggerPos.eulerAngles.z, (int)dropRayCastMask, -raycastDepth, raycastDepth);
-            }
-
-            if (colliders != null && colliders.Length > 0) {
-                foreach (var col in colliders) {
-                    if (col.gameObject != this.gameObject) {
-                        col.SendMessage(onHoverMethodName, dragTarget.gameObject, SendMessageOptions.DontRequireReceiver);
-                    }
-                    // With dropIgnoreBottom, only the first overlapped collider gets the hover
-                    // notice.
-                    if (dropIgnoreBottom) {
-                        break;
-                    }
-                }
-                // The dragged object itself always gets the full collider array, even when the
-                // others are limited to the first.
-                gameObject.SendMessage(onHoverMethodName, colliders, SendMessageOptions.DontRequireReceiver);
-            }
-            else {
-                //hover out的情况下，在某个层上停留时，是否需要发送通知
-                gameObject.SendMessage(onHoverOutMethodName, SendMessageOptions.DontRequireReceiver);
-            }
-        }
         if (OnDragAction != null) { OnDragAction(this); }
     }
 
     void OnApplicationFocus(bool flag) {
         //如果当前是按下的，而且拖动状态，则强制结束
-        if (!flag && m_canDrag && m_isDragging) {
+        if (!flag && m_isDragging) {
             OnPointerUpHandler();
         }
     }
@@ -481,158 +195,40 @@ public class SpriteDrag : MonoBehaviour {
         }
         m_isDragging = false;
 
-        DOTween.Kill(dragTarget);
-        // Compares with 0, not 1, so the scale tween runs even when the drag left scale unchanged.
-        if (dragChangeScale != 0) {
-            dragTarget.DOScale(m_cacheScale, 0.25f);
-        }
-        if (dragChangeRotate != 0) {
-            dragTarget.DOLocalRotate(m_cacheRotation, 0.25f, RotateMode.Fast);
-        }
+        DOTween.Kill(transform);
+        // The scale always tweens back to where the drag began.
+        transform.DOScale(m_cacheScale, 0.25f);
 
         if (releaseAutoBack) {
             BackPosition();
         }
-        else {
-            dragTarget.position -= new Vector3(0, 0, dragOffsetZ);
-            //恢复层级设置
-            foreach (SpriteRenderer item in dragTarget.GetComponentsInChildren<SpriteRenderer>()) {
-                item.sortingLayerName = m_sortLayerName;
-                item.sortingOrder -= dragChangeOrder;
-            }
-        }
 
-        //这样做的目的是当拖动物体到某个需要drop的物体上（不再需要实时判断，否则分不清），由拖动物体来通知对应的物体，可以实现drop操作
-        if (sendHoverEvent) {
-            Collider2D[] colliders = null;
-            if (triggerType == TriggerType.Point) {
-                colliders = Physics2D.OverlapPointAll(triggerPos.position, (int)dropRayCastMask, -raycastDepth, raycastDepth);
-            } else if (triggerType == TriggerType.Circle) {
-                colliders = Physics2D.OverlapCircleAll(triggerPos.position, triggerRadius, (int)dropRayCastMask, -raycastDepth, raycastDepth);
-            } else if (triggerType == TriggerType.Range) {
-                colliders = Physics2D.OverlapBoxAll(triggerPos.position, triggerRange * 2,
-                    triggerPos.eulerAngles.z, (int)dropRayCastMask, -raycastDepth, raycastDepth);
-            }
-
-            if (colliders != null && colliders.Length > 0) {
-                foreach (var col in colliders) {
-                    if (col.gameObject != this.gameObject) {
-                        col.SendMessage(onDropMethodName, dragTarget.gameObject, SendMessageOptions.DontRequireReceiver);
-                    }
-
-                    if (dropIgnoreBottom) {
-                        break;
-                    }
-                }
-                gameObject.SendMessage(onDropMethodName, colliders, SendMessageOptions.DontRequireReceiver);
-            }
-        }
         //结束事件
         if (OnEndDragAction != null) { OnEndDragAction(this); }
-    }
-
-    /// <summary>
-    /// Temporarily overrides backEffect for one return, then restores the configured value.
-    /// </summary>
-    public void BackPosition(DragBackEffect effect) {
-        DragBackEffect temp = backEffect;
-        this.backEffect = effect;
-
-        BackPosition();
-
-        this.backEffect = temp;
     }
 
     /// <summary>
     /// 释放后的返回效果
     /// </summary>
     public void BackPosition() {
-        if (OnTweenStartAction != null) { OnTweenStartAction(this); }
-        switch (backEffect) {
-            case DragBackEffect.Immediately:
-                // These branches use this object's renderers, not dragTarget's, to restore layer
-                // and order.
-                foreach (SpriteRenderer item in GetComponentsInChildren<SpriteRenderer>()) {
-                    item.sortingLayerName = m_sortLayerName;
-                    item.sortingOrder -= dragChangeOrder;
-                }
-                dragTarget.position = m_cachePosition;
-                dragTarget.localEulerAngles = m_cacheRotation;
-                dragTarget.localScale = m_cacheScale;
-                break;
-            case DragBackEffect.Destroy:
-                UnityEngine.Object.Destroy(dragTarget.gameObject);
-                break;
-            case DragBackEffect.TweenPosition:
-                // Disabling the component stops Update, so no new press can start while the tween
-                // runs; OnComplete re-enables it.
-                enabled = false;
-                m_canDrag = false;
-                dragTarget.DOLocalRotate(m_cacheRotation, backDuring).SetEase(tweenEase);
-                dragTarget.DOScale(m_cacheScale, backDuring).SetEase(tweenEase);
-                // Tweens only x and y; z is set exactly to the cached value on completion.
-                dragTarget.DOMove(new Vector3(m_cachePosition.x, m_cachePosition.y, dragTarget.position.z), backDuring).SetEase(tweenEase).OnComplete(delegate () {
-                    enabled = true;
-                    m_canDrag = true;
-                    dragTarget.position = m_cachePosition;
-
-                    //恢复层级设置
-                    foreach (SpriteRenderer item in GetComponentsInChildren<SpriteRenderer>()) {
-                        item.sortingLayerName = m_sortLayerName;
-                        item.sortingOrder -= dragChangeOrder;
-                    }
-                    if (OnTweenBackAction != null) { OnTweenBackAction(this); }
-                });
-                break;
-            case DragBackEffect.TweenScale:
-                enabled = false;
-                m_canDrag = false;
-                //恢复层级设置
-                foreach (SpriteRenderer item in GetComponentsInChildren<SpriteRenderer>()) {
-                    item.sortingLayerName = m_sortLayerName;
-                    item.sortingOrder -= dragChangeOrder;
-                }
-                dragTarget.position = m_cachePosition;
-                dragTarget.localScale = Vector3.zero;
-                dragTarget.localEulerAngles = m_cacheRotation;
-                dragTarget.DOScale(m_cacheScale, backDuring)
-                    .SetEase(tweenEase).OnComplete(delegate () {
-                        enabled = true;
-                        m_canDrag = true;
-                        if (OnTweenBackAction != null) { OnTweenBackAction(this); }
-                    });
-                break;
-            case DragBackEffect.ScaleDestroy:
-                enabled = false;
-                m_canDrag = false;
-                dragTarget.DOScale(Vector3.zero, backDuring)
-                    .SetEase(tweenEase).OnComplete(delegate () {
-                        Destroy(dragTarget.gameObject);
-                        if (OnTweenBackAction != null) { OnTweenBackAction(this); }
-                    });
-                break;
-            case DragBackEffect.FadeOutDestroy:
-                enabled = false;
-                m_canDrag = false;
-                // Adds a CanvasGroup to tween alpha; the object is then destroyed, so a second
-                // component is never added.
-                CanvasGroup group = dragTarget.gameObject.AddComponent<CanvasGroup>();
-                group.DOFade(0, backDuring).SetEase(tweenEase).OnComplete(delegate () {
-                    Destroy(dragTarget.gameObject);
-                    if (OnTweenBackAction != null) { OnTweenBackAction(this); }
-                });
-                break;
-            default:
-                //恢复层级设置
-                foreach (SpriteRenderer item in GetComponentsInChildren<SpriteRenderer>()) {
-                    item.sortingLayerName = m_sortLayerName;
-                    item.sortingOrder -= dragChangeOrder;
-                }
-                // None and any unlisted effect snap back to the cached transform at once.
-                dragTarget.position = m_cachePosition;
-                dragTarget.localEulerAngles = m_cacheRotation;
-                dragTarget.localScale = m_cacheScale;
-                break;
+        if (backEffect == DragBackEffect.TweenPosition) {
+            // Disabling the component stops Update, so no new press can start while the tween
+            // runs; OnComplete re-enables it.
+            enabled = false;
+            transform.DOLocalRotate(m_cacheRotation, BACK_DURING).SetEase(Ease.Linear);
+            transform.DOScale(m_cacheScale, BACK_DURING).SetEase(Ease.Linear);
+            // Tweens only x and y; z is set exactly to the cached value on completion.
+            transform.DOMove(new Vector3(m_cachePosition.x, m_cachePosition.y, transform.position.z), BACK_DURING).SetEase(Ease.Linear).OnComplete(delegate () {
+                enabled = true;
+                transform.position = m_cachePosition;
+                if (OnTweenBackAction != null) { OnTweenBackAction(this); }
+            });
+        }
+        else {
+            // None snaps back to the cached transform at once.
+            transform.position = m_cachePosition;
+            transform.localEulerAngles = m_cacheRotation;
+            transform.localScale = m_cacheScale;
         }
     }
 }

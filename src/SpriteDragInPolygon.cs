@@ -3,35 +3,20 @@ using UnityEngine;
 
 /// <summary>
 /// Drags a sprite along a CurveLine: each drag frame the pointer's world point is handed to
-/// curveLine.GetCoord and the sprite is put on the point it returns. With a polygon set, pointer
-/// positions outside it are ignored.
+/// curveLine.GetCoord and the sprite is put on the point it returns.
 /// </summary>
 public class SpriteDragInPolygon : MonoBehaviour {
 
-    public event Action<SpriteDragInPolygon> OnBeginDragAction;
     public event Action<SpriteDragInPolygon> OnDragAction;
     public event Action<SpriteDragInPolygon> OnEndDragAction;
 
-    [Tooltip("The path the sprite follows; defaults to a CurveLine on this object or its parents, or next to it.")]
+    [Tooltip("The path the sprite follows.")]
     public CurveLine curveLine;
 
-    [Tooltip("Optional area the pointer must stay in while dragging.")]
-    public Collider2D polygon;
-
-    [Tooltip("The dragged object, this one by default.")]
-    public Transform dragTarget;
-
-    [Tooltip("If null, the main camera is used.")]
-    public Camera rayCastCamera;
-
-    public LayerMask dragRayCastMask = -1;
-
     /// <summary>
-    /// A press counts only when this object's collider is the first one under the pointer.
+    /// The main camera.
     /// </summary>
-    public bool dragIgnoreTop = true;
-
-    public bool dragCheckUGUI = true;
+    private Camera m_rayCastCamera;
 
     private bool m_isDown;
     private bool m_isDragging;
@@ -47,32 +32,21 @@ public class SpriteDragInPolygon : MonoBehaviour {
     }
 
     void Start() {
-        if (!dragTarget) {
-            dragTarget = transform;
-        }
-        if (!rayCastCamera) {
-            rayCastCamera = Camera.main;
-        }
-        if (!curveLine) {
-            curveLine = GetComponentInParent<CurveLine>();
-        }
-        if (!curveLine && transform.parent != null) {
-            curveLine = transform.parent.GetComponentInChildren<CurveLine>();
-        }
+        m_rayCastCamera = Camera.main;
     }
 
     void Update() {
         if (!isActiveAndEnabled || Input.touchCount >= 2) {
             return;
         }
-        if (!rayCastCamera) {
-            rayCastCamera = Camera.main;
-            if (!rayCastCamera) {
+        if (!m_rayCastCamera) {
+            m_rayCastCamera = Camera.main;
+            if (!m_rayCastCamera) {
                 return;
             }
         }
         if (Input.GetMouseButtonDown(0)) {
-            if (!m_isDown && !InputUtil.isOnUI && !(dragCheckUGUI && InputUtil.CheckMouseOnUI()) && IsPressOnSelf()) {
+            if (!m_isDown && !InputUtil.isOnUI && !InputUtil.CheckMouseOnUI() && IsPressOnSelf()) {
                 m_isDown = true;
             }
         }
@@ -84,38 +58,23 @@ public class SpriteDragInPolygon : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// A press counts only when this object's collider is the first one under the pointer.
+    /// </summary>
     bool IsPressOnSelf() {
-        Vector3 world = rayCastCamera.ScreenToWorldPoint(Input.mousePosition);
-        RaycastHit2D[] hits = Physics2D.RaycastAll(world, Vector2.zero, 0f, dragRayCastMask);
-        foreach (RaycastHit2D hit in hits) {
-            if (hit.collider.gameObject == gameObject) {
-                return true;
-            }
-            if (dragIgnoreTop) {
-                break;
-            }
-        }
-        return false;
+        Vector3 world = m_rayCastCamera.ScreenToWorldPoint(Input.mousePosition);
+        RaycastHit2D[] hits = Physics2D.RaycastAll(world, Vector2.zero, 0f, -1);
+        return hits.Length > 0 && hits[0].collider.gameObject == gameObject;
     }
 
     void OnPointerDrag() {
-        if (!m_isDragging) {
-            m_isDragging = true;
-            if (OnBeginDragAction != null) { OnBeginDragAction(this); }
-            // A begin handler may turn the drag off.
-            if (!enabled || !m_isDown) {
-                return;
-            }
-        }
-        Vector3 screen = rayCastCamera.WorldToScreenPoint(dragTarget.position);
-        Vector3 world = rayCastCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screen.z));
-        if (polygon != null && !polygon.OverlapPoint(world)) {
-            return;
-        }
+        m_isDragging = true;
+        Vector3 screen = m_rayCastCamera.WorldToScreenPoint(transform.position);
+        Vector3 world = m_rayCastCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screen.z));
         if (curveLine != null) {
             Vector3 pos = curveLine.GetCoord(world);
-            pos.z = dragTarget.position.z;
-            dragTarget.position = pos;
+            pos.z = transform.position.z;
+            transform.position = pos;
         }
         if (OnDragAction != null) { OnDragAction(this); }
     }

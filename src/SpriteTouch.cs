@@ -12,9 +12,6 @@ public class SpriteTouch : MonoBehaviour {
     public UnityEvent onUp = new UnityEvent();
     public UnityEvent onClick = new UnityEvent();
 
-    [Tooltip("If null, the main camera is used.")]
-    public Camera rayCastCamera;
-
     private bool m_isDown;
 
     void OnDisable() {
@@ -47,10 +44,11 @@ public class SpriteTouch : MonoBehaviour {
     }
 
     /// <summary>
-    /// Whether an enabled collider of this object holds the world point under the screen point.
+    /// Whether an enabled collider of this object holds the world point (main camera) under the
+    /// screen point.
     /// </summary>
     bool IsOver(Vector3 screenPos) {
-        Camera cam = rayCastCamera != null ? rayCastCamera : Camera.main;
+        Camera cam = Camera.main;
         if (cam == null) {
             return false;
         }

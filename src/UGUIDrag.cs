@@ -25,9 +25,6 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     /// </summary>
     public event Action<UGUIDrag> OnTweenOverAction;
 
-    [Tooltip("The dragged object, this one by default.")]
-    public Transform dragTarget;
-
     [Tooltip("Keep the object's origin at the pointer (plus dragOffset, in screen pixels) instead of the grab point.")]
     public bool isDragOriginPoint;
     public Vector2 dragOffset;
@@ -37,11 +34,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 
     [Tooltip("Tween back to where the drag began on release.")]
     public bool releaseAutoBack;
-    public float backDuring = 0.5f;
-
-    public LayerMask dropRayCastMask = -1;
-    public string onHoverMethodName = "OnHover";
-    public string onHoverOutMethodName = "OnHoverOut";
+    private const float BACK_DURING = 0.5f;
 
     private bool m_isDragging;
     private bool m_isBacking;
@@ -53,11 +46,8 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     private bool m_imageRaycast;
 
     void Awake() {
-        if (!dragTarget) {
-            dragTarget = transform;
-        }
-        m_cacheLocalPosition = dragTarget.localPosition;
-        m_cacheScale = dragTarget.localScale;
+        m_cacheLocalPosition = transform.localPosition;
+        m_cacheScale = transform.localScale;
     }
 
     void OnDisable() {
@@ -83,15 +73,15 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 
         m_isDragging = true;
         m_isBacking = false;
-        dragTarget.DOKill();
-        m_cacheLocalPosition = dragTarget.localPosition;
-        m_cacheScale = dragTarget.localScale;
+        transform.DOKill();
+        m_cacheLocalPosition = transform.localPosition;
+        m_cacheScale = transform.localScale;
         if (dragChangeScale != 1f) {
-            dragTarget.localScale = m_cacheScale * dragChangeScale;
+            transform.localScale = m_cacheScale * dragChangeScale;
         }
 
         // The element stops taking raycasts while dragged, so what lies under it can be seen.
-        m_image = dragTarget.GetComponent<Image>();
+        m_image = GetComponent<Image>();
         if (m_image != null) {
             m_imageRaycast = m_image.raycastTarget;
             m_image.raycastTarget = false;
@@ -100,7 +90,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         // The grab point is where the press was, so the element keeps its place under the finger.
         m_grabOffset = Vector3.zero;
         if (!isDragOriginPoint) {
-            m_grabOffset = dragTarget.position - PointerWorld(eventData, eventData.pressPosition);
+            m_grabOffset = transform.position - PointerWorld(eventData, eventData.pressPosition);
         }
         MoveTo(eventData);
         if (OnBeginDragAction != null) { OnBeginDragAction(this, eventData); }
@@ -129,10 +119,10 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         }
         m_isDragging = false;
         RestoreRaycast();
-        dragTarget.localScale = m_cacheScale;
+        transform.localScale = m_cacheScale;
 
         SendHover(eventData);
-        if (releaseAutoBack && !m_isBacking && dragTarget != null) {
+        if (releaseAutoBack && !m_isBacking) {
             BackPosition();
         }
         if (OnEndDragAction != null) { OnEndDragAction(this, eventData); }
@@ -142,12 +132,9 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     /// Tweens the object back to where its last drag began, then raises OnTweenOverAction.
     /// </summary>
     public void BackPosition() {
-        if (dragTarget == null) {
-            return;
-        }
         m_isBacking = true;
-        dragTarget.DOKill();
-        dragTarget.DOLocalMove(m_cacheLocalPosition, backDuring).OnComplete(delegate () {
+        transform.DOKill();
+        transform.DOLocalMove(m_cacheLocalPosition, BACK_DURING).OnComplete(delegate () {
             m_isBacking = false;
             if (OnTweenOverAction != null) { OnTweenOverAction(this); }
         });
@@ -165,36 +152,36 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         if (isDragOriginPoint) {
             screen += dragOffset;
         }
-        dragTarget.position = PointerWorld(eventData, screen) + m_grabOffset;
+        transform.position = PointerWorld(eventData, screen) + m_grabOffset;
     }
 
     /// <summary>
     /// The world point under a screen point, on the plane of the dragged element.
     /// </summary>
     Vector3 PointerWorld(PointerEventData eventData, Vector2 screen) {
-        RectTransform rt = dragTarget as RectTransform;
+        RectTransform rt = transform as RectTransform;
         Vector3 world;
         if (rt != null && RectTransformUtility.ScreenPointToWorldPointInRectangle(rt, screen, eventData.pressEventCamera, out world)) {
             return world;
         }
         Camera cam = Camera.main;
         if (cam == null) {
-            return new Vector3(screen.x, screen.y, dragTarget.position.z);
+            return new Vector3(screen.x, screen.y, transform.position.z);
         }
-        Vector3 p = cam.WorldToScreenPoint(dragTarget.position);
+        Vector3 p = cam.WorldToScreenPoint(transform.position);
         return cam.ScreenToWorldPoint(new Vector3(screen.x, screen.y, p.z));
     }
 
     void SendHover(PointerEventData eventData) {
-        Collider2D[] colliders = CollidersAt(dragTarget.position);
+        Collider2D[] colliders = CollidersAt(transform.position);
         if (colliders.Length == 0) {
             colliders = CollidersAt(PointerWorld(eventData, eventData.position));
         }
         if (colliders.Length > 0) {
-            gameObject.SendMessage(onHoverMethodName, colliders, SendMessageOptions.DontRequireReceiver);
+            gameObject.SendMessage("OnHover", colliders, SendMessageOptions.DontRequireReceiver);
         }
         else {
-            gameObject.SendMessage(onHoverOutMethodName, SendMessageOptions.DontRequireReceiver);
+            gameObject.SendMessage("OnHoverOut", SendMessageOptions.DontRequireReceiver);
         }
     }
 
@@ -203,8 +190,8 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     /// </summary>
     Collider2D[] CollidersAt(Vector3 world) {
         List<Collider2D> list = new List<Collider2D>();
-        foreach (Collider2D col in Physics2D.OverlapPointAll(world, dropRayCastMask)) {
-            if (col.transform.IsChildOf(dragTarget) || col.transform.IsChildOf(transform)) {
+        foreach (Collider2D col in Physics2D.OverlapPointAll(world, -1)) {
+            if (col.transform.IsChildOf(transform)) {
                 continue;
             }
             list.Add(col);

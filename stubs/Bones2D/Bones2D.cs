@@ -3,7 +3,6 @@
 // show one of their child displays; a sprite frame shows a named frame of its texture atlas.
 // (Bones2D.AnimEvent / EventData are the project's own, in src/Bones2D/AnimEvent.cs.)
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Bones2D
@@ -12,25 +11,19 @@ namespace Bones2D
     [DisallowMultipleComponent]
     public class Armature : MonoBehaviour
     {
-        [SerializeField] Animator m_Animator;
         [SerializeField] string m_SortingLayerName = "Default";
         [SerializeField] int m_SortingOrder;
-        [SerializeField] Color m_Color = Color.white;
 
-        /// <summary>The Animator on this object (or else the first under it), unless one is set.</summary>
+        /// <summary>The Animator on this object (or else the first under it).</summary>
         public Animator animator
         {
             get
             {
-                if (m_Animator != null) return m_Animator;
                 Animator a = GetComponent<Animator>();
                 if (a == null) a = GetComponentInChildren<Animator>(true);
                 return a;
             }
-            set { m_Animator = value; }
         }
-
-        public Slot[] slots { get { return GetComponentsInChildren<Slot>(true); } }
 
         public string sortingLayerName
         {
@@ -53,17 +46,6 @@ namespace Bones2D
                 if (delta != 0) foreach (var r in GetComponentsInChildren<Renderer>(true)) r.sortingOrder += delta;
             }
         }
-
-        /// <summary>Tints every sprite under the armature.</summary>
-        public Color color
-        {
-            get { return m_Color; }
-            set
-            {
-                m_Color = value;
-                foreach (var sr in GetComponentsInChildren<SpriteRenderer>(true)) sr.color = value;
-            }
-        }
     }
 
     /// <summary>A slot of the armature: its child objects are its displays, and displayIndex picks the one
@@ -76,11 +58,6 @@ namespace Bones2D
         {
             get { return m_DisplayIndex; }
             set { m_DisplayIndex = value; UpdateDisplay(); }
-        }
-
-        public GameObject currentDisplay
-        {
-            get { return m_DisplayIndex >= 0 && m_DisplayIndex < transform.childCount ? transform.GetChild(m_DisplayIndex).gameObject : null; }
         }
 
         /// <summary>Shows the display at displayIndex again (after the index was changed behind its back).</summary>
@@ -103,13 +80,7 @@ namespace Bones2D
     {
         public string name;
         public Sprite sprite;
-        public Texture texture;
-        public Material material;
-        public Rect rect;
-        public Vector2 size;
-        public bool isRotated;
 
-        public TextureFrame() { }
         public TextureFrame(string name, Sprite sprite = null) { this.name = name; this.sprite = sprite; }
     }
 
@@ -117,9 +88,7 @@ namespace Bones2D
     public class TextureFrames : UnityEngine.Object
     {
         public TextureFrame[] frames = new TextureFrame[0];
-        public Material[] materials = new Material[0];
 
-        public TextureFrames() { }
         public TextureFrames(params TextureFrame[] frames) { this.frames = frames ?? new TextureFrame[0]; }
 
         /// <summary>The frame of that name, or null.</summary>
@@ -137,25 +106,11 @@ namespace Bones2D
     {
         public TextureFrames textureFrames;
         [SerializeField] TextureFrame m_Frame;
-        [SerializeField] Color m_Color = Color.white;
 
         public TextureFrame frame
         {
             get { return m_Frame; }
             set { m_Frame = value; UpdateFrame(); }
-        }
-
-        /// <summary>The shown frame's name; setting it looks the frame up in textureFrames.</summary>
-        public string frameName
-        {
-            get { return m_Frame != null ? m_Frame.name : null; }
-            set { frame = textureFrames != null ? textureFrames.GetTextureFrame(value) : null; }
-        }
-
-        public Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; var sr = GetComponent<SpriteRenderer>(); if (sr != null) sr.color = value; }
         }
 
         void UpdateFrame()

@@ -1,6 +1,6 @@
 // Stand-in for the DOTween tween library (not served by any registry): the shortcut extension methods
-// (DOMove, DOScale, DORotate, DOFade, DOAnchorPosX, DOShakeRotation, DOPath, DOKill ...) on Transform,
-// RectTransform, SpriteRenderer, UI Graphic/Image and CanvasGroup. Each tween's target is the object it
+// (DOMove, DOScale, DORotate, DOFade, DOAnchorPosX, DOShakeRotation, DOKill ...) on Transform,
+// RectTransform, SpriteRenderer, UI Graphic and CanvasGroup. Each tween's target is the object it
 // was called on, so DOKill / DOTween.Kill(target) find it.
 using System;
 using System.Collections.Generic;
@@ -18,50 +18,37 @@ namespace DG.Tweening
 
         static TweenerCore<Vector3, Vector3, VectorOptions> V3(object target, DOGetter<Vector3> g, DOSetter<Vector3> s, Vector3 end, float d)
         { return DOTween.Make(DOTween.Core<Vector3, Vector3, VectorOptions>(target, g, s, end, d)); }
-        static TweenerCore<Vector2, Vector2, VectorOptions> V2(object target, DOGetter<Vector2> g, DOSetter<Vector2> s, Vector2 end, float d)
-        { return DOTween.Make(DOTween.Core<Vector2, Vector2, VectorOptions>(target, g, s, end, d)); }
         static TweenerCore<float, float, FloatOptions> F(object target, DOGetter<float> g, DOSetter<float> s, float end, float d)
         { return DOTween.Make(DOTween.Core<float, float, FloatOptions>(target, g, s, end, d)); }
-        static TweenerCore<Color, Color, ColorOptions> C(object target, DOGetter<Color> g, DOSetter<Color> s, Color end, float d)
-        { return DOTween.Make(DOTween.Core<Color, Color, ColorOptions>(target, g, s, end, d)); }
 
         static Vector3 WithX(Vector3 v, float x) { v.x = x; return v; }
         static Vector3 WithY(Vector3 v, float y) { v.y = y; return v; }
-        static Vector3 WithZ(Vector3 v, float z) { v.z = z; return v; }
 
         // ---- Transform: position ----
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         { return V3(target, () => target.position, v => target.position = v, endValue, duration); }
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
-        { return F(target, () => target.position.x, v => target.position = WithX(target.position, v), endValue, duration); }
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         { return F(target, () => target.position.y, v => target.position = WithY(target.position, v), endValue, duration); }
-        public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
-        { return F(target, () => target.position.z, v => target.position = WithZ(target.position, v), endValue, duration); }
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         { return V3(target, () => target.localPosition, v => target.localPosition = v, endValue, duration); }
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         { return F(target, () => target.localPosition.x, v => target.localPosition = WithX(target.localPosition, v), endValue, duration); }
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         { return F(target, () => target.localPosition.y, v => target.localPosition = WithY(target.localPosition, v), endValue, duration); }
-        public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
-        { return F(target, () => target.localPosition.z, v => target.localPosition = WithZ(target.localPosition, v), endValue, duration); }
 
         // ---- Transform: rotation ----
         static Tweener Rotate(Transform target, bool local, Vector3 endValue, float duration, RotateMode mode)
         {
             DOGetter<Quaternion> get = () => local ? target.localRotation : target.rotation;
             DOSetter<Quaternion> set = q => { if (local) target.localRotation = q; else target.rotation = q; };
-            if (mode == RotateMode.WorldAxisAdd || mode == RotateMode.LocalAxisAdd)
+            if (mode == RotateMode.LocalAxisAdd)
             {
-                // Turns the start rotation further by endValue (around local or world axes).
+                // Turns the start rotation further by endValue (around local axes).
                 Quaternion q0 = Quaternion.identity;
-                bool axisLocal = mode == RotateMode.LocalAxisAdd;
                 return V3(target, () => { q0 = get(); return Vector3.zero; },
-                    v => set(axisLocal ? q0 * Quaternion.Euler(v) : Quaternion.Euler(v) * q0), endValue, duration);
+                    v => set(q0 * Quaternion.Euler(v)), endValue, duration);
             }
             var t = DOTween.Core<Quaternion, Vector3, QuaternionOptions>(target, get, set, endValue, duration);
-            t.plugOptions.rotateMode = mode;
             t.toPlug = q => q.eulerAngles;
             t.fromPlug = v => Quaternion.Euler(v);
             if (mode == RotateMode.Fast)
@@ -89,14 +76,8 @@ namespace DG.Tweening
         { return V3(target, () => target.localScale, v => target.localScale = v, endValue, duration); }
         public static Tweener DOScale(this Transform target, float endValue, float duration)
         { return target.DOScale(new Vector3(endValue, endValue, endValue), duration); }
-        public static Tweener DOScaleX(this Transform target, float endValue, float duration)
-        { return F(target, () => target.localScale.x, v => target.localScale = WithX(target.localScale, v), endValue, duration); }
-        public static Tweener DOScaleY(this Transform target, float endValue, float duration)
-        { return F(target, () => target.localScale.y, v => target.localScale = WithY(target.localScale, v), endValue, duration); }
-        public static Tweener DOScaleZ(this Transform target, float endValue, float duration)
-        { return F(target, () => target.localScale.z, v => target.localScale = WithZ(target.localScale, v), endValue, duration); }
 
-        // ---- Transform: shakes and punches (they end where they started) ----
+        // ---- Transform: shakes (they end where they started) ----
         static Tweener Curve(object target, DOGetter<Vector3> g, DOSetter<Vector3> s, float duration, Func<Vector3, Func<float, Vector3>> build)
         {
             var t = new CurveTweener { getter = g, setter = s, build = build, target = target, duration = Math.Max(0f, duration) };
@@ -121,62 +102,21 @@ namespace DG.Tweening
             };
         }
         static float Rnd() { return (float)(shakeRandom.NextDouble() * 2.0 - 1.0); }
-        static Func<Vector3, Func<float, Vector3>> PunchCurve(Vector3 punch, int vibrato, float elasticity)
-        {
-            return start => p =>
-            {
-                float w = Mathf.Sin(p * Mathf.PI * (Math.Max(1, vibrato) + 0.5f));
-                if (w < 0f) w *= Mathf.Clamp01(elasticity);
-                return start + punch * (w * (1f - Mathf.Clamp01(p)));
-            };
-        }
-        public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
-        { return target.DOShakePosition(duration, new Vector3(strength, strength, strength), vibrato, randomness, snapping, fadeOut); }
-        public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
-        { return Curve(target, () => target.localPosition, v => target.localPosition = v, duration, ShakeCurve(duration, strength, vibrato, fadeOut)); }
         public static Tweener DOShakeRotation(this Transform target, float duration, float strength = 90f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
         { return target.DOShakeRotation(duration, new Vector3(strength, strength, strength), vibrato, randomness, fadeOut); }
         public static Tweener DOShakeRotation(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
         { return Curve(target, () => target.localEulerAngles, v => target.localRotation = Quaternion.Euler(v), duration, ShakeCurve(duration, strength, vibrato, fadeOut)); }
-        public static Tweener DOShakeScale(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
-        { return Curve(target, () => target.localScale, v => target.localScale = v, duration, ShakeCurve(duration, new Vector3(strength, strength, strength), vibrato, fadeOut)); }
-        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
-        { return Curve(target, () => target.localPosition, v => target.localPosition = v, duration, PunchCurve(punch, vibrato, elasticity)); }
-        public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
-        { return Curve(target, () => target.localScale, v => target.localScale = v, duration, PunchCurve(punch, vibrato, elasticity)); }
-        public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
-        { return Curve(target, () => target.localEulerAngles, v => target.localRotation = Quaternion.Euler(v), duration, PunchCurve(punch, vibrato, elasticity)); }
 
         // ---- Transform: paths (constant speed along the way points, starting from where the target is) ----
-        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
-        { return Path(target, false, path, duration, pathType, resolution, false); }
-        public static Tweener DOLocalPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
-        { return Path(target, true, path, duration, pathType, resolution, false); }
-
-        internal static Tweener Path(Transform target, bool local, Vector3[] path, float duration, PathType pathType, int resolution, bool relative, bool closed = false)
+        internal static Tweener Path(Transform target, Vector3[] path, float duration)
         {
             var wps = (Vector3[])(path ?? new Vector3[0]).Clone();
-            return Curve(target, () => local ? target.localPosition : target.position,
-                v => { if (local) target.localPosition = v; else target.position = v; }, duration,
-                start => PathCurve(start, wps, pathType, resolution, relative, closed));
+            return Curve(target, () => target.position, v => target.position = v, duration, start => PathCurve(start, wps));
         }
-        static Func<float, Vector3> PathCurve(Vector3 start, Vector3[] wps, PathType type, int resolution, bool relative, bool closed)
+        static Func<float, Vector3> PathCurve(Vector3 start, Vector3[] wps)
         {
-            var ctrl = new List<Vector3> { start };
-            foreach (var w in wps) ctrl.Add(relative ? start + w : w);
-            if (closed) ctrl.Add(start);
-            var pts = new List<Vector3>();
-            if (type == PathType.CatmullRom && ctrl.Count > 2)
-            {
-                int res = Math.Max(1, resolution);
-                for (int i = 0; i < ctrl.Count - 1; i++)
-                {
-                    Vector3 p0 = ctrl[Math.Max(0, i - 1)], p1 = ctrl[i], p2 = ctrl[i + 1], p3 = ctrl[Math.Min(ctrl.Count - 1, i + 2)];
-                    for (int k = 0; k < res; k++) pts.Add(CatmullRom(p0, p1, p2, p3, (float)k / res));
-                }
-                pts.Add(ctrl[ctrl.Count - 1]);
-            }
-            else pts = ctrl;
+            var pts = new List<Vector3> { start };
+            pts.AddRange(wps);
             var len = new float[pts.Count];
             for (int i = 1; i < pts.Count; i++) len[i] = len[i - 1] + Vector3.Distance(pts[i - 1], pts[i]);
             float total = len[len.Length - 1];
@@ -190,42 +130,23 @@ namespace DG.Tweening
                 return seg > 0f ? Vector3.Lerp(pts[i - 1], pts[i], (d - len[i - 1]) / seg) : pts[i];
             };
         }
-        static Vector3 CatmullRom(Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, float t)
-        {
-            float t2 = t * t, t3 = t2 * t;
-            return 0.5f * (2f * p1 + (p2 - p0) * t + (2f * p0 - 5f * p1 + 4f * p2 - p3) * t2 + (3f * p1 - p0 - 3f * p2 + p3) * t3);
-        }
 
         // ---- RectTransform ----
-        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
-        { return V2(target, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration); }
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false)
         { return F(target, () => target.anchoredPosition.x, v => target.anchoredPosition = new Vector2(v, target.anchoredPosition.y), endValue, duration); }
-        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
         { return F(target, () => target.anchoredPosition.y, v => target.anchoredPosition = new Vector2(target.anchoredPosition.x, v), endValue, duration); }
-        public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
-        { return V2(target, () => target.sizeDelta, v => target.sizeDelta = v, endValue, duration); }
 
         // ---- colours and alpha ----
         static Color WithA(Color c, float a) { c.a = a; return c; }
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         { return F(target, () => target.color.a, a => target.color = WithA(target.color, a), endValue, duration); }
-        public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
-        { return C(target, () => target.color, c => target.color = c, endValue, duration); }
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         { return F(target, () => target.color.a, a => target.color = WithA(target.color, a), endValue, duration); }
-        public static Tweener DOColor(this Graphic target, Color endValue, float duration)
-        { return C(target, () => target.color, c => target.color = c, endValue, duration); }
-        public static Tweener DOFillAmount(this Image target, float endValue, float duration)
-        { return F(target, () => target.fillAmount, v => target.fillAmount = v, endValue, duration); }
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         { return F(target, () => target.alpha, a => target.alpha = a, endValue, duration); }
 
         // ---- control by target ----
         public static int DOKill(this Component target, bool complete = false) { return DOTween.Kill(target, complete); }
-        public static int DOComplete(this Component target) { return DOTween.Complete(target); }
-        public static int DOPause(this Component target) { return DOTween.Pause(target); }
-        public static int DOPlay(this Component target) { return DOTween.Play(target); }
-        public static int DORestart(this Component target) { return DOTween.Restart(target); }
     }
 }

@@ -1,10 +1,9 @@
 // Stand-in for the DOTween tween library (not served by any registry): Tween, Tweener, Sequence and
-// TweenerCore. A tween advances on the host's frames (see DOTween.cs), honouring delay, ease, loops
-// (Restart, Yoyo, Incremental; -1 = infinite), relative end values and its callbacks.
+// TweenerCore. A tween advances on the host's frames (see DOTween.cs), honouring ease, loops
+// (Restart, Yoyo; -1 = infinite), relative end values and its callbacks.
 using System;
 using System.Collections.Generic;
 using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 
 namespace DG.Tweening
 {
@@ -13,20 +12,16 @@ namespace DG.Tweening
         internal const float Eps = 1e-4f;
 
         public object target;
-        public object id;
-        public float timeScale = 1f;
         public bool isRelative;
-        public TweenCallback onPlay, onPause, onRewind, onUpdate, onStepComplete, onComplete, onKill;
-        internal TweenCallback onStart;
+        public TweenCallback onUpdate, onComplete;
 
-        internal float duration, delay, delayLeft;
+        internal float duration;
         internal int loops = 1;
         internal LoopType loopType = LoopType.Restart;
         internal Ease easeType = Ease.OutQuad;
-        internal bool autoKill = true;
         internal bool active = true, playing = true, started, complete;
         internal Sequence parent;
-        internal float position;            // time past the delay, over all loops
+        internal float position;            // time played, over all loops
         internal int completedLoops;
         internal float lastInLoop = -1f;    // place inside the current loop last shown; -1: loop not entered yet
         internal bool quiet;                // showing without callbacks
@@ -57,14 +52,6 @@ namespace DG.Tweening
         internal void Tick(float dt)
         {
             if (!active || !playing || complete) return;
-            dt *= timeScale;
-            if (delayLeft > 0f)
-            {
-                delayLeft -= dt;
-                if (delayLeft > Eps) return;
-                dt = Math.Max(0f, -delayLeft);
-                delayLeft = 0f;
-            }
             GotoPos(position + dt);
         }
 
@@ -73,8 +60,6 @@ namespace DG.Tweening
             if (started) return;
             started = true;
             Startup();
-            Fire(onStart);
-            if (active) Fire(onPlay);
         }
 
         internal void GotoPos(float newPos)
@@ -112,12 +97,11 @@ namespace DG.Tweening
             }
             if (!active) return;
             Fire(onUpdate);
-            for (int l = prev; l < now && active; l++) Fire(onStepComplete);
             if (done && active && !complete)
             {
                 complete = true;
                 Fire(onComplete);
-                if (autoKill && parent == null && active) DoKill();
+                if (parent == null && active) DoKill();
             }
         }
 
@@ -143,19 +127,9 @@ namespace DG.Tweening
             position = 0f; completedLoops = 0; lastInLoop = -1f; complete = false;
         }
 
-        internal void DoRestart(bool includeDelay, bool play)
-        {
-            if (!active) return;
-            if (started) { if (this is Sequence) RewindValues(); else ShowQuiet(0f); }
-            ResetState();
-            delayLeft = includeDelay ? delay : 0f;
-            playing = play;
-        }
-
         internal void DoComplete()
         {
             if (!active || loops < 0 || complete) return;
-            delayLeft = 0f;
             GotoPos(FullDuration);
         }
 
@@ -164,7 +138,6 @@ namespace DG.Tweening
             if (!active) return;
             active = false;
             playing = false;
-            Fire(onKill);
         }
     }
 
@@ -175,14 +148,13 @@ namespace DG.Tweening
             if (!TargetAlive()) return;
             float p = duration > 0f ? to / duration : 1f;
             if (loopType == LoopType.Yoyo && (loop & 1) == 1) p = 1f - p;
-            Apply(EaseCurves.Evaluate(easeType, p), loopType == LoopType.Incremental ? loop : 0);
+            Apply(EaseCurves.Evaluate(easeType, p));
         }
-        internal override void RewindValues() { }
-        /// <summary>Sets the target to the eased fraction e (plus whole increments for Incremental loops).</summary>
-        internal abstract void Apply(float e, int increments);
+        /// <summary>Sets the target to the eased fraction e.</summary>
+        internal abstract void Apply(float e);
     }
 
-    /// <summary>A tween along a curve built from the start value at startup (shakes, punches, paths).</summary>
+    /// <summary>A tween along a curve built from the start value at startup (shakes, paths).</summary>
     internal sealed class CurveTweener : Tweener
     {
         internal DOGetter<UnityEngine.Vector3> getter;
@@ -196,7 +168,7 @@ namespace DG.Tweening
             var start = getter();
             curve = build(start);
         }
-        internal override void Apply(float e, int increments)
+        internal override void Apply(float e)
         {
             if (curve == null) Startup();
             if (curve != null) setter(curve(e));
@@ -218,8 +190,6 @@ namespace DG.Tweening
             {
                 t.parent = this;
                 if (t.loops < 0) t.loops = 1;
-                it.at += t.delay;
-                t.delay = t.delayLeft = 0f;
                 t.playing = true;
                 duration = Math.Max(duration, it.at + t.FullDuration);
             }
@@ -231,27 +201,8 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t) { if (t == null) return this; lastStart = duration; Add(duration, t, null); return this; }
         public Sequence Join(Tween t) { if (t == null) return this; Add(lastStart, t, null); return this; }
-        public Sequence Insert(float atPosition, Tween t) { if (t == null) return this; lastStart = atPosition; Add(atPosition, t, null); return this; }
-        public Sequence Prepend(Tween t)
-        {
-            if (t == null) return this;
-            Shift(t.delay + t.FullDuration);
-            lastStart = 0f;
-            Add(0f, t, null);
-            return this;
-        }
         public Sequence AppendInterval(float interval) { duration += Math.Max(0f, interval); return this; }
-        public Sequence PrependInterval(float interval) { Shift(Math.Max(0f, interval)); return this; }
         public Sequence AppendCallback(TweenCallback callback) { Add(duration, null, callback); return this; }
-        public Sequence PrependCallback(TweenCallback callback) { Add(0f, null, callback); return this; }
-        public Sequence InsertCallback(float atPosition, TweenCallback callback) { Add(atPosition, null, callback); return this; }
-
-        void Shift(float by)
-        {
-            foreach (var it in items) it.at += by;
-            duration += by;
-            lastStart += by;
-        }
 
         internal override void Render(int loop, float from, float to)
         {
@@ -305,11 +256,10 @@ namespace DG.Tweening
 
 namespace DG.Tweening.Core
 {
-    /// <summary>A tween of a value of type T1, interpolated as T2 (float, Vector2, Vector3, Color).</summary>
+    /// <summary>A tween of a value of type T1, interpolated as T2 (float, Vector3).</summary>
     public class TweenerCore<T1, T2, TPlugOptions> : Tweener where TPlugOptions : struct
     {
         public T2 startValue, endValue, changeValue;
-        public TPlugOptions plugOptions;
         public DOGetter<T1> getter;
         public DOSetter<T1> setter;
         internal Func<T1, T2> toPlug;
@@ -334,11 +284,11 @@ namespace DG.Tweening.Core
             if (fixChange != null) changeValue = fixChange(startValue, changeValue);
         }
 
-        internal override void Apply(float e, int increments)
+        internal override void Apply(float e)
         {
             if (!captured) Startup();
             if (!captured) return;
-            setter(fromPlug(PlugMath<T2>.Mad(startValue, changeValue, e + increments)));
+            setter(fromPlug(PlugMath<T2>.Mad(startValue, changeValue, e)));
         }
     }
 
@@ -350,9 +300,6 @@ namespace DG.Tweening.Core
             object r;
             if (a is float fa) r = fa + (float)(object)b * k;
             else if (a is UnityEngine.Vector3 va) { var vb = (UnityEngine.Vector3)(object)b; r = new UnityEngine.Vector3(va.x + vb.x * k, va.y + vb.y * k, va.z + vb.z * k); }
-            else if (a is UnityEngine.Vector2 wa) { var wb = (UnityEngine.Vector2)(object)b; r = new UnityEngine.Vector2(wa.x + wb.x * k, wa.y + wb.y * k); }
-            else if (a is UnityEngine.Color ca) { var cb = (UnityEngine.Color)(object)b; r = new UnityEngine.Color(ca.r + cb.r * k, ca.g + cb.g * k, ca.b + cb.b * k, ca.a + cb.a * k); }
-            else if (a is int ia) r = (int)Math.Round(ia + (int)(object)b * k);
             else throw new NotSupportedException("No tween plug-in for " + typeof(T).Name);
             return (T)r;
         }

@@ -7,7 +7,7 @@ using System.Text;
 namespace Excel
 {
     /// <summary>A forward reader over the sheets of a workbook, as the scripts use it.</summary>
-    public interface IExcelDataReader : IDisposable
+    public interface IExcelDataReader
     {
         /// <summary>Name of the current sheet.</summary>
         string Name { get; }
@@ -16,10 +16,8 @@ namespace Excel
         bool NextResult();
         bool IsDBNull(int i);
         string GetString(int i);
-        object GetValue(int i);
         /// <summary>Every sheet as a table (columns Column1..N, one row per sheet row, blank cells DBNull).</summary>
         DataSet AsDataSet();
-        void Close();
     }
 
     public static class ExcelReaderFactory
@@ -46,7 +44,6 @@ namespace Excel
             public bool Read() { return inner.Read(); }
             public bool NextResult() { return inner.NextResult(); }
             public bool IsDBNull(int i) { return inner.IsDBNull(i); }
-            public object GetValue(int i) { return inner.GetValue(i); }
 
             /// <summary>The cell as text, whatever its type (null for a blank cell).</summary>
             public string GetString(int i)
@@ -81,9 +78,6 @@ namespace Excel
                 inner.Reset();
                 return set;
             }
-
-            public void Close() { inner.Close(); }
-            public void Dispose() { inner.Dispose(); }
         }
     }
 }

@@ -5,19 +5,13 @@ using UnityEngine;
 public class Particle2DSystem : MonoBehaviour
 {
     public bool playOnAwake = true;
-    public bool loop = true;
-    public float duration = 5f;
 
-    [System.NonSerialized] bool m_Playing, m_Paused;
+    [System.NonSerialized] bool m_Playing;
 
-    public bool isPlaying { get { return m_Playing && !m_Paused; } }
-    public bool isPaused { get { return m_Paused; } }
-    public bool isStopped { get { return !m_Playing; } }
+    public bool isPlaying { get { return m_Playing; } }
 
     void OnEnable() { if (playOnAwake) Play(); }
 
-    public void Play() { m_Playing = true; m_Paused = false; }
-    public void Pause() { if (m_Playing) m_Paused = true; }
-    public void Stop() { m_Playing = false; m_Paused = false; }
-    public void Clear() { }
+    public void Play() { m_Playing = true; }
+    public void Stop() { m_Playing = false; }
 }

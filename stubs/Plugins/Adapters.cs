@@ -31,7 +31,6 @@ public class PluginManagerAD
 
     // ---- test-facing ----
     public void RaiseAdVideoReward() { if (OnAdVideoRewardEvent != null) OnAdVideoRewardEvent(); }
-    public void RaiseAdInterstitialReward() { if (OnAdIntersitialRewardEvent != null) OnAdIntersitialRewardEvent(); }
 }
 
 /// <summary>Ad manager of the native side: requests are recorded, no ad is ever ready.</summary>
@@ -64,14 +63,13 @@ public class ADManager
 
     public readonly List<string> InterstitialRequests = new List<string>();
     public readonly List<string> RewardAdRequests = new List<string>();
-    public int BannerRequests { get; private set; }
 
     public bool IncludeAd() { return AdIncluded; }
     public bool HasRewardAd(string placement) { return RewardAdReady; }
     public void showRewardAd(string placement) { RewardAdRequests.Add(placement); }
     public void showInterstital(string placement) { InterstitialRequests.Add(placement); }
     public void ShowInterstitialVideoAd(string placement) { InterstitialRequests.Add(placement); }
-    public void Showbanner() { BannerRequests++; }
+    public void Showbanner() { }
     public int GetNoAdAmount() { return NoAdAmount; }
     public bool AdRemoved() { return PluginManager.Instance.IsAdRemovedByIAP; }
     public bool ShowAdTip() { return AdTip; }

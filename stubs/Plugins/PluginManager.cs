@@ -6,7 +6,6 @@ using System.Collections.Generic;
 public enum SkuType
 {
     Inapp,
-    Subs,
 }
 
 /// <summary>
@@ -84,14 +83,10 @@ public class PluginManager
     public void RaisePurchaseSuccess(string productId) { if (OnPurchaseSuccessEvent != null) OnPurchaseSuccessEvent(productId); }
     public void RaisePurchaseFailed(string productId) { if (OnPurchaseFailedEvent != null) OnPurchaseFailedEvent(productId); }
     public void RaiseRestoreQuerySuccess(params string[] productIds) { if (OnRestoreQuerySuccessEvent != null) OnRestoreQuerySuccessEvent(productIds); }
-    public void RaiseRestoreSuccess(string productId) { if (OnRestoreSuccessEvent != null) OnRestoreSuccessEvent(productId); }
-    public void RaiseRestoreFailed(string productId) { if (OnRestoreFailedEvent != null) OnRestoreFailedEvent(productId); }
-    public void RaiseRestoreCancelled(string productId) { if (OnRestoreCancelledEvent != null) OnRestoreCancelledEvent(productId); }
     public void RaiseNoRestore() { if (OnNoRestoreEvent != null) OnNoRestoreEvent(); }
     public void RaiseIAPInfo(string productId, string price) { if (OnIAPInfoGetedEvent != null) OnIAPInfoGetedEvent(productId, price); }
     public void RaiseStartIap() { if (OnStartIapEvent != null) OnStartIapEvent(); }
     public void RaiseEndIap() { if (OnEndIapEvent != null) OnEndIapEvent(); }
-    public void RaiseProductsNotReady() { if (OnProductsNotReadyEvent != null) OnProductsNotReadyEvent(); }
     public void RaiseRateusSucceed() { if (OnRateusSuccedEvent != null) OnRateusSuccedEvent(); }
 }
 
@@ -99,10 +94,6 @@ public class PluginManager
 public class PurchaseRequest
 {
     public string productId;
-    public SkuType skuType;
-    public int amount;
-    public string title;
-    public string description;
 }
 
 /// <summary>The store half of the bridge. Unpaid: every purchase fails, a restore finds nothing.</summary>
@@ -119,7 +110,6 @@ public class IapPlugin
     public readonly List<string> RedemptionCodes = new List<string>();
     public readonly List<string> Clipboard = new List<string>();
     public int RestoreRequests { get; private set; }
-    public int CheckRequests { get; private set; }
     public int WechatRequests { get; private set; }
 
     public void SetSwitch(string name, bool on) { Switches[name] = on; }
@@ -134,7 +124,7 @@ public class IapPlugin
     public void GetIAPInfoById(string productId) { InfoRequests.Add(productId); }
 
     /// <summary>Checks owned purchases: the store knows of none, so nothing is answered.</summary>
-    public void CheckIAP() { CheckRequests++; }
+    public void CheckIAP() { }
 
     /// <summary>Recorded; no code is ever accepted here.</summary>
     public void UseRedemptionCode(string code) { RedemptionCodes.Add(code); }
@@ -147,7 +137,7 @@ public class IapPlugin
     /// <summary>Records the request; the store answers unpaid: start, failed, end.</summary>
     public void PurchaseById(string productId, SkuType skuType, int amount, string title, string description)
     {
-        Purchases.Add(new PurchaseRequest { productId = productId, skuType = skuType, amount = amount, title = title, description = description });
+        Purchases.Add(new PurchaseRequest { productId = productId });
         owner.RaiseStartIap();
         owner.RaisePurchaseFailed(productId);
         owner.RaiseEndIap();
@@ -166,7 +156,6 @@ public class SavedImage
 {
     public string name;
     public byte[] bytes;
-    public int length;
 }
 
 /// <summary>The share/device half of the bridge: URLs and saved pictures are recorded, ad ids are settable.</summary>
@@ -194,7 +183,7 @@ public class SharePlugin
 
     public void SaveImage(string name, byte[] bytes, int length)
     {
-        SavedImages.Add(new SavedImage { name = name, bytes = bytes, length = length });
+        SavedImages.Add(new SavedImage { name = name, bytes = bytes });
     }
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems' UIBehaviour, EventSystem and input modules (Unity's UI is not available here): the host plays the input module's part (HostUI.cs).
+// Stand-in for UnityEngine.EventSystems' UIBehaviour and EventSystem (Unity's UI is not available here): the host plays the input module's part (HostUI.cs).
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -8,16 +8,12 @@ namespace UnityEngine.EventSystems
     public abstract class UIBehaviour : MonoBehaviour
     {
         public virtual bool IsActive() { return isActiveAndEnabled; }
-        public bool IsDestroyed() { return !Object.IsAlive(this); }
     }
 
     public class EventSystem : UIBehaviour
     {
         private static EventSystem s_Current;
-        private GameObject m_Selected;
         public int pixelDragThreshold = 10;
-        public bool sendNavigationEvents = true;
-        public GameObject firstSelectedGameObject;
 
         // The first enabled EventSystem on an active object (null when there is none: Unity
         // drops a disabled EventSystem from current).
@@ -30,7 +26,6 @@ namespace UnityEngine.EventSystems
                 foreach (EventSystem es in All()) if (es.isActiveAndEnabled) { s_Current = es; break; }
                 return s_Current;
             }
-            set { s_Current = value; }
         }
 
         internal static List<EventSystem> All()
@@ -39,25 +34,6 @@ namespace UnityEngine.EventSystems
             foreach (GameObject go in Host.AllSceneObjects())
                 foreach (EventSystem es in go.GetComponents<EventSystem>()) list.Add(es);
             return list;
-        }
-
-        public GameObject currentSelectedGameObject { get { return m_Selected; } }
-        public bool alreadySelecting { get { return false; } }
-
-        public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-        {
-            if (selected == m_Selected) return;
-            ExecuteEvents.Execute(m_Selected, pointer, ExecuteEvents.deselectHandler);
-            m_Selected = selected;
-            ExecuteEvents.Execute(m_Selected, pointer, ExecuteEvents.selectHandler);
-        }
-
-        // Every raycast-target UI graphic under eventData.position, topmost first.
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-        {
-            raycastResults.Clear();
-            raycastResults.AddRange(UIRaycaster.RaycastAll(eventData.position));
         }
 
         // True while the host's UI helpers are dispatching, or when a raycast-target UI graphic
@@ -72,24 +48,6 @@ namespace UnityEngine.EventSystems
                     if (Input.GetTouch(i).fingerId == pointerId) { p = Input.GetTouch(i).position; break; }
             return UIRaycaster.RaycastAll(p).Count > 0;
         }
-
-        public override string ToString() { return "EventSystem: selected " + m_Selected; }
-    }
-
-    public abstract class BaseInputModule : UIBehaviour { }
-    public abstract class PointerInputModule : BaseInputModule
-    {
-        public const int kMouseLeftId = -1;
-        public const int kMouseRightId = -2;
-        public const int kMouseMiddleId = -3;
-        public const int kFakeTouchesId = -4;
-    }
-    public class StandaloneInputModule : PointerInputModule
-    {
-        public string horizontalAxis = "Horizontal";
-        public string verticalAxis = "Vertical";
-        public string submitButton = "Submit";
-        public string cancelButton = "Cancel";
     }
 
     // The graphic raycast the EventSystem would make: active, enabled Graphics with raycastTarget
@@ -123,14 +81,12 @@ namespace UnityEngine.EventSystems
                     Canvas canvas = go.GetComponentInParent<Canvas>();
                     Camera cam = canvas != null ? canvas.EventCamera : null;
                     if (!g.Raycast(screen, cam)) continue;
-                    Vector3 world;
-                    RectTransformUtility.ScreenPointToWorldPointInRectangle(g.rectTransform, screen, cam, out world);
                     var path = new List<int>();
                     for (Transform t = go.transform; t != null; t = t.parent) path.Insert(0, t.GetSiblingIndex());
                     Canvas sorting = canvas;
                     while (sorting != null && !sorting.overrideSorting && !sorting.isRootCanvas)
                         sorting = sorting.transform.parent.GetComponentInParent<Canvas>();
-                    var r = new RaycastResult { gameObject = go, worldPosition = world, screenPosition = screen, worldNormal = -g.transform.forward };
+                    var r = new RaycastResult { gameObject = go };
                     r.sortingOrder = sorting != null ? sorting.sortingOrder : 0;
                     hits.Add(new Hit
                     {
@@ -151,7 +107,7 @@ namespace UnityEngine.EventSystems
                 return b.path.Count.CompareTo(a.path.Count);
             });
             var results = new List<RaycastResult>();
-            for (int i = 0; i < hits.Count; i++) { RaycastResult r = hits[i].result; r.index = i; r.depth = hits[i].path.Count; results.Add(r); }
+            for (int i = 0; i < hits.Count; i++) results.Add(hits[i].result);
             return results;
         }
 

@@ -3,9 +3,9 @@ using System;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1 }
 
-    // Components that can refuse a UI raycast at a screen point (Image, CanvasGroup, ImagePlus ...).
+    // Components that can refuse a UI raycast at a screen point (Image, ImagePlus).
     public interface ICanvasRaycastFilter
     {
         bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera);
@@ -17,12 +17,6 @@ namespace UnityEngine
         public Camera worldCamera;
         public int sortingOrder;
         public bool overrideSorting;
-        public string sortingLayerName = "Default";
-        public int sortingLayerID;
-        public float planeDistance = 100f;
-        public float scaleFactor = 1f;
-        public float referencePixelsPerUnit = 100f;
-        public bool pixelPerfect;
 
         public bool isRootCanvas
         {
@@ -54,26 +48,15 @@ namespace UnityEngine
                 return root.worldCamera != null ? root.worldCamera : Camera.main;
             }
         }
-
-        // Runs every layout group at once (Unity rebuilds layouts here).
-        public static void ForceUpdateCanvases()
-        {
-            foreach (GameObject go in Host.AllSceneObjects())
-                if (go.activeInHierarchy)
-                    foreach (UI.LayoutGroup g in go.GetComponents<UI.LayoutGroup>())
-                        if (g.isActiveAndEnabled) g.Rebuild();
-        }
     }
 
     // Groups UI under it: alpha, whether it can be used and whether it catches raycasts.
-    public sealed class CanvasGroup : Behaviour, ICanvasRaycastFilter
+    public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
         public bool ignoreParentGroups;
-
-        public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) { return blocksRaycasts; }
     }
 
     // Conversions between screen points and RectTransform planes. A null camera means screen
@@ -111,11 +94,6 @@ namespace UnityEngine
             if (!ScreenPointToWorldPointInRectangle(rect, screenPoint, cam, out world)) return false;
             localPoint = rect.InverseTransformPoint(world);
             return true;
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
-        {
-            return RectangleContainsScreenPoint(rect, screenPoint, null);
         }
 
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)

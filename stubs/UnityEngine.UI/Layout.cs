@@ -23,10 +23,6 @@ namespace UnityEngine.UI
         }
 
         public abstract void Rebuild();
-        public virtual void SetLayoutHorizontal() { Rebuild(); }
-        public virtual void SetLayoutVertical() { Rebuild(); }
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
 
         private void LateUpdate() { Rebuild(); }
     }
@@ -89,16 +85,6 @@ namespace UnityEngine.UI
                 c.anchoredPosition = new Vector2(ax, ay);
             }
         }
-    }
-
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
-        {
-            if (layoutRoot == null) return;
-            foreach (LayoutGroup g in layoutRoot.GetComponentsInChildren<LayoutGroup>()) if (g.isActiveAndEnabled) g.Rebuild();
-        }
-        public static void MarkLayoutForRebuild(RectTransform rect) { ForceRebuildLayoutImmediate(rect); }
     }
 }
 

@@ -5,9 +5,9 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        public enum MovementType { Unrestricted = 0, Elastic = 1, Clamped = 2 }
+        public enum MovementType { Unrestricted = 0, Elastic = 1 }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         public RectTransform content;
@@ -15,23 +15,16 @@ namespace UnityEngine.UI
         public bool horizontal = true;
         public bool vertical = true;
         public MovementType movementType = MovementType.Elastic;
-        public float elasticity = 0.1f;
-        public bool inertia = true;
-        public float decelerationRate = 0.135f;
-        public float scrollSensitivity = 1f;
         [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } }
 
-        private Vector2 velocityValue;
         private bool dragging;
         private Vector2 pointerStartLocal;
         private Vector2 contentStartPosition;
         private bool prevKnown;
         private Vector2 prevPosition;
 
-        public Vector2 velocity { get { return velocityValue; } set { velocityValue = value; } }
         public RectTransform viewRect { get { return viewport != null ? viewport : GetComponent<RectTransform>(); } }
-        public void StopMovement() { velocityValue = Vector2.zero; }
 
         // Content and view rectangles in the view's local space.
         private void Bounds(out Rect view, out Rect contentBounds)
@@ -83,11 +76,6 @@ namespace UnityEngine.UI
             content.anchoredPosition = position;
         }
 
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData)
-        {
-            if (eventData.button == PointerEventData.InputButton.Left) velocityValue = Vector2.zero;
-        }
-
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || content == null) return;
@@ -106,36 +94,20 @@ namespace UnityEngine.UI
             Vector2 position = contentStartPosition + (local - pointerStartLocal);
             position += CalculateOffset(position - before);
             SetContentAnchoredPosition(position);
-            float dt = Time.deltaTime > 0 ? Time.deltaTime : 1f / 30;
-            velocityValue = (content.anchoredPosition - before) / dt;
         }
 
         public virtual void OnEndDrag(PointerEventData eventData)
         {
             if (eventData.button != PointerEventData.InputButton.Left) return;
             dragging = false;
-            velocityValue = Vector2.zero;
-        }
-
-        public virtual void OnScroll(PointerEventData data)
-        {
-            if (!IsActive() || content == null) return;
-            Vector2 delta = data.scrollDelta;
-            delta.y *= -1;
-            if (vertical && !horizontal) { if (Mathf.Abs(delta.x) > Mathf.Abs(delta.y)) delta.y = delta.x; delta.x = 0; }
-            if (horizontal && !vertical) { if (Mathf.Abs(delta.y) > Mathf.Abs(delta.x)) delta.x = delta.y; delta.y = 0; }
-            Vector2 position = content.anchoredPosition + delta * scrollSensitivity;
-            position += CalculateOffset(position - content.anchoredPosition);
-            SetContentAnchoredPosition(position);
         }
 
         public Vector2 normalizedPosition
         {
             get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-            set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); }
         }
-        public float horizontalNormalizedPosition { get { return GetNormalizedPosition(0); } set { SetNormalizedPosition(value, 0); } }
-        public float verticalNormalizedPosition { get { return GetNormalizedPosition(1); } set { SetNormalizedPosition(value, 1); } }
+        public float horizontalNormalizedPosition { get { return GetNormalizedPosition(0); } }
+        public float verticalNormalizedPosition { get { return GetNormalizedPosition(1); } }
 
         // 0 = content's left/bottom edge at the view's left/bottom, 1 = right/top edges aligned.
         private float GetNormalizedPosition(int axis)
@@ -145,18 +117,6 @@ namespace UnityEngine.UI
             float hidden = cb.size[axis] - view.size[axis];
             if (hidden <= 0) return view.min[axis] > cb.min[axis] ? 1 : 0;
             return (view.min[axis] - cb.min[axis]) / hidden;
-        }
-
-        protected virtual void SetNormalizedPosition(float value, int axis)
-        {
-            if (content == null) return;
-            Rect view, cb;
-            Bounds(out view, out cb);
-            float hidden = cb.size[axis] - view.size[axis];
-            float newMin = view.min[axis] - value * hidden;
-            Vector2 p = content.anchoredPosition;
-            float np = p[axis] + newMin - cb.min[axis];
-            if (Mathf.Abs(p[axis] - np) > 0.01f) { p[axis] = np; content.anchoredPosition = p; }
         }
 
         // Like Unity, onValueChanged is raised once a frame when the content has moved.

@@ -1,6 +1,4 @@
 // Stand-in for the Baidu ads plug-in (not available here): no ad ever loads; load requests answer onAdFailedToLoad at once.
-using System;
-using System.Collections.Generic;
 
 namespace baidu
 {
@@ -9,30 +7,17 @@ namespace baidu
     {
         public const string onAdLoaded = "onAdLoaded";
         public const string onAdFailedToLoad = "onAdFailedToLoad";
-        public const string onAdShow = "onAdShow";
-        public const string onAdClick = "onAdClick";
         public const string onAdClose = "onAdClose";
     }
 
     public enum AdSize
     {
         Banner320x50,
-        Banner468x60,
-        Banner728x90,
-        SmartBanner,
     }
 
     public enum AdPosition
     {
-        TOP_LEFT,
         TOP_CENTER,
-        TOP_RIGHT,
-        MIDDLE_LEFT,
-        MIDDLE_CENTER,
-        MIDDLE_RIGHT,
-        BOTTOM_LEFT,
-        BOTTOM_CENTER,
-        BOTTOM_RIGHT,
     }
 
     public delegate void BaiduEventHandler(string eventName, string msg);
@@ -58,9 +43,6 @@ namespace baidu
         public event BaiduEventHandler interstitialEventHandler;
 
         public string AppID { get; private set; }
-        public string BannerID { get; private set; }
-        public string InterstitialID { get; private set; }
-        public string VideoID { get; private set; }
         public int InterstitialLoadRequests { get; private set; }
         public int BannerRequests { get; private set; }
         public bool BannerRemoved { get; private set; }
@@ -68,9 +50,6 @@ namespace baidu
         public void initBaidu(string appId, string bannerId, string interstitialId, string videoId)
         {
             AppID = appId;
-            BannerID = bannerId;
-            InterstitialID = interstitialId;
-            VideoID = videoId;
         }
 
         public bool isInterstitialReady() { return false; }

@@ -23,7 +23,7 @@ namespace UnityEngine
             public int GetHashCode(object o) { return RuntimeHelpers.GetHashCode(o); }
         }
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Clone(Object original)
         {
             if (!Object.IsAlive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.go;
@@ -40,26 +40,17 @@ namespace UnityEngine
             foreach (var pair in new List<KeyValuePair<object, object>>(map))
                 if (pair.Key is Component sc && !(sc is Transform)) CopyFields(sc, (Component)pair.Value, map);
 
-            var rt = root.transform;
-            if (parent != null)
-            {
-                if (worldStays) { var st = srcGo.transform; Vector3 wp = st.position; Quaternion wr = st.rotation; Vector3 ws = st.lossyScale; rt.SetParent(parent, false); rt.rotation = wr; rt.position = wp; rt.localScale = Div(ws, parent.lossyScale); }
-                else rt.SetParent(parent, false);
-            }
-            if (pos.HasValue) rt.position = pos.Value;
-            if (rot.HasValue) rt.rotation = rot.Value;
             root.suspended = false;
             Lifecycle.RefreshTree(root);
             return original is GameObject ? root : (Object)map[original];
         }
-        static Vector3 Div(Vector3 v, Vector3 s) { return new Vector3(s.x != 0 ? v.x / s.x : 0, s.y != 0 ? v.y / s.y : 0, s.z != 0 ? v.z / s.z : 0); }
         static int NewId() { return new Object().instanceId; }
 
         static GameObject Build(GameObject src, Dictionary<object, object> map)
         {
             var st = src.transform;
             var g = new GameObject(src.objName, st is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
-            g.tag = src.tag; g.layer = src.layer; g.activeFlag = src.activeFlag; g.hideFlags = src.hideFlags;
+            g.tag = src.tag; g.layer = src.layer; g.activeFlag = src.activeFlag;
             var t = g.transform;
             map[src] = g; map[st] = t;
             if (st is RectTransform srt) ((RectTransform)t).CopyRectFrom(srt);
@@ -70,7 +61,6 @@ namespace UnityEngine
                 if (c is Transform || c.destroyed) continue;
                 var nc = (Component)Activator.CreateInstance(c.GetType(), true);
                 if (c is Behaviour b) ((Behaviour)nc).enabledFlag = b.enabledFlag;
-                nc.hideFlags = c.hideFlags;
                 g.Attach(nc);
                 map[c] = nc;
             }

@@ -1,52 +1,17 @@
 // Stand-in for Unity's coroutine scheduler and yield instructions (Unity is not available here):
-// yield null, WaitForSeconds(Realtime), WaitForEndOfFrame, nested IEnumerator, Coroutine, CustomYieldInstruction.
+// yield null, WaitForSeconds, WaitForEndOfFrame, nested IEnumerator, Coroutine.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float until; public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-    }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate; public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate; public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed { add { value?.Invoke(this); } remove { } }
-    }
+    public sealed class WaitForSeconds { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+    public sealed class WaitForEndOfFrame { }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waiting;        // current yield value
         internal float waitUntil;       // for WaitForSeconds
@@ -66,17 +31,13 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, root = routine };
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             all.Add(co);
             Advance(co);
             return co;
         }
 
-        internal static void Stop(MonoBehaviour owner, Predicate<Coroutine> which)
-        {
-            foreach (var c in all.ToArray()) if (c.owner == (object)owner && !c.done && which(c)) Finish(c);
-        }
         internal static void StopOwnedBy(Component owner) { foreach (var c in all.ToArray()) if (c.owner == (object)owner) Finish(c); }
         static void Finish(Coroutine c) { c.done = true; all.Remove(c); }
 
@@ -102,7 +63,7 @@ namespace UnityEngine
                     continue;
                 }
                 var y = e.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { co.stack.Push(nested); continue; }
+                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 co.waiting = y;
                 co.readyFrame = Time.frameCount + 1;
                 if (y is WaitForSeconds w) co.waitUntil = Time.time + w.seconds;
@@ -120,7 +81,6 @@ namespace UnityEngine
             if (Time.frameCount < co.readyFrame) return false;
             if (y is WaitForSeconds) return Time.time >= co.waitUntil - 1e-5f;
             if (y is Coroutine inner) return inner.done;
-            if (y is CustomYieldInstruction cy) { try { return !cy.keepWaiting; } catch (Exception ex) { Host.Report(ex); Finish(co); return false; } }
             return true;
         }
 
@@ -146,7 +106,6 @@ namespace UnityEngine
             all.Add(new Entry { owner = owner, method = method, due = Time.time + Math.Max(0f, time), repeat = repeat });
         }
         internal static void Cancel(MonoBehaviour owner, string method) { all.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method)); }
-        internal static bool Has(MonoBehaviour owner, string method) { return all.Exists(e => e.owner == (object)owner && (method == null || e.method == method)); }
         internal static void Clear() { all.Clear(); }
 
         internal static void Tick()

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Debug (Unity is not available here): messages are kept in Debug.logs
-// (the last 2000) and written to the console only when Debug.echo is on.
+// (the last 2000).
 using System;
 using System.Collections.Generic;
 
@@ -7,35 +7,18 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool echo = false;
         public static readonly List<string> logs = new List<string>();
-        public static bool isDebugBuild { get { return true; } }
 
         static void Write(string kind, object message)
         {
             string line = kind + (message == null ? "Null" : message.ToString());
             logs.Add(line);
             if (logs.Count > 2000) logs.RemoveRange(0, logs.Count - 2000);
-            if (echo) Console.WriteLine(line);
         }
         public static void Log(object message) { Write("", message); }
-        public static void Log(object message, Object context) { Write("", message); }
         public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
-        public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
-        public static void LogWarningFormat(string format, params object[] args) { Write("Warning: ", string.Format(format, args)); }
         public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogError(object message, Object context) { Write("Error: ", message); }
-        public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
         public static void LogException(Exception exception) { Write("Exception: ", exception); }
-        public static void LogException(Exception exception, Object context) { Write("Exception: ", exception); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError(message); }
-        public static void Break() { }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static event Action<float> OnUpdate;
         public static event Action<float> OnAnimate;
         public static event Action OnPhysics;
-        public static event Action OnFrameEnd;
         // Exceptions thrown by game code inside lifecycle calls, coroutines, Invoke and SendMessage
         // (Unity logs them and carries on; so does the host, keeping them here).
         public static readonly List<Exception> exceptions = new List<Exception>();
@@ -102,12 +101,7 @@ namespace UnityEngine
             try { Coroutines.Tick(true); } finally { inEndOfFrame = false; }
             RunDestroys();
             if (pendingScene != null) { var s = pendingScene; pendingScene = null; LoadScene(s); }
-            OnFrameEnd?.Invoke();
         }
-
-        // Application focus/pause messages (OnApplicationFocus(bool) / OnApplicationPause(bool)) to every enabled behaviour.
-        public static void Focus(bool focused) { Lifecycle.BroadcastArg("OnApplicationFocus", focused); }
-        public static void Pause(bool paused) { Lifecycle.BroadcastArg("OnApplicationPause", paused); }
 
         // --- scenes ---
         public static void RegisterScene(string name, Action build)
@@ -117,7 +111,6 @@ namespace UnityEngine
             if (i >= 0) sceneBuilders[i] = entry; else sceneBuilders.Add(entry);
         }
         internal static int SceneIndex(string name) { return sceneBuilders.FindIndex(p => p.Key == name); }
-        internal static string SceneName(int index) { return index >= 0 && index < sceneBuilders.Count ? sceneBuilders[index].Key : "Scene" + index; }
 
         public static void LoadScene(string name)
         {
@@ -125,7 +118,6 @@ namespace UnityEngine
             foreach (var g in roots.ToArray()) if (!g.dontDestroy) DestroyNow(g);
             pendingDestroys.RemoveAll(p => !Object.IsAlive(p.obj));
             activeScene = name;
-            Time.levelLoadTime = Time.time;
             int i = SceneIndex(name);
             if (i >= 0) sceneBuilders[i].Value?.Invoke();
             else Debug.LogError("Scene '" + name + "' couldn't be loaded: no builder registered");

@@ -45,7 +45,6 @@ namespace UnityEngine
             foreach (var m in Candidates(type, name)) if (m.GetParameters().Length == 0) return m;
             return null;
         }
-        internal static bool Has(Component c, string name) { return FindLifecycle(c.GetType(), name) != null; }
 
         internal static object Invoke(Component c, MethodInfo m, object[] args)
         {
@@ -117,17 +116,6 @@ namespace UnityEngine
                 foreach (var c in go.components.ToArray())
                     if (c.running && c.started && !c.destroyed && !(c is Transform) && FindLifecycle(c.GetType(), name) != null && c.running)
                         Call(c, name);
-        }
-
-        internal static void BroadcastArg(string name, object arg)
-        {
-            foreach (var go in Host.SceneSnapshot())
-                foreach (var c in go.components.ToArray())
-                {
-                    if (!c.running || c.destroyed || c is Transform) continue;
-                    var m = FindMessage(c.GetType(), name, arg, true);
-                    if (m != null) Invoke(c, m, m.GetParameters().Length == 0 ? null : new[] { arg });
-                }
         }
 
         // Disable + OnDestroy for one component, then forget it.

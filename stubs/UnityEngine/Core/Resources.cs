@@ -39,7 +39,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
         public static T[] LoadAll<T>(string path) where T : Object { return Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o); }
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
@@ -55,7 +54,6 @@ namespace UnityEngine
                 }
             return l.ToArray();
         }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
-        public static void UnloadAsset(Object assetToUnload) { }
+        public static void UnloadUnusedAssets() { }
     }
 }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+    public enum WrapMode { Loop = 2, PingPong = 4 }
 
     public class AnimationEvent
     {
@@ -15,12 +15,9 @@ namespace UnityEngine
         public string stringParameter { get; set; } = "";
         public int intParameter { get; set; }
         public float floatParameter { get; set; }
-        public Object objectReferenceParameter { get; set; }
-        public SendMessageOptions messageOptions { get; set; } = SendMessageOptions.RequireReceiver;
         public AnimatorStateInfo animatorStateInfo { get; internal set; }
         public AnimatorClipInfo animatorClipInfo { get; internal set; }
         public bool isFiredByAnimator { get; internal set; }
-        public bool isFiredByLegacy { get { return false; } }
 
         public AnimationEvent() { }
         internal AnimationEvent CopyFired(AnimatorStateInfo state, AnimatorClipInfo clip)
@@ -36,11 +33,8 @@ namespace UnityEngine
         AnimationEvent[] eventList = new AnimationEvent[0];
         bool loop;
         public float length { get; set; }
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; }
         public bool isLooping { get { return loop || wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong; } }
-        public bool empty { get { return length <= 0f; } }
 
         public AnimationClip() { }
         /// <summary>Host ctor: a clip of that name and length, looping or not, with its events.</summary>
@@ -94,7 +88,6 @@ namespace UnityEngine
         internal AnimationClip clipValue;
         internal float weightValue;
         public AnimationClip clip { get { return clipValue; } }
-        public float weight { get { return weightValue; } }
     }
 
     public struct AnimatorStateInfo
@@ -103,15 +96,6 @@ namespace UnityEngine
         internal float time, clipLength;
         internal bool looping;
         public bool IsName(string name) { return stateName != null && stateName == name; }
-        public bool IsTag(string tag) { return false; }
-        public float normalizedTime { get { return clipLength > 0 ? time / clipLength : (stateName != null ? 1f : 0f); } }
-        public float length { get { return clipLength; } }
-        public float speed { get { return 1f; } }
-        public float speedMultiplier { get { return 1f; } }
-        public bool loop { get { return looping; } }
-        public int shortNameHash { get { return Animator.StringToHash(stateName ?? ""); } }
-        public int fullPathHash { get { return Animator.StringToHash("Base Layer." + (stateName ?? "")); } }
-        public int nameHash { get { return fullPathHash; } }
     }
 
     /// <summary>Plays one clip at a time (one layer). On (re)activation it enters the controller's default state.</summary>
@@ -126,7 +110,6 @@ namespace UnityEngine
         [NonSerialized] bool wasRunning;       // active and enabled at the last tick (or Play since)
         [NonSerialized] int version;           // bumped on every state change, so an event handler's Play wins
         public float speed = 1f;
-        public bool applyRootMotion;
         public bool keepAnimatorControllerStateOnDisable;
 
         public Animator() { World.Hook(); }
@@ -136,14 +119,6 @@ namespace UnityEngine
             get { return controller; }
             set { controller = value; state = null; clip = null; wasRunning = false; version++; }
         }
-        public bool isInitialized { get { return controller != null && isActiveAndEnabled; } }
-        public bool hasBoundPlayables { get { return controller != null; } }
-        public int layerCount { get { return 1; } }
-
-        public static int StringToHash(string name)
-        {
-            unchecked { int h = 17; foreach (char ch in name) h = h * 31 + ch; return h; }
-        }
 
         /// <summary>Unity's rule: with the default normalizedTime, playing the state that is already current does not restart it.</summary>
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -151,21 +126,10 @@ namespace UnityEngine
             if (float.IsNegativeInfinity(normalizedTime) && state == stateName && state != null) return;
             Enter(stateName, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime);
         }
-        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity)
-        {
-            if (float.IsNegativeInfinity(fixedTime) && state == stateName && state != null) return;
-            Enter(stateName, 0f);
-            if (!float.IsNegativeInfinity(fixedTime)) { time = fixedTime; fresh = fixedTime <= 0f; }
-        }
         /// <summary>No blending here: switches to the state at once (from its start unless normalizedTime is given).</summary>
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity)
         {
             Enter(stateName, float.IsNegativeInfinity(normalizedTimeOffset) ? 0f : normalizedTimeOffset);
-        }
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
-        {
-            Enter(stateName, 0f);
-            time = fixedTimeOffset; fresh = fixedTimeOffset <= 0f;
         }
 
         void Enter(string stateName, float normalizedTime)
@@ -254,19 +218,5 @@ namespace UnityEngine
             }
             return true;
         }
-
-        // parameters are recorded only (there are no transitions)
-        Dictionary<string, object> parameters = new Dictionary<string, object>();
-        void SetParam(string n, object v) { var d = new Dictionary<string, object>(parameters); d[n] = v; parameters = d; }
-        T GetParam<T>(string n) { object v; return parameters.TryGetValue(n, out v) && v is T ? (T)v : default(T); }
-        public void SetTrigger(string name) { SetParam(name, true); }
-        public void ResetTrigger(string name) { SetParam(name, false); }
-        public void SetBool(string name, bool value) { SetParam(name, value); }
-        public bool GetBool(string name) { return GetParam<bool>(name); }
-        public void SetInteger(string name, int value) { SetParam(name, value); }
-        public int GetInteger(string name) { return GetParam<int>(name); }
-        public void SetFloat(string name, float value) { SetParam(name, value); }
-        public float GetFloat(string name) { return GetParam<float>(name); }
-        public void Rebind() { state = null; clip = null; wasRunning = false; version++; }
     }
 }

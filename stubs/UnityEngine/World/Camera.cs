@@ -5,19 +5,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         public bool orthographic = true;
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public float depth;
-        public int cullingMask = -1;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags = CameraClearFlags.SolidColor;
         public RenderTexture targetTexture;
         float aspectOverride = -1f;
 
@@ -38,7 +30,6 @@ namespace UnityEngine
                 return first;
             }
         }
-        public static Camera current { get { return null; } }
         public static Camera[] allCameras
         {
             get
@@ -48,17 +39,14 @@ namespace UnityEngine
                 return l.ToArray();
             }
         }
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
-        public Rect pixelRect { get { return new Rect(0, 0, pixelWidth, pixelHeight); } }
         public float aspect
         {
             get { return aspectOverride > 0 ? aspectOverride : (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); }
             set { aspectOverride = value; }
         }
-        public void ResetAspect() { aspectOverride = -1f; }
         public void Render() { renderCount++; }
 
         Vector3 Eye { get { return transform != null ? transform.position : Vector3.zero; } }

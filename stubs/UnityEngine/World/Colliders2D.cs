@@ -8,31 +8,16 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public bool usedByEffector;
-        public float density = 1f;
         internal Vector2 offsetValue;
-        internal bool shapeSet;   // size/radius/points/offset given; else fitted to the sprite on first use
+        internal bool shapeSet;   // size given; else fitted to the sprite on first use
 
         protected Collider2D() { World.Hook(); }
         // called by the frame loop when the collider stops being enabled on an active object (or is destroyed)
         void OnDisable() { Physics2D.EndContacts(this); }
 
-        public Vector2 offset { get { FitToSprite(); return offsetValue; } set { FitToSprite(); offsetValue = value; } }
         public Rigidbody2D attachedRigidbody { get { return go != null ? GetComponentInParent<Rigidbody2D>() : null; } }
-        public Bounds bounds
-        {
-            get
-            {
-                float x0, y0, x1, y1;
-                WorldBox(out x0, out y0, out x1, out y1);
-                float z = transform.position.z;
-                return new Bounds(new Vector3((x0 + x1) / 2, (y0 + y1) / 2, z), new Vector3(x1 - x0, y1 - y0, 0f));
-            }
-        }
-
         // A collider scaled to zero on an axis has no shape in the physics world and is never hit.
         public bool OverlapPoint(Vector2 point) { FitToSprite(); Vector3 s = transform.lossyScale; return s.x != 0 && s.y != 0 && Contains(point); }
-        public bool IsTouching(Collider2D other) { return other != null && Physics2D.BoxesOverlap(this, other); }
 
         // Like Unity adding a collider to a sprite: an unset shape takes the sprite's size the first time it's needed.
         internal void FitToSprite()
@@ -70,8 +55,6 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         Vector2 sizeValue = new Vector2(1f, 1f);
-        public float edgeRadius;
-        public bool autoTiling;
 
         public Vector2 size { get { FitToSprite(); return sizeValue; } set { FitToSprite(); sizeValue = value; } }
         internal override void FitTo(Vector2 s) { sizeValue = s; }
@@ -93,7 +76,6 @@ namespace UnityEngine
     public class CircleCollider2D : Collider2D
     {
         float radiusValue = 0.5f;
-        public float radius { get { FitToSprite(); return radiusValue; } set { FitToSprite(); radiusValue = value; } }
         internal override void FitTo(Vector2 s) { radiusValue = Math.Max(s.x, s.y) / 2f; }
 
         internal Vector2 WorldCenter { get { FitToSprite(); return ToWorld(offsetValue); } }
@@ -131,30 +113,6 @@ namespace UnityEngine
             offsetValue = Vector2.zero;
             paths = new List<Vector2[]> { sq };
         }
-
-        public Vector2[] points { get { return GetPath(0); } set { SetPath(0, value); } }
-        public int pathCount
-        {
-            get { FitToSprite(); return paths.Count; }
-            set
-            {
-                FitToSprite();
-                var l = new List<Vector2[]>(paths);
-                while (l.Count < value) l.Add(new Vector2[0]);
-                if (l.Count > value) l.RemoveRange(value, l.Count - value);
-                paths = l;
-            }
-        }
-        public Vector2[] GetPath(int index) { FitToSprite(); return (Vector2[])paths[index].Clone(); }
-        public void SetPath(int index, Vector2[] points)
-        {
-            FitToSprite();
-            var l = new List<Vector2[]>(paths);   // a new list so Instantiate's copies don't share it
-            while (l.Count <= index) l.Add(new Vector2[0]);
-            l[index] = points == null ? new Vector2[0] : (Vector2[])points.Clone();
-            paths = l;
-        }
-        public int GetTotalPointCount() { int n = 0; foreach (var p in paths) n += p.Length; return n; }
 
         internal override bool Contains(Vector2 world)
         {

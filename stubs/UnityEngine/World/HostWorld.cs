@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's own per-frame world work (Unity is not available here): the host's input,
-// screen, layer and web cam setters, and the hook that advances input edges, animators, bodies and triggers.
+// layer and web cam setters, and the hook that advances input edges, animators, bodies and triggers.
 using System;
 using System.Collections.Generic;
 
@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         /// <summary>Mouse (button 0) state for the following frames; Down/Up edges show on the first frame that sees a change.</summary>
         public static void SetMouse(Vector3 screenPos, bool held) { World.Hook(); Input.hostMouse = screenPos; Input.hostButtons[0] = held; }
-        /// <summary>Any mouse button (0 left, 1 right, 2 middle) held or not, keeping the position.</summary>
-        public static void SetMouseButton(int button, bool held) { World.Hook(); Input.hostButtons[button] = held; }
         /// <summary>Press at screenPos for one frame and release it the next (steps 2 frames).</summary>
         public static void Tap(Vector3 screenPos)
         {
@@ -20,8 +18,6 @@ namespace UnityEngine
             Step(1);
         }
         public static void SetKey(KeyCode key, bool held) { World.Hook(); if (held) Input.hostKeys.Add(key); else Input.hostKeys.Remove(key); }
-        public static void SetTouches(params Touch[] touches) { World.Hook(); Input.hostTouches = touches ?? new Touch[0]; }
-        public static void SetScreen(int width, int height) { World.Hook(); Screen.width = width; Screen.height = height; }
         /// <summary>Layer table for LayerMask.NameToLayer/LayerToName: index = layer number (up to 32).</summary>
         public static void SetLayers(params string[] names)
         {

@@ -9,9 +9,7 @@ namespace UnityEngine
 {
     public static class Physics2D
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
         public static Vector2 gravity = new Vector2(0f, -9.81f);
         public static bool queriesHitTriggers = true;
 
@@ -39,7 +37,6 @@ namespace UnityEngine
             for (int i = 0; i < r.Length; i++) r[i] = keyed[i].Value;
             return r;
         }
-        static Collider2D First(Collider2D[] a) { return a.Length > 0 ? a[0] : null; }
 
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
         {
@@ -47,8 +44,6 @@ namespace UnityEngine
             foreach (var c in Candidates(layerMask, minDepth, maxDepth)) if (c.OverlapPoint(point)) hits.Add(c);
             return ByDepth(hits);
         }
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        { return First(OverlapPointAll(point, layerMask, minDepth, maxDepth)); }
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
         {
@@ -71,8 +66,6 @@ namespace UnityEngine
             }
             return ByDepth(hits);
         }
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        { return First(OverlapCircleAll(point, radius, layerMask, minDepth, maxDepth)); }
 
         public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
         {
@@ -89,16 +82,7 @@ namespace UnityEngine
             }
             return ByDepth(hits);
         }
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        { return First(OverlapBoxAll(point, size, angle, layerMask, minDepth, maxDepth)); }
 
-        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            Vector2 c = (pointA + pointB) * 0.5f, s = new Vector2(Math.Abs(pointA.x - pointB.x), Math.Abs(pointA.y - pointB.y));
-            return OverlapBoxAll(c, s, 0f, layerMask, minDepth, maxDepth);
-        }
-        public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        { return First(OverlapAreaAll(pointA, pointB, layerMask, minDepth, maxDepth)); }
 
         /// <summary>All colliders along the ray, nearest first; a zero direction or distance is a point test at origin.</summary>
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
@@ -126,15 +110,6 @@ namespace UnityEngine
             for (int i = 0; i < r.Length; i++) r[i] = hits[order[i]];
             return r;
         }
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        {
-            var all = RaycastAll(origin, direction, distance, layerMask, minDepth, maxDepth);
-            return all.Length > 0 ? all[0] : new RaycastHit2D();
-        }
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        { return RaycastAll(start, end - start, (end - start).magnitude, layerMask, minDepth, maxDepth); }
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        { return Raycast(start, end - start, (end - start).magnitude, layerMask, minDepth, maxDepth); }
 
         // distance along a unit ray to the collider (its circle, or its world box), 0 when starting inside
         static bool RayHit(Collider2D c, Vector2 o, Vector2 d, out float t, out Vector2 normal)
@@ -169,14 +144,6 @@ namespace UnityEngine
             if (t1 > tmin) { tmin = t1; axis = thisAxis; }
             tmax = Math.Min(tmax, t2);
             return true;
-        }
-
-        internal static bool BoxesOverlap(Collider2D a, Collider2D b)
-        {
-            float ax0, ay0, ax1, ay1, bx0, by0, bx1, by1;
-            a.WorldBox(out ax0, out ay0, out ax1, out ay1);
-            b.WorldBox(out bx0, out by0, out bx1, out by1);
-            return ax0 < bx1 && bx0 < ax1 && ay0 < by1 && by0 < ay1;
         }
 
         // ---- the frame's physics: bodies move, then trigger messages ----
@@ -250,9 +217,6 @@ namespace UnityEngine
         public Vector2 centroid { get; set; }
         public float distance { get; set; }
         public float fraction { get; set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public struct LayerMask
@@ -267,7 +231,6 @@ namespace UnityEngine
         }
 
         int mask;
-        public int value { get { return mask; } set { mask = value; } }
         public static implicit operator int(LayerMask m) { return m.mask; }
         public static implicit operator LayerMask(int v) { return new LayerMask { mask = v }; }
 
@@ -277,19 +240,11 @@ namespace UnityEngine
             for (int i = 0; i < layerNames.Length; i++) if (layerNames[i] == layerName) return i;
             return -1;
         }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < layerNames.Length ? layerNames[layer] ?? "" : ""; }
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
-        }
-        public override string ToString() { return mask.ToString(); }
     }
 
     public enum ForceMode2D { Force = 0, Impulse = 1 }
     public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-    public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7 }
+    public enum RigidbodyConstraints2D { FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4 }
 
     /// <summary>Moves its object each frame: position += velocity*dt (dynamic bodies also take gravity and forces).</summary>
     public class Rigidbody2D : Component
@@ -310,12 +265,6 @@ namespace UnityEngine
 
         public Rigidbody2D() { World.Hook(); }
 
-        public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
-        public Vector2 position
-        {
-            get { return transform.position; }
-            set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        }
         public float rotation
         {
             get { return transform.eulerAngles.z; }
@@ -328,17 +277,6 @@ namespace UnityEngine
             sleeping = false;
             if (mode == ForceMode2D.Impulse) velocity += f / Mass; else force += f;
         }
-        public void AddTorque(float t, ForceMode2D mode = ForceMode2D.Force)
-        {
-            if (bodyType != RigidbodyType2D.Dynamic) return;
-            if (mode == ForceMode2D.Impulse) angularVelocity += t / Mass; else torque += t;
-        }
-        public void MovePosition(Vector2 p) { position = p; }
-        public void MoveRotation(float angle) { rotation = angle; }
-        public void Sleep() { sleeping = true; }
-        public void WakeUp() { sleeping = false; }
-        public bool IsSleeping() { return sleeping; }
-        public bool IsAwake() { return !sleeping; }
         float Mass { get { return mass > 0 ? mass : 1f; } }
 
         internal void Step(float dt)

@@ -7,9 +7,7 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, RGB565 = 7 }
 
     public class Texture : Object
     {
@@ -17,9 +15,6 @@ namespace UnityEngine
         public Texture() { }
         public virtual int width { get { return w; } set { w = value; } }
         public virtual int height { get { return h; } set { h = value; } }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
     }
 
     public class Texture2D : Texture
@@ -27,7 +22,6 @@ namespace UnityEngine
         Color[] pixels;   // made on first use, row by row from the bottom
         public TextureFormat format { get; private set; }
         public int mipmapCount { get; private set; }
-        public bool isReadable { get { return true; } }
 
         /// <summary>A blank 100x100 texture (what Resources hands out for missing art).</summary>
         public Texture2D() : this(100, 100) { }
@@ -37,36 +31,14 @@ namespace UnityEngine
             if (width < 0 || height < 0) throw new ArgumentException("Failed to create texture because of invalid parameters (" + width + "x" + height + ").");
             w = width; h = height; format = textureFormat; mipmapCount = mipChain ? 1 + (int)Math.Log(Math.Max(1, Math.Max(width, height)), 2) : 1;
         }
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height, textureFormat, mipChain) { }
 
         public override int width { get { return w; } set { throw new InvalidOperationException("Texture2D.width is read-only; use Resize."); } }
         public override int height { get { return h; } set { throw new InvalidOperationException("Texture2D.height is read-only; use Resize."); } }
 
         Color[] Buffer { get { if (pixels == null) pixels = new Color[w * h]; return pixels; } }
 
-        public Color GetPixel(int x, int y)
-        {
-            if (w == 0 || h == 0) return new Color(0, 0, 0, 0);
-            x = Math.Max(0, Math.Min(w - 1, x)); y = Math.Max(0, Math.Min(h - 1, y));
-            return Buffer[y * w + x];
-        }
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) Buffer[y * w + x] = color; }
-        public Color[] GetPixels() { return (Color[])Buffer.Clone(); }
-        public void SetPixels(Color[] colors)
-        {
-            if (colors == null || colors.Length < w * h) throw new ArgumentException("SetPixels: array size is wrong");
-            Array.Copy(colors, Buffer, w * h);
-        }
-        public Color32[] GetPixels32() { var c = Buffer; var r = new Color32[c.Length]; for (int i = 0; i < c.Length; i++) r[i] = c[i]; return r; }
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors == null || colors.Length < w * h) throw new ArgumentException("SetPixels32: array size is wrong");
-            for (int i = 0; i < w * h; i++) Buffer[i] = colors[i];
-        }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public bool Resize(int width, int height) { w = width; h = height; pixels = null; return true; }
 
         /// <summary>Copies the source rectangle of the screen (or active render texture) to (destX, destY).</summary>
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
@@ -115,44 +87,6 @@ namespace UnityEngine
             return png.ToArray();
         }
 
-        /// <summary>Reads a PNG written by ToPng (8-bit RGB/RGBA, no filters); false for anything else.</summary>
-        internal bool FromPng(byte[] data)
-        {
-            try
-            {
-                if (data == null || data.Length < 33 || data[1] != 80 || data[2] != 78 || data[3] != 71) return false;
-                int pos = 8, nw = 0, nh = 0, type = 0;
-                var idat = new MemoryStream();
-                while (pos + 8 <= data.Length)
-                {
-                    int len = (data[pos] << 24) | (data[pos + 1] << 16) | (data[pos + 2] << 8) | data[pos + 3];
-                    string kind = System.Text.Encoding.ASCII.GetString(data, pos + 4, 4);
-                    if (kind == "IHDR") { nw = ReadBE(data, pos + 8); nh = ReadBE(data, pos + 12); type = data[pos + 17]; }
-                    else if (kind == "IDAT") idat.Write(data, pos + 8, len);
-                    pos += 12 + len;
-                }
-                if (type != 2 && type != 6) return false;
-                int bpp = type == 6 ? 4 : 3;
-                idat.Position = 0;
-                var raw = new MemoryStream();
-                using (var zs = new ZLibStream(idat, CompressionMode.Decompress)) zs.CopyTo(raw);
-                byte[] r = raw.ToArray();
-                w = nw; h = nh; pixels = new Color[w * h];
-                for (int y = 0; y < h; y++)
-                {
-                    int row = (h - 1 - y) * (1 + w * bpp) + 1;
-                    for (int x = 0; x < w; x++)
-                    {
-                        int o = row + x * bpp;
-                        pixels[y * w + x] = new Color32(r[o], r[o + 1], r[o + 2], bpp == 4 ? r[o + 3] : (byte)255);
-                    }
-                }
-                return true;
-            }
-            catch (Exception) { return false; }
-        }
-
-        static int ReadBE(byte[] b, int o) { return (b[o] << 24) | (b[o + 1] << 16) | (b[o + 2] << 8) | b[o + 3]; }
         static void BigEndian(byte[] b, int o, int v) { b[o] = (byte)(v >> 24); b[o + 1] = (byte)(v >> 16); b[o + 2] = (byte)(v >> 8); b[o + 3] = (byte)v; }
         static void Chunk(Stream s, string kind, byte[] data)
         {
@@ -178,15 +112,12 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Unity's encode/decode helpers (extension methods, as in Unity 2017+).</summary>
+    /// <summary>Unity's encode helpers (extension methods, as in Unity 2017+).</summary>
     public static class ImageConversion
     {
         public static byte[] EncodeToPNG(this Texture2D tex) { return tex.ToPng(); }
         /// <summary>No JPEG codec here: the bytes are the same PNG encoding of the pixels (quality is ignored).</summary>
         public static byte[] EncodeToJPG(this Texture2D tex, int quality) { return tex.ToPng(); }
-        public static byte[] EncodeToJPG(this Texture2D tex) { return tex.ToPng(); }
-        public static bool LoadImage(this Texture2D tex, byte[] data) { return tex.FromPng(data); }
-        public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable) { return tex.FromPng(data); }
     }
 
     public class RenderTexture : Texture
@@ -194,15 +125,8 @@ namespace UnityEngine
         /// <summary>The render texture ReadPixels reads from (null = the screen).</summary>
         public static RenderTexture active { get; set; }
         public int depth { get; set; }
-        bool created;
 
-        public RenderTexture() : this(256, 256, 0) { }
         public RenderTexture(int width, int height, int depth) { w = width; h = height; this.depth = depth; }
-        public bool Create() { created = true; return true; }
-        public void Release() { created = false; }
-        public bool IsCreated() { return created; }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) { return new RenderTexture(width, height, depthBuffer); }
-        public static void ReleaseTemporary(RenderTexture temp) { }
     }
 
     public struct WebCamDevice
@@ -215,7 +139,7 @@ namespace UnityEngine
         public bool isFrontFacing { get { return frontFacing; } }
     }
 
-    /// <summary>No camera image: Play/Stop state and the requested size. Devices come from Host.SetWebCams (none by default).</summary>
+    /// <summary>No camera image: Play state and the requested size. Devices come from Host.SetWebCams (none by default).</summary>
     public class WebCamTexture : Texture
     {
         internal static WebCamDevice[] hostDevices = new WebCamDevice[0];
@@ -226,16 +150,8 @@ namespace UnityEngine
         public int requestedWidth { get; set; }
         public int requestedHeight { get; set; }
         public float requestedFPS { get; set; }
-        public int videoRotationAngle { get; set; }
-        public bool videoVerticallyMirrored { get; set; }
-        public bool didUpdateThisFrame { get { return playing; } }
         public bool isPlaying { get { return playing; } }
 
-        public WebCamTexture() : this("", 640, 480, 30) { }
-        public WebCamTexture(string deviceName) : this(deviceName, 640, 480, 30) { }
-        public WebCamTexture(int requestedWidth, int requestedHeight) : this("", requestedWidth, requestedHeight, 30) { }
-        public WebCamTexture(int requestedWidth, int requestedHeight, int requestedFPS) : this("", requestedWidth, requestedHeight, requestedFPS) { }
-        public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight) : this(deviceName, requestedWidth, requestedHeight, 30) { }
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
         {
             if (string.IsNullOrEmpty(deviceName) && hostDevices.Length > 0) deviceName = hostDevices[0].name;
@@ -243,9 +159,5 @@ namespace UnityEngine
             w = requestedWidth; h = requestedHeight;
         }
         public void Play() { playing = true; }
-        public void Pause() { playing = false; }
-        public void Stop() { playing = false; }
-        public Color GetPixel(int x, int y) { return new Color(0, 0, 0, 1); }
-        public Color[] GetPixels() { return new Color[w * h]; }
     }
 }
