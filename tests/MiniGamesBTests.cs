@@ -528,7 +528,7 @@ public class MiniGamesBTests
         Host.StepSeconds(2.1f);
         Assert.True(balloon.GetComponent<Balloon>().free);
         Host.StepSeconds(2f);
-        Assert.NotEqual(b.mg.bubblePrefab.position, balloon.position);
+        Assert.True(balloon.position.y > b.mg.bubblePrefab.position.y);
         Assert.Equal(0, game.levelUps);
         Host.StepSeconds(1.1f);
         Assert.True(balloon == null);

@@ -403,6 +403,7 @@ public class MiniGamesCTests
         Assert.Equal(1, game.levelUps);
         // While no fat cell is open, Insulin.OnUpdate reads the first one anyway (its stated assumption):
         // the path callbacks log that and go on.
+        Assert.NotEmpty(Host.exceptions);
         Assert.All(Host.exceptions, e => Assert.IsType<System.ArgumentOutOfRangeException>(e));
     }
 

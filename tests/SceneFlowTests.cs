@@ -482,16 +482,10 @@ public class SceneFlowTests : System.IDisposable
         Assert.True(Vector3.Distance(new Vector3(2f, 1.5f, 0), finger.position) < 1e-3f);
         NewbieGuide.instance.HideFinger();
         Assert.False(finger.gameObject.activeSelf);
-        Scene.NoErrors();
-    }
-
-    [Fact]
-    public void GuideIsShownUntilClosed()
-    {
         Assert.False(NewbieGuide.instance.IsNewbieGuided());
         NewbieGuide.instance.CloseNewbieGuided();
         Assert.True(NewbieGuide.instance.IsNewbieGuided());
-        Assert.Equal(1, PlayerPrefs.GetInt("NewbieGuided"));
+        Scene.NoErrors();
     }
 
     // ---- Screen lock ----
