@@ -43,23 +43,6 @@ public class MenuTests : IDisposable
         return b;
     }
 
-    /// <summary>Builds the nodes of a path under root; btn_ names get a Button, txt_/Text/Price a Text.</summary>
-    static Transform Node(Transform root, string path)
-    {
-        var t = root;
-        foreach (var n in path.Split('/'))
-        {
-            var c = t.Find(n);
-            if (c == null)
-            {
-                c = Scene.UI(n, t);
-                if (n.StartsWith("btn_")) c.gameObject.AddComponent<Button>();
-                else if (n.StartsWith("txt_") || n == "Text" || n == "Price") c.gameObject.AddComponent<Text>();
-            }
-            t = c;
-        }
-        return t;
-    }
 
     static void Store<T>(string path) where T : StoreUI
     {
@@ -67,10 +50,10 @@ public class MenuTests : IDisposable
         {
             var root = Scene.UI("Store");
             var ui = root.gameObject.AddComponent<T>();
-            ui.buyFull = Node(root, "buyFull/Price/Text").parent.parent;
-            ui.buyComplexion = Node(root, "buyComplexion/Price/Text").parent.parent;
-            ui.buySystem = Node(root, "buySystem/Price/Text").parent.parent;
-            if (ui is MainStoreUI m) { Node(root, "txt_info"); m.noADs = Node(root, "noADs/Price").parent; }
+            ui.buyFull = Scene.Node(root, "buyFull/Price/Text").parent.parent;
+            ui.buyComplexion = Scene.Node(root, "buyComplexion/Price/Text").parent.parent;
+            ui.buySystem = Scene.Node(root, "buySystem/Price/Text").parent.parent;
+            if (ui is MainStoreUI m) { Scene.Node(root, "txt_info"); m.noADs = Scene.Node(root, "noADs/Price").parent; }
             return root.gameObject;
         });
     }
@@ -244,8 +227,8 @@ public class MenuTests : IDisposable
         StorePrefabs();
         Scene.Canvas("PopupCanvas");
         var canvas = Scene.Canvas("Canvas");
-        Scene.UI("Left", Node(canvas, "Part"), 300, panelHeight).gameObject.AddComponent<GridLayoutGroup>();
-        Scene.UI("Right", Node(canvas, "Part"), 300, panelHeight).gameObject.AddComponent<GridLayoutGroup>();
+        Scene.UI("Left", Scene.Node(canvas, "Part"), 300, panelHeight).gameObject.AddComponent<GridLayoutGroup>();
+        Scene.UI("Right", Scene.Node(canvas, "Part"), 300, panelHeight).gameObject.AddComponent<GridLayoutGroup>();
         var bps = Scene.Add<BodyPartSelect>("BodyPartSelect");
         bps.departs = Systems.Select((n, i) => Scene.Go(n, bps.transform, new Vector3(-4.5f + i, 0, 0)).transform).ToArray();
         foreach (var d in bps.departs) d.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 0.8f);
@@ -542,7 +525,7 @@ public class MenuTests : IDisposable
         {
             var g = Scene.UI("ParentalGate");
             foreach (var p in "bg_txt/txt_date txt_msg1 txt_msg2 txt_msg3 btn_check btn_delete btn_quit 0 1 2 3 4 5 6 7 8 9".Split(' '))
-                Node(g, "number/" + (p.Length == 1 ? "btn_" + p : p));
+                Scene.Node(g, "number/" + (p.Length == 1 ? "btn_" + p : p));
             g.gameObject.AddComponent<ParentalGate>();
             return g.gameObject;
         });

@@ -4,6 +4,7 @@ using System;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Bones2D;
 using Xunit;
 
@@ -69,6 +70,26 @@ public static class Scene
         var rt = (RectTransform)go.transform;
         rt.sizeDelta = new Vector2(w, h);
         return rt;
+    }
+
+    /// <summary>Builds the UI nodes of a path under root; a node's name gives its component (btn_ a Button with
+    /// an Image, txt/Text/Price a Text, toggle_/Model/..minutes a Toggle that is on).</summary>
+    public static Transform Node(Transform root, string path)
+    {
+        Transform t = root;
+        foreach (var n in path.Split('/'))
+        {
+            var c = t.Find(n);
+            if (c == null)
+            {
+                c = UI(n, t);
+                if (n.StartsWith("btn_")) { c.gameObject.AddComponent<Image>(); c.gameObject.AddComponent<Button>(); }
+                else if (n.StartsWith("txt") || n == "Price" || n == "Text") c.gameObject.AddComponent<Text>();
+                else if (n.StartsWith("toggle_") || n == "Model" || n.EndsWith("minutes")) c.gameObject.AddComponent<Toggle>().isOn = true;
+            }
+            t = c;
+        }
+        return t;
     }
 
     /// <summary>A screen-sized overlay canvas, with an EventSystem in the scene.</summary>

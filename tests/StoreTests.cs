@@ -27,28 +27,10 @@ public class StoreTests
     static string Id(string key) { return IapManager.instance.GetIAPID(key); }
     static int Year { get { return DateTime.Now.Year; } }
 
-    // ---- the host's part: prefabs and scene objects (a node's name gives its UI component) ----
-    static Transform Node(Transform root, string path)
-    {
-        Transform t = root;
-        foreach (var n in path.Split('/'))
-        {
-            var c = t.Find(n);
-            if (c == null)
-            {
-                c = Scene.UI(n, t);
-                if (n.StartsWith("btn_")) { c.gameObject.AddComponent<Image>(); c.gameObject.AddComponent<Button>(); }
-                else if (n.StartsWith("txt") || n == "Price" || n == "Text") c.gameObject.AddComponent<Text>();
-                else if (n.StartsWith("toggle_") || n == "Model" || n.EndsWith("minutes")) c.gameObject.AddComponent<Toggle>().isOn = true;
-            }
-            t = c;
-        }
-        return t;
-    }
     static bool Active(Transform r, string p) { return r.Find(p).gameObject.activeSelf; }
     static void Click(Transform r, params string[] paths) { foreach (var p in paths) Host.Click(r.Find(p).gameObject); }
     static string TextAt(Transform r, string p) { return r.Find(p).GetComponent<Text>().text; }
-    static void Wire(MonoBehaviour to, string path, string method) { var c = Node(to.transform, path).gameObject.AddComponent<ClickCall>(); c.target = to; c.method = method; }
+    static void Wire(MonoBehaviour to, string path, string method) { var c = Scene.Node(to.transform, path).gameObject.AddComponent<ClickCall>(); c.target = to; c.method = method; }
     static void Digits(Transform pad, string digits) { foreach (var d in digits) Click(pad, "number/btn_" + d); }
     static void Prefab(string path, Func<Transform, Component> build) { Host.Prefab(path, () => build(Scene.UI(path.Split('/').Last())).gameObject); }
     static Transform Popup(string name) { return GameObject.Find("PopupCanvas").transform.Find(name); }
@@ -61,11 +43,11 @@ public class StoreTests
         var s = r.gameObject.AddComponent<T>();
         foreach (var o in new[] { "Full", "Complexion", "System" })
         {
-            typeof(StoreUI).GetField("buy" + o).SetValue(s, Node(r, "buy" + o));
-            Node(r, "buy" + o + "/Price/Text").GetComponent<Text>().text = "--";
+            typeof(StoreUI).GetField("buy" + o).SetValue(s, Scene.Node(r, "buy" + o));
+            Scene.Node(r, "buy" + o + "/Price/Text").GetComponent<Text>().text = "--";
             Wire(s, "buy" + o + "/btn_buy", "OnBuy" + o + "Btn");
         }
-        s.restoreText = Node(r, "btn_restore/txt").GetComponent<Text>();
+        s.restoreText = Scene.Node(r, "btn_restore/txt").GetComponent<Text>();
         Wire(s, "btn_restore", "OnRestoreBtn"); Wire(s, "btn_close", "OnCloseBtn");
         return s;
     }
@@ -75,8 +57,8 @@ public class StoreTests
         Prefab("Prefabs/MiniStore", r =>
         {
             var s = Shop<MiniStoreUI>(r);
-            s.noAdDialog = Node(r, "NoAdDialog").gameObject.AddComponent<MessageDialog>();
-            s.noAdDialog.messageText = Node(r, "NoAdDialog/txt").GetComponent<Text>();
+            s.noAdDialog = Scene.Node(r, "NoAdDialog").gameObject.AddComponent<MessageDialog>();
+            s.noAdDialog.messageText = Scene.Node(r, "NoAdDialog/txt").GetComponent<Text>();
             Wire(s.noAdDialog, "btn_close", "OnCloseBtn");
             s.noAdDialog.gameObject.SetActive(false);
             Wire(s, "btn_mainshop", "OnMainShopBtn"); Wire(s, "btn_free", "OnGetitFreeBtn");
@@ -85,13 +67,13 @@ public class StoreTests
         Prefab("Prefabs/MainStore", r =>
         {
             var s = Shop<MainStoreUI>(r);
-            Node(r, "txt_info"); s.noADs = Node(r, "noADs"); Node(s.noADs, "Price"); s.restore = r.Find("btn_restore");
+            Scene.Node(r, "txt_info"); s.noADs = Scene.Node(r, "noADs"); Scene.Node(s.noADs, "Price"); s.restore = r.Find("btn_restore");
             Wire(s, "noADs/btn_buy", "OnNoADsBtn");
             return s;
         });
     }
 
-    static void PadNodes(Transform r) { foreach (var p in "bg_txt/txt_date txt_msg1 txt_msg2 txt_msg3 btn_check btn_delete btn_quit 0 1 2 3 4 5 6 7 8 9".Split(' ')) Node(r, "number/" + (p.Length == 1 ? "btn_" + p : p)); }
+    static void PadNodes(Transform r) { foreach (var p in "bg_txt/txt_date txt_msg1 txt_msg2 txt_msg3 btn_check btn_delete btn_quit 0 1 2 3 4 5 6 7 8 9".Split(' ')) Scene.Node(r, "number/" + (p.Length == 1 ? "btn_" + p : p)); }
 
     static void LockPrefabs()
     {
@@ -105,7 +87,7 @@ public class StoreTests
 
     static UILock LockedButton(int idx)
     {
-        var l = Node(GameObject.Find("Canvas").transform, "btn_item" + idx).gameObject.AddComponent<UILock>();
+        var l = Scene.Node(GameObject.Find("Canvas").transform, "btn_item" + idx).gameObject.AddComponent<UILock>();
         l.InitLock(ItemType.eCharacters, idx, Vector2.zero, MiniStoreUI.StoreType.eComplexion);
         return l;
     }
@@ -427,18 +409,18 @@ public class StoreTests
         {
             PadNodes(r);
             foreach (var p in "btn_keepeye btn_quit btn_score btn_setting btn_social keepeye/Model/ball_close keepeye/Model/ball_open keepeye/txt_model keepeye/choosetime/txt_gametime keepeye/choosetime/txt_relaxtime score/txt_like setting/btn_about setting/btn_exchange setting/toggle_music setting/toggle_sound setting/toggle_voice".Split(' '))
-                Node(r, "setting/" + p);
+                Scene.Node(r, "setting/" + p);
             foreach (var p in "score/btn_like/txt_like score/btn_dislike/txt_dislike score/bg_score/btn_agree/txt_agree score/bg_score/btn_disagree/txt_disagree score/bg_score/txt_score".Split(' '))
-                Node(r, "setting/" + p);
-            foreach (var b in "chooselanguage evaluation privacypolicy removeadvertising restore serviceTerms".Split(' ')) Node(r, S + "btn_" + b + "/txt_" + b);
+                Scene.Node(r, "setting/" + p);
+            foreach (var b in "chooselanguage evaluation privacypolicy removeadvertising restore serviceTerms".Split(' ')) Scene.Node(r, S + "btn_" + b + "/txt_" + b);
             foreach (var b in "china/wechat china/youku china/microblog other/twtter other/insta other/facebook other/youtube".Split(' '))
-                Node(r, "setting/social/" + b.Replace("/", "/btn_") + "/txt_attention");
-            foreach (var l in Langs) Node(r, S + "chooseLanguage/Content/btn_" + l);
+                Scene.Node(r, "setting/social/" + b.Replace("/", "/btn_") + "/txt_attention");
+            foreach (var l in Langs) Scene.Node(r, S + "chooseLanguage/Content/btn_" + l);
             foreach (var g in new[] { "GameTime 15 30 45 60", "RelaxTime 2 5 10 15" })
             {
                 var w = g.Split(' ');
-                var group = Node(r, K + "choosetime/" + w[0]).gameObject.AddComponent<ToggleGroup>();
-                for (int i = 1; i < 5; i++) { var t = Node(group.transform, w[i] + "minutes").GetComponent<Toggle>(); t.isOn = w[i] == "60" || w[i] == "2"; t.group = group; }
+                var group = Scene.Node(r, K + "choosetime/" + w[0]).gameObject.AddComponent<ToggleGroup>();
+                for (int i = 1; i < 5; i++) { var t = Scene.Node(group.transform, w[i] + "minutes").GetComponent<Toggle>(); t.isOn = w[i] == "60" || w[i] == "2"; t.group = group; }
             }
             ((RectTransform)r.Find(K + "Model/ball_close")).anchoredPosition = new Vector2(-50, 0);
             ((RectTransform)r.Find(K + "Model/ball_open")).anchoredPosition = new Vector2(48, 0);
@@ -561,7 +543,7 @@ public class StoreTests
         Prefab("Prefabs/Releax/Releax", r =>
         {
             var x = r.gameObject.AddComponent<Releax>();
-            x.relaxTime = Node(r, "txt_time").GetComponent<Text>();
+            x.relaxTime = Scene.Node(r, "txt_time").GetComponent<Text>();
             Wire(x, "btn_close", "OnBtnClose");
             return x;
         });
