@@ -18,6 +18,7 @@ public class CaptureScene : MonoBehaviour
     public SpriteRenderer cameraBody;
     public Transform btnCapture;
     public Image captureShot;
+    public SpriteDrag magnifier;
 
     //Camera takes photos
     public Transform quadCameraObj;
@@ -153,6 +154,9 @@ public class CaptureScene : MonoBehaviour
         RectTransform rt = ui.GetComponent<RectTransform>();
         // Pulls the top edge of the UI panel down by 100 units.
         rt.offsetMax = new Vector2(0, -height);
+
+        EventUtil.Instance().AddSpriteDragAction(magnifier, OnPrevBeginDrag, null, null, OnEndDrag);
+        magnifier.OnTweenBackAction += OnTweenBack;
     }
     /// <summary>
     /// This switch reads GameData.instance.skin, not the color argument; an unlisted colour gives

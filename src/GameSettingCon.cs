@@ -788,13 +788,13 @@ public class GameSettingCon : MonoBehaviour {
 			AnalyAdapter.getInstance().rateus();
 			break;
 		case confirmType.facebook:
-			OpenWebPage.instance.OpenFacebook();
+			OpenWebPage.instance.OpenPage(facebookUrl);
 			break;
 		case confirmType.install:
-			OpenWebPage.instance.OpenINS();
+			OpenWebPage.instance.OpenPage(instaUrl);
 			break;
 		case confirmType.microblog:
-			OpenWebPage.instance.OpenWeibo();
+			OpenWebPage.instance.OpenPage(microblogUrl);
 			break;	
 		case confirmType.more:
 			break;	
@@ -807,13 +807,13 @@ public class GameSettingCon : MonoBehaviour {
 		case confirmType.share:
 			break;
 		case confirmType.twitter:
-			OpenWebPage.instance.OpenTwitter();
+			OpenWebPage.instance.OpenPage(twtterUrl);
 			break;
 		case confirmType.youku:
 			OpenWebPage.instance.OpenPage(youkuUrl);
 			break;
 		case confirmType.youtube:
-			OpenWebPage.instance.OpenYoutube();
+			OpenWebPage.instance.OpenPage(youtubeUrl);
 			break;	
 		}
 	}

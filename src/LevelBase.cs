@@ -37,6 +37,7 @@ public class LevelBase : MonoBehaviour
 	protected void LevelUp()
 	{
 		AudioPlayer.Instance.PlaySound("gamesuccess");
+		GameData.instance.SetGameTime();
 		ShowLevelUp ();
 	}
 

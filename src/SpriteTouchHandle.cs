@@ -67,7 +67,10 @@ public class SpriteTouchHandle : MonoBehaviour
     public void OnPurchaseItemSuccess()
     {
         Debug.Log("SpriteTouchHandle.OnPurchaseItemSuccess");
-        UnLock();
+        if (IapManager.instance.IsBuy(type) || IapManager.instance.IsBuy(ItemType.eAll))
+        {
+            UnLock();
+        }
     }
 
     void UnLock()

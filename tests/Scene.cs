@@ -131,6 +131,25 @@ public static class Scene
         return root.transform;
     }
 
+    /// <summary>The level-up celebration prefab (LevelUp2 with one balloon) and its particle.</summary>
+    public static void LevelUpAssets()
+    {
+        Host.Prefab("Particle/Prefab/InLevel", () => Scene.Go("InLevel")).AddComponent<Particle2DSystem>().playOnAwake = false;
+        Host.Prefab("Prefabs/LevelUp2/LevelUp2", () =>
+        {
+            var root = Scene.Go("LevelUp2");
+            var lu = root.AddComponent<LevelUp2>();
+            var balloons = Scene.Go("balloons", root.transform);
+            var b = Scene.Add<SpriteRenderer>("balloon", balloons.transform, new Vector3(0, 6, 0));
+            b.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.6f);
+            b.gameObject.AddComponent<Rigidbody2D>().gravityScale = 0;
+            b.gameObject.AddComponent<SpriteTouch>();
+            lu.bubblePrefab = b.transform;
+            lu.koala = Scene.Add<SpriteRenderer>("koala", root.transform);
+            return root;
+        });
+    }
+
     /// <summary>The lock overlay prefab the locks instantiate.</summary>
     public static void LockPrefab()
     {

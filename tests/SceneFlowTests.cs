@@ -55,6 +55,13 @@ public class SceneFlowTests : System.IDisposable
         Scene.Character("human", normal.transform, Vector3.zero, "common_boy");
         Scene.Add<SpriteRenderer>("boy", normal.transform).enabled = false;
         root.AddComponent<SexAndSkinSelect>();
+        var mag = Scene.Add<SpriteRenderer>("magnifier", root.transform, new Vector3(-4, 0, 0));
+        mag.gameObject.AddComponent<BoxCollider2D>();
+        Scene.Add<SpriteRenderer>("display", mag.transform).enabled = false;
+        Scene.Go("rayShow", Scene.Go("xRay", mag.transform).transform).SetActive(false);
+        cs.magnifier = mag.gameObject.AddComponent<SpriteDrag>();
+        cs.magnifier.releaseAutoBack = true;
+        cs.magnifier.backEffect = SpriteDrag.DragBackEffect.TweenPosition;
         root.SetActive(true);
         return cs;
     }
@@ -154,16 +161,7 @@ public class SceneFlowTests : System.IDisposable
     {
         GameData.instance.sex = Sex.eBoy;
         var cs = BuildCapture();
-        var mag = Scene.Add<SpriteRenderer>("magnifier", cs.transform, new Vector3(-4, 0, 0));
-        mag.gameObject.AddComponent<BoxCollider2D>();
-        Scene.Add<SpriteRenderer>("display", mag.transform).enabled = false;
-        Scene.Go("rayShow", Scene.Go("xRay", mag.transform).transform).SetActive(false);
-        var sd = mag.gameObject.AddComponent<SpriteDrag>();
-        sd.releaseAutoBack = true;
-        sd.backEffect = SpriteDrag.DragBackEffect.TweenPosition;
-        sd.OnPrevBeginDragAction += cs.OnPrevBeginDrag;
-        sd.OnEndDragAction += cs.OnEndDrag;
-        sd.OnTweenBackAction += cs.OnTweenBack;
+        var mag = cs.magnifier.GetComponent<SpriteRenderer>();
         Host.Step(1);
         var arm = cs.transform.Find("normal/human/Armature");
         var boy = cs.transform.Find("normal/boy").GetComponent<SpriteRenderer>();
@@ -327,29 +325,11 @@ public class SceneFlowTests : System.IDisposable
 
     // ---- Level up ----
 
-    static void LevelUpAssets()
-    {
-        Host.Prefab("Particle/Prefab/InLevel", () => Scene.Go("InLevel")).AddComponent<Particle2DSystem>().playOnAwake = false;
-        Host.Prefab("Prefabs/LevelUp2/LevelUp2", () =>
-        {
-            var root = Scene.Go("LevelUp2");
-            var lu = root.AddComponent<LevelUp2>();
-            var balloons = Scene.Go("balloons", root.transform);
-            var b = Scene.Add<SpriteRenderer>("balloon", balloons.transform, new Vector3(0, 6, 0));
-            b.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.6f);
-            b.gameObject.AddComponent<Rigidbody2D>().gravityScale = 0;
-            b.gameObject.AddComponent<SpriteTouch>();
-            lu.bubblePrefab = b.transform;
-            lu.koala = Scene.Add<SpriteRenderer>("koala", root.transform);
-            return root;
-        });
-    }
-
     [Fact]
     public void LevelUpMessageCelebratesWithBalloonsAndReturns()
     {
         Track("GameSelect");
-        LevelUpAssets();
+        Scene.LevelUpAssets();
         var root = BuildLevel(typeof(UrinarySystemGame));
         Host.Step(1);
         root.SendMessage("LevelUp");

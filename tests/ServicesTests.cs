@@ -165,7 +165,16 @@ public class ServicesTests
     {
         var canvas = Scene.Canvas();
         Page<UI_EvaluteCon>("UIPrefab/UI_EvalutePage");
-        for (int i = 0; i < 5; i++) GameData.instance.SetGameTime();
+        Scene.LevelUpAssets();
+        var level = Scene.Add<UrinarySystemGame>("Game");
+        Host.Step();
+        void Win(int games) { for (int i = 0; i < games; i++) level.gameObject.SendMessage("LevelUp"); }
+        Win(4);
+        PluginManager.Instance.iapPlugin.SetSwitch("showMarket", true);
+        GameData.instance.isShowEvalute();
+        Assert.Null(canvas.Find("Evalute"));    // four games
+        Win(1);
+        PluginManager.Instance.iapPlugin.SetSwitch("showMarket", false);
         GameData.instance.isShowEvalute();
         Assert.Null(canvas.Find("Evalute"));    // switch off
 
@@ -176,7 +185,7 @@ public class ServicesTests
 
         UnityEngine.Object.Destroy(canvas.Find("Evalute").gameObject);
         Host.Step();
-        for (int i = 0; i < 5; i++) GameData.instance.SetGameTime();
+        Win(5);
         GameData.instance.isShowEvalute();
         Assert.Null(canvas.Find("Evalute"));    // shown less than a day ago
 

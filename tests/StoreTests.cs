@@ -242,9 +242,14 @@ public class StoreTests
         Assert.True(skins[1].transform.Find("[LOCK]") == null && skins[2].transform.Find("[LOCK]") != null);
         Assert.True(IapManager.instance.CheckRights(ItemType.eCharacters, 1));
 
+        PM.RaisePurchaseSuccess(Id(SYS));   // another product: the skins stay locked
+        Host.Step(1);
+        Assert.NotNull(skins[2].transform.Find("[LOCK]"));
+        Assert.Equal(0, PlayerPrefs.GetInt("eCharacters_3"));
         PM.RaisePurchaseSuccess(Id(SKIN));
         Host.Step(1);
         Assert.Null(skins[2].transform.Find("[LOCK]"));
+        Assert.Equal(1, PlayerPrefs.GetInt("eCharacters_3"));
         Scene.Tap(skins[2].transform);
         Assert.Same(skins[2].GetComponent<SpriteTouch>(), touched);
         Scene.NoErrors();
@@ -518,15 +523,25 @@ public class StoreTests
         Assert.True(Active(r, "number"));
         Click(r, "number/btn_quit");
         Assert.False(Active(r, "number"));
-        Language(r, "SimplifiedChiese");
-        Click(r, "setting/btn_social", "setting/social/china/btn_youku");
-        Digits(r, Year - 10 + "");
-        Click(r, "number/btn_check");
-        Assert.True(Active(r, "number") && TextAt(r, DATE) == "");
-        Digits(r, Year - 40 + "");
-        Click(r, "number/btn_check");
+        string Follow(string button, int age)
+        {
+            Click(r, "setting/social/" + button);
+            Digits(r, Year - age + "");
+            Click(r, "number/btn_check");
+            return urls.Last();
+        }
+        int opened = urls.Count;
+        Follow("other/btn_twtter", 10);
+        Assert.True(Active(r, "number") && TextAt(r, DATE) == "" && urls.Count == opened);
+        Assert.Equal("http://twitter.com/PlayStudioGames", Follow("other/btn_twtter", 40));
         Assert.False(Active(r, "number"));
-        Assert.Equal("http://i.youku.com/playstudiogames", urls.Last());
+        Assert.Equal("http://www.instagram.com/playstudiogames/", Follow("other/btn_insta", 40));
+        Assert.Equal("http://www.facebook.com/playstudiogames", Follow("other/btn_facebook", 40));
+        Assert.Equal("https://www.youtube.com/channel/YOUR_CHANNEL_ID", Follow("other/btn_youtube", 40));
+        Language(r, "SimplifiedChiese");
+        Click(r, "setting/btn_social");
+        Assert.Equal("http://weibo.com/playstudiogames", Follow("china/btn_microblog", 40));
+        Assert.Equal("http://i.youku.com/playstudiogames", Follow("china/btn_youku", 40));
 
         Click(r, "setting/btn_quit");
         Host.StepSeconds(0.6f);
