@@ -26,9 +26,7 @@ public class BloodOxygen : MonoBehaviour
         // After a 1 second delay, one organ shows its request bubble and becomes the red blood's
         // goal.
         ScheduleManager.Schedule(() => {
-            // The int overload of Random.Range excludes the upper bound, so the last organ in the
-            // array is never picked.
-            int random = UnityEngine.Random.Range(0, organs.Length - 1);
+            int random = UnityEngine.Random.Range(0, organs.Length);
             o2NeedOrgan = organs[random];
             o2NeedOrgan.Find("pop").gameObject.SetActive(true);
 

@@ -121,12 +121,12 @@ public class Insulin : MonoBehaviour {
     private int redBloodCellCount;
 
     /// <summary>
-    /// Called per red blood cell; assumes activeFatCells is not empty, otherwise index 0 throws.
+    /// Called per red blood cell; a cell is caught only while a fat cell is open.
     /// </summary>
     public void OnUpdate(Transform tf)
     {
         // Catches the cell once it is within 1 unit left of the first open fat cell.
-        if (activeFatCells[0].position.x - tf.position.x < 1f)
+        if (activeFatCells.Count > 0 && activeFatCells[0].position.x - tf.position.x < 1f)
         {
             tf.DOKill(false);
             redBloodCellCount++;

@@ -116,12 +116,12 @@ public class MiniGamesATests
     [Fact]
     public void BodyPartsIgnoreAnIconOfAnotherName()
     {
+        Random.InitState(10);   // hides the last part
         var ui = BuildBodyParts(out var body);
         Host.Step(3);
         var hidden = HiddenPart(body);
-        // the last name is never hidden: Random.Range(0, Count - 1) leaves it out
-        Assert.NotEqual("waist", hidden.name);
-        var icon = DropIcon(ui, "waist", hidden);
+        Assert.Equal("waist", hidden.name);
+        var icon = DropIcon(ui, "chest", hidden);
         Host.StepSeconds(1.2f);
         Assert.Null(body.Find(hidden.name + "(Clone)"));
         Assert.True(icon.activeSelf);

@@ -205,14 +205,14 @@ public class MiniGamesBTests
     public void BloodOxygenRedBloodToTheOrganThenPurpleToTheLungLevelsUp()
     {
         var game = Scene.Stage();
-        Random.InitState(2);   // the oxygen half of the pick
+        Random.InitState(3);   // the oxygen half of the pick, then the last organ
         var b = BuildBlood();
         Host.Step(2);
         Assert.False(b.ecg.transform.parent.gameObject.activeSelf);
         Assert.Null(Picked(b.oxygen.organs));
         Host.StepSeconds(1f);
         var organ = Picked(b.oxygen.organs);
-        Assert.NotNull(organ);
+        Assert.Equal("kidney", organ.name);
         MouseDrag(Vector3.zero, organ.Find("in").position);
         Host.StepSeconds(1.6f);
         Assert.False(b.oxygen.redBlood.gameObject.activeSelf);
@@ -528,7 +528,9 @@ public class MiniGamesBTests
         Host.StepSeconds(2.1f);
         Assert.True(balloon.GetComponent<Balloon>().free);
         Host.StepSeconds(2f);
-        Assert.True(balloon.position.y > b.mg.bubblePrefab.position.y);
+        // free, it drifts off its spawn point while it shrinks away
+        Assert.NotEqual(b.mg.bubblePrefab.position, balloon.position);
+        Assert.InRange(balloon.localScale.x, 0.01f, 0.99f);
         Assert.Equal(0, game.levelUps);
         Host.StepSeconds(1.1f);
         Assert.True(balloon == null);

@@ -396,15 +396,13 @@ public class MiniGamesCTests
         Assert.Equal("FatCell_door1", door.sprite.name);
         for (int i = 0; i < 60 && !mg.weighing.gameObject.activeSelf; i++) Host.StepSeconds(1f);
         Assert.Equal("FatCell_door2", door.sprite.name);
+        Assert.Equal(1.1f, mg.insulin.fatCells[0].localScale.x, 3);
         // -180 at the start, +60 for each of the three openings.
         Assert.InRange(Mathf.DeltaAngle(0, mg.insulin.transform.Find("indicator").eulerAngles.z), -1f, 1f);
         Host.StepSeconds(1.1f);
         Assert.InRange(Mathf.DeltaAngle(0, mg.weighing.pointer.eulerAngles.z), -50f, -10f);
         Assert.Equal(1, game.levelUps);
-        // While no fat cell is open, Insulin.OnUpdate reads the first one anyway (its stated assumption):
-        // the path callbacks log that and go on.
-        Assert.NotEmpty(Host.exceptions);
-        Assert.All(Host.exceptions, e => Assert.IsType<System.ArgumentOutOfRangeException>(e));
+        Scene.NoErrors();
     }
 
     // ---- immunity ----

@@ -34,13 +34,13 @@ public class SharedGamesTests
         return Scene.UI("UI", rt, 1334, 750);
     }
 
-    /// <summary>Long clips at the effect and voice paths, so a test can see them play.</summary>
+    /// <summary>One-second clips at the effect and voice paths: a test sees the one its step started.</summary>
     static void Clips(params string[] names)
     {
         foreach (var n in names)
         {
-            Host.RegisterAsset("Sound/Effect/" + n, new AudioClip(n, 30));
-            Host.RegisterAsset("Sound/Voice/" + Localization.Instance.GetVoiceFolder() + n, new AudioClip(n, 30));
+            Host.RegisterAsset("Sound/Effect/" + n, new AudioClip(n, 1));
+            Host.RegisterAsset("Sound/Voice/" + Localization.Instance.GetVoiceFolder() + n, new AudioClip(n, 1));
         }
     }
 
@@ -142,11 +142,10 @@ public class SharedGamesTests
             DragIconTo(IconOf(ui, parts[i]), body.Find(parts[i]));
             Host.Step(1);
             Assert.Equal(2 - i, content.childCount);
-            Assert.True(Heard(parts[i]));
+            Assert.True(Heard(parts[i]) && Heard("rightpuzzle"));
             Host.StepSeconds(1);
             Assert.Equal(2, body.Cast<Transform>().Count(t => t.name.StartsWith(parts[i])));
         }
-        Assert.True(Heard("rightpuzzle"));
         Assert.False(InputOn());
         Assert.NotNull(ui.transform.Find("SparkleyellowFullScreen(Clone)"));
         Host.StepSeconds(3);

@@ -65,9 +65,7 @@ namespace BodyDepartment {
         }
 
         private void HideRandomDepart() {
-            // Random.Range with int bounds excludes the upper bound, so with Count - 1 the last
-            // entry of bodyDepartment is never picked; needs at least two entries.
-            string randomDepartName = bodyDepartment[Random.Range(0, bodyDepartment.Count - 1)];
+            string randomDepartName = bodyDepartment[Random.Range(0, bodyDepartment.Count)];
             Transform randomDepartTf = gameRoot.Find("MiniGame/body/" + randomDepartName);
             randomDepartTf.GetComponent<SpriteRenderer>().enabled = false;
             // Hiding the sprite and enabling its collider turns that body part into the drop
