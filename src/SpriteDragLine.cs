@@ -430,6 +430,7 @@ public class SpriteDragLine : MonoBehaviour {
                     _v = lastVector;
                 }
             }
+            _v.z = pos.z;
 
             return _v;
         }
@@ -442,7 +443,16 @@ public class SpriteDragLine : MonoBehaviour {
             else if (temp_x < startT.position.x) {
                 temp_x = startT.position.x;
             }
-            return new Vector3(temp_x, startT.position.y, 0);
+            Vector3 _h = new Vector3(temp_x, startT.position.y, 0);
+            if (singleDirection) {
+                if (Vector3.Distance(_h, endT.position) < Vector3.Distance(lastVector, endT.position)) {
+                    lastVector = _h;
+                } else {
+                    _h = lastVector;
+                }
+            }
+            _h.z = pos.z;
+            return _h;
         }
         // 求直线方程
         float k = (endT.transform.position.y - startT.transform.position.y) / (endT.transform.position.x - startT.transform.position.x);
@@ -457,14 +467,20 @@ public class SpriteDragLine : MonoBehaviour {
             x = startT.position.x;
 
         }
-        Vector3 v = new Vector3(x, k * x + b, pos.z);
+        Vector3 v = new Vector3(x, k * x + b, 0);
+        if (singleDirection) {
+            if (Vector3.Distance(v, endT.position) < Vector3.Distance(lastVector, endT.position)) {
+                lastVector = v;
+            } else {
+                v = lastVector;
+            }
+        }
+        v.z = pos.z;
         return v;
     }
 
     public bool LineEnd() {
-        // Measures this transform, not dragTarget, so it differs when dragTarget is another
-        // object.
-        float m_distance = Vector3.Distance(endT.position, transform.position);
+        float m_distance = Vector3.Distance(endT.position, dragTarget.position);
         if (m_distance <= lineEndDistance) {
             return true;
         }
@@ -561,8 +577,7 @@ public class SpriteDragLine : MonoBehaviour {
         m_isDragging = false;
 
         DOTween.Kill(dragTarget);
-        // Compares with 0, not 1, so the scale tween runs even when the drag left scale unchanged.
-        if (dragChangeScale != 0) {
+        if (dragChangeScale != 1) {
             dragTarget.DOScale(m_cacheScale, 0.25f);
         }
         if (dragChangeRotate != 0) {
@@ -629,9 +644,7 @@ public class SpriteDragLine : MonoBehaviour {
         if (OnTweenStartAction != null) { OnTweenStartAction(this); }
         switch (backEffect) {
             case DragBackEffect.Immediately:
-                // These branches use this object's renderers, not dragTarget's, to restore layer
-                // and order.
-                foreach (SpriteRenderer item in GetComponentsInChildren<SpriteRenderer>()) {
+                foreach (SpriteRenderer item in dragTarget.GetComponentsInChildren<SpriteRenderer>()) {
                     item.sortingLayerName = m_sortLayerName;
                     item.sortingOrder -= dragChangeOrder;
                 }
@@ -656,7 +669,7 @@ public class SpriteDragLine : MonoBehaviour {
                     dragTarget.position = m_cachePosition;
 
                     //恢复层级设置
-                    foreach (SpriteRenderer item in GetComponentsInChildren<SpriteRenderer>()) {
+                    foreach (SpriteRenderer item in dragTarget.GetComponentsInChildren<SpriteRenderer>()) {
                         item.sortingLayerName = m_sortLayerName;
                         item.sortingOrder -= dragChangeOrder;
                     }
@@ -667,7 +680,7 @@ public class SpriteDragLine : MonoBehaviour {
                 enabled = false;
                 m_canDrag = false;
                 //恢复层级设置
-                foreach (SpriteRenderer item in GetComponentsInChildren<SpriteRenderer>()) {
+                foreach (SpriteRenderer item in dragTarget.GetComponentsInChildren<SpriteRenderer>()) {
                     item.sortingLayerName = m_sortLayerName;
                     item.sortingOrder -= dragChangeOrder;
                 }
@@ -693,8 +706,11 @@ public class SpriteDragLine : MonoBehaviour {
             case DragBackEffect.FadeOutDestroy:
                 enabled = false;
                 m_canDrag = false;
-                // Adds a CanvasGroup to tween alpha; the object is then destroyed, so a second
-                // component is never added.
+                // Fades the sprites (a CanvasGroup reaches only UI) and destroys the object when the
+                // CanvasGroup's alpha tween ends, so a second component is never added.
+                foreach (SpriteRenderer item in dragTarget.GetComponentsInChildren<SpriteRenderer>()) {
+                    item.DOFade(0, backDuring).SetEase(tweenEase);
+                }
                 CanvasGroup group = dragTarget.gameObject.AddComponent<CanvasGroup>();
                 group.DOFade(0, backDuring).SetEase(tweenEase).OnComplete(delegate () {
                     Destroy(dragTarget.gameObject);
@@ -703,7 +719,7 @@ public class SpriteDragLine : MonoBehaviour {
                 break;
             default:
                 //恢复层级设置
-                foreach (SpriteRenderer item in GetComponentsInChildren<SpriteRenderer>()) {
+                foreach (SpriteRenderer item in dragTarget.GetComponentsInChildren<SpriteRenderer>()) {
                     item.sortingLayerName = m_sortLayerName;
                     item.sortingOrder -= dragChangeOrder;
                 }

@@ -474,6 +474,52 @@ public class MiniGamesATests
         Scene.NoErrors();
     }
 
+    static SpriteDragLine LineDrag(GameObject go, Vector3 start, Vector3 end)
+    {
+        var sd = go.AddComponent<SpriteDragLine>();
+        sd.startT = Scene.Go("start", null, start).transform;
+        sd.endT = Scene.Go("end", null, end).transform;
+        return sd;
+    }
+
+    [Fact]
+    public void SpriteDragLineMovesItsTargetAlongTheLineAndBack()
+    {
+        Scene.Camera();
+        // a handle dragging another sprite down a vertical line, both at depth -1
+        var handle = Spr("handle", null, new Vector3(0, 2));
+        var sd = LineDrag(handle, new Vector3(0, 2, -1), new Vector3(0, -1, -1));
+        var target = Scene.Add<SpriteRenderer>("target", null, new Vector3(0, 2, -1));
+        sd.dragTarget = target.transform;
+        sd.isDragOriginPoint = true;
+        sd.dragChangeOrder = 5;
+        sd.dragChangeScale = 0;
+        Drag(Line(new Vector3(0, 2), new Vector3(0, -1), 20));
+        Host.StepSeconds(0.3f);
+        Assert.True(sd.LineEnd());
+        Assert.Equal(-1f, target.transform.position.z, 3);
+        Assert.Equal(Vector3.one, target.transform.localScale);
+        sd.releaseAutoBack = true;
+        Drag(Line(new Vector3(0, 2), new Vector3(0, 0)));
+        Assert.Equal(new[] { 0, 0 }, new[] { target.sortingOrder, handle.GetComponent<SpriteRenderer>().sortingOrder });
+
+        // single-direction strips, horizontal and sloped, dragged on then back, fade out on release
+        foreach (var endY in new[] { -3f, -1f })
+        {
+            var strip = Spr("strip", null, new Vector3(-2, -3));
+            var s = LineDrag(strip, new Vector3(-2, -3), new Vector3(2, endY));
+            s.singleDirection = s.releaseAutoBack = true;
+            s.backEffect = SpriteDragLine.DragBackEffect.FadeOutDestroy;
+            Drag(Line(new Vector3(-2, -3), new Vector3(1, -3)).Concat(Line(new Vector3(1, -3), new Vector3(-1, -3), 20)).ToArray());
+            Assert.Equal(1f, strip.transform.position.x, 2);
+            Host.StepSeconds(0.25f);
+            Assert.InRange(strip.GetComponent<SpriteRenderer>().color.a, 0.3f, 0.7f);
+            Host.StepSeconds(0.3f);
+            Assert.True(strip == null);
+        }
+        Scene.NoErrors();
+    }
+
     [Fact]
     public void SkeletonLegIsPuzzledAndPlastered()
     {
