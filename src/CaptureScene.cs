@@ -29,8 +29,8 @@ public class CaptureScene : MonoBehaviour
         yield return new WaitForEndOfFrame();//Wait until the end of the frame is rendered
 
         Camera camera = quadCameraObj.GetComponent<Camera>();
-        // A full-screen target with no depth buffer; it is assigned to the camera and left in
-        // place after the photo.
+        // A full-screen target with no depth buffer; the camera renders into it for this photo
+        // only.
         RenderTexture rt = new RenderTexture(Screen.width, Screen.height, 0);
         camera.targetTexture = rt;
         camera.Render();
@@ -66,6 +66,8 @@ public class CaptureScene : MonoBehaviour
         // Runs straight after the request without waiting for the callback; the bytes are already
         // taken, so the callback does not need the render texture.
         RenderTexture.active = null;
+        camera.targetTexture = null;
+        Destroy(rt);
     }
 
     /// <summary>

@@ -258,8 +258,7 @@ public class GameSelect : MonoBehaviour {
 		yield return new WaitForEndOfFrame();
 		
 		Camera camera = quadCameraObj.GetComponent<Camera> ();
-		// The camera is left targeting this texture and the texture is never released, so each
-		// photo leaves one allocated.
+		// The camera targets this texture for this photo only; it is released once read.
 		RenderTexture rt = new RenderTexture (Screen.width, Screen.height, 0);  
 		camera.targetTexture = rt;  
 		camera.Render ();  
@@ -267,6 +266,7 @@ public class GameSelect : MonoBehaviour {
 		RenderTexture.active = rt;
 		Texture2D texture = Capture ();
 		byte[] m_bytes = texture.EncodeToJPG (90);
+		Destroy (texture);
 
 		// The handler is set before the request so it is in place when the permission result
 		// arrives.
@@ -288,6 +288,8 @@ public class GameSelect : MonoBehaviour {
 		// Cleared right away, while saving waits on the permission callback; the bytes are already
 		// encoded, so the save does not need the active texture.
 		RenderTexture.active = null;  
+		camera.targetTexture = null;
+		Destroy (rt);
 	}
 
 	Texture2D Capture()

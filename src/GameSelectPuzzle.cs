@@ -554,6 +554,7 @@ public class GameSelectPuzzle : MonoBehaviour
         Texture2D texture = Capture();
 
         byte[] m_bytes = texture.EncodeToJPG(90);
+        Destroy(texture);
 
         // The JPG is saved only if permission is granted. The callback holds on to the encoded
         // bytes.
@@ -573,8 +574,10 @@ public class GameSelectPuzzle : MonoBehaviour
         };
         PluginManager.Instance.RequestPermission();
 
-        // The camera's targetTexture stays set to rt after this point.
+        // The camera goes back to the screen and rt is released.
         RenderTexture.active = null;
+        camera.targetTexture = null;
+        Destroy(rt);
     }
 
     Texture2D Capture()

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using System.Threading;
 
 
 public class WebCamTextureHelper : MonoBehaviour {
@@ -67,6 +66,7 @@ public class WebCamTextureHelper : MonoBehaviour {
 		t.ReadPixels(new Rect(Screen.width / 2 - 200, Screen.height / 2  -50, 360, 300), 0, 0, false);
 		t.Apply();
 		byte[] byt = t.EncodeToPNG();
+		Destroy(t);
 		webCamTexture.Play();
 	}
 
@@ -80,8 +80,9 @@ public class WebCamTextureHelper : MonoBehaviour {
 			t.Apply ();
 			print(t);
 			byte[] byt = t.EncodeToPNG ();
-			// Blocks the main thread 300 ms on every pass of this endless loop.
-			Thread.Sleep (300);
+			Destroy (t);
+			// Waits 300 ms between photos without blocking the main thread.
+			yield return new WaitForSeconds (0.3f);
 		}
 	}
 }

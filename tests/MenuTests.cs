@@ -379,9 +379,12 @@ public class MenuTests : IDisposable
         Host.StepSeconds(0.7f);
         Assert.Equal(1f, gs.btnCapture.localScale.x, 3);
 
+        int made = Host.LiveTextures<Texture2D>();
         Scene.Tap(gs.btnCapture); Host.Step(1);
         Assert.False(On(gs.btnCapture));
         Assert.Equal(1, gs.quadCameraObj.GetComponent<Camera>().renderCount);
+        Assert.True(gs.quadCameraObj.GetComponent<Camera>().targetTexture is null && Host.LiveTextures<RenderTexture>() == 0);
+        Assert.Equal(made, Host.LiveTextures<Texture2D>());
         Assert.Equal(1, Plugins.PermissionRequests);
         Assert.Empty(Plugins.sharePlugin.SavedImages);
         Plugins.RaisePermission(true);
@@ -638,6 +641,14 @@ public class MenuTests : IDisposable
         Assert.Null(Data.captedTexture);
         Host.StepSeconds(4.1f);
         Assert.False(On(g.frame) || Locked());
+
+        int made = Host.LiveTextures<Texture2D>();
+        Scene.Tap(g.btnCapture); Host.Step(1);
+        var cam = g.quadCameraObj.GetComponent<Camera>();
+        Assert.True(cam.renderCount == 1 && cam.targetTexture is null && Host.LiveTextures<RenderTexture>() == 0);
+        Assert.Equal(made, Host.LiveTextures<Texture2D>());
+        Plugins.RaisePermission(true);
+        Assert.Equal("HumanBody", Plugins.sharePlugin.SavedImages.Single().name);
         Scene.NoErrors();
     }
 

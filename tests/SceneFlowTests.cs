@@ -118,6 +118,7 @@ public class SceneFlowTests : System.IDisposable
         PluginManager.Instance.RaisePermission(false);
         Host.Step(1);
         Assert.Empty(PluginManager.Instance.sharePlugin.SavedImages);
+        Assert.True(cs.quadCameraObj.GetComponent<Camera>().targetTexture is null && Host.LiveTextures<RenderTexture>() == 0);
         Assert.Equal("", SceneManager.GetActiveScene().name);
         Scene.NoErrors();
     }

@@ -525,6 +525,14 @@ public class ServicesTests
         Assert.Equal("front", cam.requestDeviceName);
         Assert.True(cam.mask.gameObject.activeSelf);
         Assert.Equal(90f, cam.transform.eulerAngles.z, 3);
+
+        // the photo series takes one photo per 0.3 s of game time and, like a single photo, frees each texture
+        int made = Host.LiveTextures<Texture2D>();
+        cam.StartCoroutine(cam.SeriousPhotoes());
+        cam.StartCoroutine(cam.GetTexture());
+        Host.StepSeconds(0.6f);
+        Assert.Equal(2, Debug.logs.FindAll(l => l.EndsWith("(UnityEngine.Texture2D)")).Count);
+        Assert.Equal(made, Host.LiveTextures<Texture2D>());
         Scene.NoErrors();
     }
 

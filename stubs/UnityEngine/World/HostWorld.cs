@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's own per-frame world work (Unity is not available here): the host's input,
-// layer and web cam setters, and the hook that advances input edges, animators, bodies and triggers.
+// layer and web cam setters, a live-texture count, and the hook that advances input edges, animators,
+// bodies and triggers.
 using System;
 using System.Collections.Generic;
 
@@ -27,6 +28,8 @@ namespace UnityEngine
         }
         /// <summary>The camera devices WebCamTexture.devices lists.</summary>
         public static void SetWebCams(params WebCamDevice[] devices) { World.Hook(); WebCamTexture.hostDevices = devices ?? new WebCamDevice[0]; }
+        /// <summary>How many textures of type T made since the last reset are not destroyed.</summary>
+        public static int LiveTextures<T>() where T : Texture { return Texture.made.FindAll(t => t is T && Object.IsAlive(t)).Count; }
     }
 
     /// <summary>Subscribes once to the host's frame events and does the engine's world work in them.</summary>
@@ -52,6 +55,7 @@ namespace UnityEngine
             Physics2D.ResetState();
             WebCamTexture.hostDevices = new WebCamDevice[0];
             RenderTexture.active = null;
+            Texture.made.Clear();
         }
 
         /// <summary>Every component of type T on live scene (non-asset) objects, inactive ones included.</summary>

@@ -2,6 +2,7 @@
 // ImageConversion (Unity is not available here): textures keep a pixel buffer; the "screen" ReadPixels reads is
 // a fixed colour ramp (nothing is rendered); EncodeToPNG/EncodeToJPG write a real PNG of the pixels.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 
@@ -11,8 +12,9 @@ namespace UnityEngine
 
     public class Texture : Object
     {
+        internal static readonly List<Texture> made = new List<Texture>();   // since the last reset, for Host.LiveTextures
         internal int w, h;
-        public Texture() { }
+        public Texture() { World.Hook(); made.Add(this); }
         public virtual int width { get { return w; } set { w = value; } }
         public virtual int height { get { return h; } set { h = value; } }
     }
