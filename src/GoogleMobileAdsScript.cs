@@ -31,7 +31,11 @@ public class GoogleMobileAdsScript : MonoBehaviour
     {
         if (ins == null)
         {
-            ins = new GoogleMobileAdsScript();
+            ins = FindObjectOfType<GoogleMobileAdsScript>();
+        }
+        if (ins == null)
+        {
+            ins = new GameObject("GoogleMobileAdsScript").AddComponent<GoogleMobileAdsScript>();
         }
 
         return ins;
@@ -74,6 +78,19 @@ public class GoogleMobileAdsScript : MonoBehaviour
         rewardBasedVideo.OnAdClosed += this.HandleRewardBasedVideoClosed;
         // Called when the ad click caused the user to leave the application.
         rewardBasedVideo.OnAdLeavingApplication += this.HandleRewardBasedVideoLeftApplication;
+    }
+    void OnDestroy()
+    {
+        if (rewardBasedVideo != null)
+        {
+            rewardBasedVideo.OnAdLoaded -= this.HandleRewardBasedVideoLoaded;
+            rewardBasedVideo.OnAdFailedToLoad -= this.HandleRewardBasedVideoFailedToLoad;
+            rewardBasedVideo.OnAdOpening -= this.HandleRewardBasedVideoOpened;
+            rewardBasedVideo.OnAdStarted -= this.HandleRewardBasedVideoStarted;
+            rewardBasedVideo.OnAdRewarded -= this.HandleRewardBasedVideoRewarded;
+            rewardBasedVideo.OnAdClosed -= this.HandleRewardBasedVideoClosed;
+            rewardBasedVideo.OnAdLeavingApplication -= this.HandleRewardBasedVideoLeftApplication;
+        }
     }
     public void Update()
     {
@@ -160,7 +177,7 @@ public class GoogleMobileAdsScript : MonoBehaviour
     }
     public void ShowRewardBasedVideo()
     {
-        if (this.rewardBasedVideo.IsLoaded())
+        if (this.rewardBasedVideo != null && this.rewardBasedVideo.IsLoaded())
         {
             this.rewardBasedVideo.Show();
         }

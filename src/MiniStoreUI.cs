@@ -53,9 +53,9 @@ public class MiniStoreUI : StoreUI
     {
         // Delayed 0.5s with the screen locked for the same time, so it cannot be tapped again
         // mid-swap.
+        UIManager.instance.LockScreen(0.5f);
         ScheduleManager.Schedule(() =>
             {
-                UIManager.instance.LockScreen(0.5f);
                 if (shoppingPrefab == null)
                 {
                     shoppingPrefab = Resources.Load<GameObject>("Prefabs/MainStore");

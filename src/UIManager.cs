@@ -232,15 +232,14 @@ public class UIManager : MonoBehaviour {
             }
             ui.ShowStore(storeType);
 
-            // Only the store opened last is kept, so CloseMiniStoreUI closes that one. The check
-            // on the prefab only shows that a store was opened at some point.
+            // Only the store opened last is kept, so CloseMiniStoreUI closes that one while it is open.
             miniStoreUI = ui;
         }
     }
 
     public void CloseMiniStoreUI()
     {
-        if (miniStorePrefab != null)
+        if (miniStoreUI != null)
         {
             miniStoreUI.OnCloseBtn(null);
         }
@@ -274,7 +273,7 @@ public class UIManager : MonoBehaviour {
 
     public void CloseMainStoreUI()
     {
-        if (mainStorePrefab != null)
+        if (mainStoreUI != null)
         {
             mainStoreUI.OnCloseBtn(null);
         }

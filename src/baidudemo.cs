@@ -15,7 +15,7 @@ public class baidudemo : MonoBehaviour
         Baidu.Instance ().bannerEventHandler+= onBannerEvent;
         Baidu.Instance().interstitialEventHandler += onInterstitialEvent;
 
-        // The first started component becomes the instance that Instance() returns.
+        // Unless Instance() has already found or made one, the first started component becomes the instance.
         if (null == ins)
         {
             ins = this;
@@ -32,6 +32,12 @@ public class baidudemo : MonoBehaviour
 	}
 
 	
+	void OnDestroy ()
+	{
+		Baidu.Instance ().bannerEventHandler -= onBannerEvent;
+		Baidu.Instance().interstitialEventHandler -= onInterstitialEvent;
+	}
+
 	// Update is called once per frame
 	void Update ()
     {
@@ -80,7 +86,11 @@ public class baidudemo : MonoBehaviour
 		
 		if (null == ins)
 		{
-			ins = new baidudemo();
+			ins = FindObjectOfType<baidudemo>();
+		}
+		if (null == ins)
+		{
+			ins = new GameObject("baidudemo").AddComponent<baidudemo>();
 		}
 		
 		return ins;

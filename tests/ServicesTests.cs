@@ -416,6 +416,8 @@ public class ServicesTests
         var share = PluginManager.Instance.sharePlugin;
         share.AppID = "app"; share.BannerID = "banner"; share.InterstitialID = "inter";
         var ads = Scene.Add<GoogleMobileAdsScript>("Ads");
+        Assert.Same(ads, GoogleMobileAdsScript.Instance());  // found before its Start
+        ads.ShowRewardBasedVideo();
         Host.Step();
         Assert.Equal("app", MobileAds.AppId);
         Assert.True(MobileAds.PauseOnBackground);
@@ -436,6 +438,11 @@ public class ServicesTests
         ads.HandleRewardBasedVideoClosed(RewardBasedVideoAd.Instance, EventArgs.Empty);
         Assert.Equal(1, interClosed);
         Assert.Equal(1, rewardClosed);
+        UnityEngine.Object.Destroy(ads.gameObject);
+        Host.Step();
+        RewardBasedVideoAd.Instance.LoadAd(null, "");
+        Assert.Equal(1, rewardFailed);  // a destroyed script hears no more
+        Assert.True(GoogleMobileAdsScript.Instance() != null);
         Scene.NoErrors();
     }
 
@@ -466,10 +473,10 @@ public class ServicesTests
     {
         PluginManager.Instance.sharePlugin.AppID = "bd-app";
         var bd = Scene.Add<baidudemo>("Baidu");
+        Assert.Same(bd, baidudemo.Instance());
         Host.Step();
         var sdk = BD.Baidu.Instance();
         Assert.Equal("bd-app", sdk.AppID);
-        Assert.Same(bd, baidudemo.Instance());
         int failed = 0, closed = 0;
         bd.OnInterstitialLoadFailed = () => failed++;
         bd.OnInterstitialClosed = () => closed++;
@@ -482,6 +489,10 @@ public class ServicesTests
         Assert.Equal(1, sdk.BannerRequests);
         bd.HideBanner();
         Assert.True(sdk.BannerRemoved);
+        UnityEngine.Object.Destroy(bd.gameObject);
+        Host.Step();
+        sdk.RaiseInterstitialEvent(BD.BaiduEvent.onAdClose, "");
+        Assert.Equal(1, closed);
         Scene.NoErrors();
     }
 

@@ -339,6 +339,8 @@ public class StoreTests
         Assert.True(!Host.UIInputEnabled && s != null);
         Host.StepSeconds(0.4f);
         Assert.True(s == null && Host.UIInputEnabled);
+        Scene.Add<UIManager>("UIManager");
+        UIManager.instance.CloseMainStoreUI();  // a placed manager that opened no store
         Scene.NoErrors();
     }
 
@@ -360,9 +362,11 @@ public class StoreTests
         Assert.False(Active(s, "NoAdDialog"));
 
         Click(s, "btn_mainshop");
+        Host.Step(1);
+        Click(s, "btn_mainshop");
         Host.StepSeconds(0.6f);
         Assert.True(s == null);
-        Assert.NotNull(Popup("MainStore(Clone)"));
+        Assert.Single(GameObject.Find("PopupCanvas").GetComponentsInChildren<MainStoreUI>());
         Scene.NoErrors();
     }
 
