@@ -256,7 +256,7 @@ public class GameData
 	}
 	//判定是否需要显示评价
 	public void isShowEvalute(){
-		if(IapManager.instance.SwitchState("showMarket") && CalculateTime(PlayerPrefs.GetString("EvaluteTime"))&&GameTime>4){
+		if(IapManager.instance.SwitchState("showMarket") && CalculateTime(PlayerPrefs.GetString("EvaluteTime"))&&GameTime>4&&PlayerPrefs.GetInt("isEvalute")!=1){
 			GameTime=0;
 			UIManager.instance.ShowEvalute(GameObject.Find("Canvas").transform);
 			// The saved format is read back by Convert.ToDateTime, so changing it can make the

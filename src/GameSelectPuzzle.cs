@@ -342,6 +342,11 @@ public class GameSelectPuzzle : MonoBehaviour
         PluginManager.Instance.OnRateusSuccedEvent -= RateSucceed;
     }
 
+    void OnDestroy()
+    {
+        PluginManager.Instance.OnRateusSuccedEvent -= RateSucceed;
+    }
+
     string GetColorName(SkinColour color)
     {
         string colorName = string.Empty;

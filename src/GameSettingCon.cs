@@ -249,12 +249,12 @@ public class GameSettingCon : MonoBehaviour {
 		transform.Find ("setting/setting/toggle_voice").GetComponent<Toggle> ().onValueChanged.AddListener ((bool isOn) =>
 			{
 				AudioPlayer.Instance.PlayUIButtonSound();
-				AudioPlayer.Instance.OnSound = isOn;
+				AudioPlayer.Instance.OnVoice = isOn;
 			});
 		transform.Find ("setting/setting/toggle_sound").GetComponent<Toggle> ().onValueChanged.AddListener ((bool isOn) =>
 			{
 				AudioPlayer.Instance.PlayUIButtonSound();
-				AudioPlayer.Instance.OnVoice = isOn;
+				AudioPlayer.Instance.OnSound = isOn;
 			});
 		transform.Find ("setting/setting/chooseLanguage/Content/btn_English").GetComponent<Button> ().onClick.AddListener (() =>
 			{
@@ -378,7 +378,7 @@ public class GameSettingCon : MonoBehaviour {
 				
 				SetChooseButton ();
 				//refresh the language
-				isChina = true;
+				isChina = false;
 				RefreshText ();
 			});
 

@@ -484,20 +484,22 @@ public class HomePuzzle : MonoBehaviour {
     }
 
     public void OnClickBtnMore(Button button) {
-        PluginManager.Instance.sharePlugin.OpenUrl("http://studio.example/apps");
+        parentalGate = UIManager.instance.ShowParentalGate(popupCanvas);
+        parentalGate.onParentAgree += OnParentAgreeMore;
+        parentalGate.onParentNotAgree += OnParentNotAgreeMore;
     }
 
     private void OnParentAgreeMore() {
-        parentalGate.onParentAgree -= OnParentAgree;
-        parentalGate.onParentNotAgree -= OnParentNotAgree;
+        parentalGate.onParentAgree -= OnParentAgreeMore;
+        parentalGate.onParentNotAgree -= OnParentNotAgreeMore;
         Destroy(parentalGate.gameObject);
 
         PluginManager.Instance.sharePlugin.OpenUrl("http://studio.example/apps");
     }
 
     private void OnParentNotAgreeMore() {
-        parentalGate.onParentAgree -= OnParentAgree;
-        parentalGate.onParentNotAgree -= OnParentNotAgree;
+        parentalGate.onParentAgree -= OnParentAgreeMore;
+        parentalGate.onParentNotAgree -= OnParentNotAgreeMore;
         Destroy(parentalGate.gameObject);
     }
 

@@ -41,7 +41,7 @@ public class UI_EvaluteCon : MonoBehaviour
     {
         AnalyAdapter.getInstance().rateus();
         parentalGate.onParentAgree -= OnParentAgree;
-        parentalGate.onParentAgree -= OnParentNotAgree;
+        parentalGate.onParentNotAgree -= OnParentNotAgree;
         Destroy(parentalGate.gameObject);
         Destroy(gameObject);
 
@@ -52,7 +52,7 @@ public class UI_EvaluteCon : MonoBehaviour
     private void OnParentNotAgree()
     {
         parentalGate.onParentAgree -= OnParentAgree;
-        parentalGate.onParentAgree -= OnParentNotAgree;
+        parentalGate.onParentNotAgree -= OnParentNotAgree;
         Destroy(parentalGate.gameObject);
     }
         #endregion

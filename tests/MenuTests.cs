@@ -545,7 +545,13 @@ public class MenuTests : IDisposable
         Host.Click(gate.Find("number/btn_check").gameObject); Host.Step(1);
         Assert.NotNull(hp.popupCanvas.GetComponentInChildren<MainStoreUI>());
         Assert.True(gate == null);
-        Click("Canvas/btn_more");
+        Click("Canvas/btn_more"); Host.StepSeconds(2.1f);   // past the store's lock
+        Assert.Empty(Plugins.sharePlugin.OpenedUrls);   // the gate first
+        gate = hp.popupCanvas.Find("ParentalGate(Clone)");
+        var pg = gate.GetComponent<ParentalGate>();
+        foreach (var c in "1980") Host.Click(gate.Find("number/btn_" + c).gameObject);
+        Host.Click(gate.Find("number/btn_check").gameObject); Host.Step(1);
+        Assert.True(gate == null && pg.onParentAgree == null && pg.onParentNotAgree == null);
         Assert.Equal("http://studio.example/apps", Plugins.sharePlugin.OpenedUrls.Single());
 
         PlayerPrefs.SetInt(IapManager.instance.GetIAPID(IapManager.IAPID_ALL), 1);
@@ -649,6 +655,8 @@ public class MenuTests : IDisposable
         Plugins.iapPlugin.SetSwitch("showMarket", true);
         var g = BuildGameSelectPuzzle(); Host.Step(1);
         Assert.True(On(g.rateusPanel));
+        g = Reload(BuildGameSelectPuzzle); Host.Step(1);   // left unrated: only the new scene listens
+        Assert.Single(((Delegate)typeof(PluginManager).GetField("OnRateusSuccedEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Plugins)).GetInvocationList());
         Plugins.RaiseRateusSucceed();
         Assert.False(On(g.rateusPanel));
         Assert.Equal(1, PlayerPrefs.GetInt("Evalute"));

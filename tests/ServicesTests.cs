@@ -130,11 +130,12 @@ public class ServicesTests
         Host.Step();
         var gate = canvas.Find("ParentalGate(Clone)");
         Assert.True(gate.gameObject.activeSelf);
+        var pg = gate.GetComponent<ParentalGate>();
         Type(gate, (DateTime.Now.Year - 30).ToString());
         Host.Click(gate.Find("number/btn_check").gameObject);
         Host.Step();
         Assert.Equal(1, AnalyAdapter.getInstance().RateusRequests);
-        Assert.True(gate == null);
+        Assert.True(gate == null && pg.onParentAgree == null && pg.onParentNotAgree == null);
         Assert.True(ev == null);
         Scene.NoErrors();
     }
@@ -149,9 +150,10 @@ public class ServicesTests
         Host.Click(ev.transform.Find("btn_yes").gameObject);
         Host.Step();
         var gate = canvas.Find("ParentalGate(Clone)");
+        var pg = gate.GetComponent<ParentalGate>();
         Host.Click(gate.Find("number/btn_quit").gameObject);
         Host.Step();
-        Assert.True(gate == null);
+        Assert.True(gate == null && pg.onParentAgree == null && pg.onParentNotAgree == null);
         Assert.False(ev == null);
         Assert.Equal(0, AnalyAdapter.getInstance().RateusRequests);
         Host.Click(quit);
@@ -190,6 +192,10 @@ public class ServicesTests
         Assert.Null(canvas.Find("Evalute"));    // shown less than a day ago
 
         PlayerPrefs.SetString("EvaluteTime", DateTime.Now.AddDays(-2).ToString("yyyy/MM/dd HH:mm:ss"));
+        GameData.instance.SetEvaluteEnd();
+        GameData.instance.isShowEvalute();
+        Assert.Null(canvas.Find("Evalute"));    // already rated
+        PlayerPrefs.SetInt("isEvalute", 0);
         GameData.instance.isShowEvalute();
         Assert.NotNull(canvas.Find("Evalute"));
         Scene.NoErrors();

@@ -473,7 +473,9 @@ public class StoreTests
         Assert.Equal(120f, gm.GetRelaxReminTime());
 
         var a = AudioPlayer.Instance;
-        Click(r, "setting/btn_setting", S + "toggle_voice", S + "toggle_sound");
+        Click(r, "setting/btn_setting", S + "toggle_voice");
+        Assert.True(a.OnSound && !a.OnVoice);
+        Click(r, S + "toggle_sound");
         Assert.False(a.OnSound || a.OnVoice);
         Click(r, S + "toggle_voice", S + "toggle_sound", S + "toggle_music");
         Assert.False(a.OnBgMusic);
@@ -492,6 +494,7 @@ public class StoreTests
         Assert.True(Active(r, "setting/social/china") && !Active(r, "setting/social/other") && game.changes == changes + 1);
         foreach (var l in Langs) Language(r, l);
         Assert.True(!Active(r, S + "chooseLanguage") && PlayerPrefs.GetString("CustomLanguage") == "Korean");
+        Assert.True(Active(r, "setting/social/other") && !Active(r, "setting/social/china"));
         Scene.NoErrors();
     }
 
