@@ -35,11 +35,12 @@ public class UI_EvaluteCon : MonoBehaviour
     }
 
     /// <summary>
-    /// On agreement, opens the rating flow, then destroys both the gate and this prompt.
+    /// On agreement, opens the rating flow and stores that the game was rated, then destroys both the gate and this prompt.
     /// </summary>
     private void OnParentAgree()
     {
         AnalyAdapter.getInstance().rateus();
+        GameData.instance.SetEvaluteEnd();
         parentalGate.onParentAgree -= OnParentAgree;
         parentalGate.onParentNotAgree -= OnParentNotAgree;
         Destroy(parentalGate.gameObject);

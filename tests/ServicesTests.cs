@@ -135,6 +135,7 @@ public class ServicesTests
         Host.Click(gate.Find("number/btn_check").gameObject);
         Host.Step();
         Assert.Equal(1, AnalyAdapter.getInstance().RateusRequests);
+        Assert.Equal(1, PlayerPrefs.GetInt("isEvalute"));
         Assert.True(gate == null && pg.onParentAgree == null && pg.onParentNotAgree == null);
         Assert.True(ev == null);
         Scene.NoErrors();
