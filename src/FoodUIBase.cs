@@ -273,9 +273,8 @@ public class FoodUIBase : MonoBehaviour
 
     private void ReInitFood()
     {
-        // Tops allFoods up from foodLib without repeats, then shuffles it. The bound is recomputed
-        // every pass while the list grows.
-        for (int i = 0; i < (20 - allFoods.Count); ++i)
+        // Tops allFoods up to 20 from foodLib without repeats, then shuffles it.
+        for (int i = allFoods.Count; i < 20; ++i)
         {
             int ran = UnityEngine.Random.Range(0, foodLib.Count);
             allFoods.Add(foodLib[ran]);
@@ -316,8 +315,8 @@ public class FoodUIBase : MonoBehaviour
         InitFoodTable();
 
         // Runs 5 seconds after each bubble appears. If the food is still wanted, the bubble
-        // switches to the pop1 sprite and the character plays sad_boy. A correct scroll-strip feed
-        // unschedules it and clears it.
+        // switches to the pop1 sprite and the character plays sad_boy. A correct feed unschedules
+        // it until the next bubble.
         checkFoodPopStat = delegate()
         {
             if (wantEatFood)
@@ -430,13 +429,14 @@ public class FoodUIBase : MonoBehaviour
             tGo.GetComponent<SpriteRenderer>().sprite = player.GetComponent<Image>().sprite;
             player.GetComponent<Image>().enabled = false;
 
-            popFood.transform.parent.gameObject.SetActive(false);
+            popFoodRoot.SetActive(false);
 
             if (checkFoodPopStat != null)
             {
                 ScheduleManager.UnSchedule(checkFoodPopStat);
-                checkFoodPopStat = null;
             }
+
+            wantEatFood = false;
 
             tGo.transform.DOScale(Vector3.zero, 1.0f).OnComplete(delegate ()
             {
@@ -450,7 +450,9 @@ public class FoodUIBase : MonoBehaviour
                 state.Append(stat.transform.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.3f));
                 state.Append(stat.transform.DOScale(Vector3.one, 0.2f));
 
-                // The eaten food leaves the strip list, so the next InitItems no longer shows it.
+                // The eaten food leaves the wanted and strip lists, so it is never asked for again
+                // and the next InitItems no longer shows it.
+                wantFoods.Remove(wantFood);
                 allFoods.Remove(wantFood);
                 // InitItems rebuilds the strip and moves the content to its starting position. The
                 // old offset is saved and restored so the strip does not jump after each food.

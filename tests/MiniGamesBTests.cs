@@ -393,6 +393,7 @@ public class MiniGamesBTests
             Assert.True(Playing(d.arm, "eat_boy"));
             Host.StepSeconds(6.1f);
             Assert.Equal(1, Count(d.mg.bigIntestine, foods[i]));
+            Assert.Equal(0, d.mouth.childCount);   // the chewed copy is gone
             Assert.True(Playing(d.arm, ends[i]));
             Assert.Equal(i == 1, Played("fart"));
             Host.StepSeconds(1.1f);

@@ -59,7 +59,8 @@ public class SharedGamesTests
 
     // ---- splicing puzzle ----
 
-    /// <summary>An inactive panel with its strip: (name)ItemView/box1/ScrollRect (ScrollRect, Content, ItemPrefab).</summary>
+    /// <summary>An inactive panel with its strip: (name)ItemView/box1/ScrollRect (ScrollRect, Content with the grid,
+    /// ItemPrefab/Icon with Image, UGUIDrag, UGUIDragerCheck).</summary>
     static RectTransform Panel(string name, Transform ui, out ScrollRect scroll)
     {
         var panel = Scene.UI(name, ui, 1334, 750);
@@ -70,11 +71,21 @@ public class SharedGamesTests
         scroll.vertical = false;
         scroll.content = Scene.UI("Content", sr, 0, 150);
         Scene.UI("ItemPrefab", sr, 150, 150);
+        var grid = scroll.content.gameObject.AddComponent<GridLayoutGroup>();
+        grid.cellSize = new Vector2(150, 150);
+        grid.spacing = new Vector2(10, 0);
+        grid.padding = new RectOffset(20, 20, 0, 0);
+        grid.constraint = GridLayoutGroup.Constraint.FixedRowCount;
+        grid.constraintCount = 1;
+        var icon = Scene.UI("Icon", scroll.transform.Find("ItemPrefab"), 100, 100).gameObject;
+        icon.AddComponent<Image>();
+        icon.AddComponent<UGUIDrag>();
+        icon.AddComponent<UGUIDragerCheck>();
         return panel;
     }
 
-    /// <summary>Canvas/UI/Splicing (SplicingUI; the strip's grid, ItemPrefab/Icon with Image, UGUIDrag,
-    /// UGUIDragerCheck) and Game/Splicing/body with a hidden part (sprite, collider) per name.</summary>
+    /// <summary>Canvas/UI/Splicing (SplicingUI and its strip) and Game/Splicing/body with a hidden part (sprite,
+    /// collider) per name.</summary>
     static T BuildSplicing<T>(string[] parts, out Transform body) where T : SplicingUIBase
     {
         var ui = CanvasUI();
@@ -86,16 +97,6 @@ public class SharedGamesTests
             part.gameObject.AddComponent<BoxCollider2D>();
         }
         var panel = Panel("Splicing", ui, out ScrollRect scroll);
-        var grid = scroll.content.gameObject.AddComponent<GridLayoutGroup>();
-        grid.cellSize = new Vector2(150, 150);
-        grid.spacing = new Vector2(10, 0);
-        grid.padding = new RectOffset(20, 20, 0, 0);
-        grid.constraint = GridLayoutGroup.Constraint.FixedRowCount;
-        grid.constraintCount = 1;
-        var icon = Scene.UI("Icon", scroll.transform.Find("ItemPrefab"), 100, 100).gameObject;
-        icon.AddComponent<Image>();
-        icon.AddComponent<UGUIDrag>();
-        icon.AddComponent<UGUIDragerCheck>();
         var game = panel.gameObject.AddComponent<T>();
         panel.gameObject.SetActive(true);
         return game;
@@ -320,8 +321,8 @@ public class SharedGamesTests
         return info.Length > 0 ? info[0].clip.name : null;
     }
 
-    /// <summary>Canvas/UI/Food (FoodUI), Game/Food/boy/mouth (trigger), the prefabs popRoot, character, curtain and
-    /// table (dining_table/food1..20 with SpriteDrag and TriggerEvent, wcDoor).</summary>
+    /// <summary>Canvas/UI/Food (FoodUI, its strip, StatsBar/Stat1..7), Game/Food/boy/mouth (trigger), the prefabs
+    /// popRoot, character, curtain and table (dining_table/food1..20 with SpriteDrag and TriggerEvent, wcDoor).</summary>
     static T BuildFood<T>() where T : FoodUIBase
     {
         ArmaturePrefab("Animation/boy_girl2_ske_1/Armature", boySlots, "common_boy", "eat_boy", "sad_boy", "naturescall1_boy");
@@ -352,6 +353,7 @@ public class SharedGamesTests
         mouth.isTrigger = true;
         mouth.size = new Vector2(0.5f, 0.5f);
         var panel = Panel("Food", CanvasUI(), out ScrollRect scroll);
+        for (int i = 1; i <= 7; i++) Scene.UI("Stat" + i, Scene.Node(panel, "StatsBar"));
         var ui = panel.gameObject.AddComponent<T>();
         panel.gameObject.SetActive(true);
         return ui;
@@ -385,7 +387,7 @@ public class SharedGamesTests
     {
         var probe = Stage();
         Clips("koala_eat", "toilet");
-        BuildFood<Muscle.FoodUI>();
+        var ui = BuildFood<Muscle.FoodUI>();
         Host.StepSeconds(1.5f);
         var food = GameObject.Find("Game/Food").transform;
         var arm = food.Find("Armature(Clone)");
@@ -407,11 +409,30 @@ public class SharedGamesTests
             Assert.Contains(want, new[] { "steak", "egg", "cheese", "chicken", "beans", "bread", "spinach" });
             Assert.DoesNotContain(want, wanted);
             wanted.Add(want);
-            DragSprite(Table(want), food.Find("boy/mouth").position);
+            if (n == 3)
+            {
+                Host.StepSeconds(4);   // after a strip feed the 5 s wait still makes him sad
+                Assert.Equal("pop1", pop.sprite.name);
+            }
+            if (n == 2 || n == 3 || n == 5)
+            {
+                // fed from the scroll strip: its copy of the food is dropped on the mouth
+                var icon = Object.Instantiate(ui.transform.Find("FoodItemView/box1/ScrollRect/ItemPrefab/Icon").gameObject);
+                icon.name = want;
+                ui.OnDragItemMatch(null, icon, want);
+            }
+            else DragSprite(Table(want), food.Find("boy/mouth").position);
             Assert.Equal("eat_boy", Clip(arm));
             Assert.True(Heard("koala_eat"));
             Assert.False(food.Find("popRoot(Clone)").gameObject.activeSelf);
+            if (n == 2)
+            {
+                DragSprite(Table(want), food.Find("boy/mouth").position);   // the table's copy is no longer wanted
+                Assert.NotNull(Table(want));
+            }
             if (n < 7) Host.StepSeconds(3.5f);
+            // the strip lists the foods left: after the toilet break they are topped up to 20, less the one eaten
+            if (n == 5) Assert.Equal(19, ui.transform.Find("FoodItemView/box1/ScrollRect/Content").childCount);
             if (n != 4) continue;
             Assert.Equal("naturescall1_boy", Clip(arm));
             var door = food.Find("foodTable(Clone)/wcDoor");

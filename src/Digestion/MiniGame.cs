@@ -193,6 +193,7 @@ namespace Digestion
             {
                 armature.animator.Play("common_boy");
                 DigestInEsophagus(name);
+                Destroy(go);
             });
         }
         UnityAction sodaInEsophagusAction;
