@@ -49,7 +49,7 @@ public class WhiteBloodCell : MonoBehaviour {
 
 		// Each bacterium fades for 0.5 s and is only counted once the fade finishes.
 		foreach (var tf in bacteriaInCell) {
-			tf.DOKill();
+			tf.GetComponent<SpriteRenderer>().DOKill();
 			tf.GetComponent<SpriteRenderer>().DOFade(0, 0.5f).OnComplete(() => {
 				// Removing inside the callback, not during the loop, keeps the foreach from
 				// changing its own list.
