@@ -76,7 +76,10 @@ public class BikeLine : CurveLine
 
         // Example: an end direction 90° clockwise of the start gives -90 + 360 = 270 degrees of
         // sweep.
-        angle += 360;
+        if (angle <= 0)
+        {
+            angle += 360;
+        }
 
         return angle;
     }

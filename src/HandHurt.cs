@@ -111,6 +111,7 @@ public class HandHurt : MonoBehaviour
 			case "bandage":
 				if (sd.LineEnd())
 				{
+					sd.GetComponentInParent<SpriteMask2>().maskSize.height = -2f;
 					sd.gameObject.SetActive(false);
 					sd.transform.parent.Find("line").gameObject.SetActive(false);
 					
@@ -240,6 +241,9 @@ public class HandHurt : MonoBehaviour
 			default:
 				break;
 		}
+		// Leaving the line loses the cut so far, so the scissors must stay on it the whole time.
+		if (other.name == "cuttingLine")
+			cutTime = 0;
 	}
 
 	// 碰撞

@@ -139,6 +139,9 @@ public class LegLaster : MonoBehaviour
 		Debug.Log("OnTriggerEventExit: "+other.transform.parent.name+", te: "+te.transform.parent.name);
 		
 		AudioPlayer.Instance.StopSound("bandage_cut");
+		// Leaving the line loses the cut so far, so the scissors must stay on it the whole time.
+		if (other.transform.name == "cuttingLine")
+			cutTime = 0;
 	}
 
 	// 碰撞

@@ -33,7 +33,7 @@ public class WeightliftingSwitch : MonoBehaviour {
             spriteDrag.enabled = false;
 
 
-            var pos = weightlifting.transform.position;
+            var pos = weightlifting.transform.localPosition;
             var seq = DOTween.Sequence();
             // One lift is 1 s down to local y 0 and 0.5 s back. It is looped three times, about
             // 4.5 s, before MiniGame moves to the bike.

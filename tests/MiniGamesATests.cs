@@ -167,7 +167,7 @@ public class MiniGamesATests
         root.SetActive(false);
         foreach (var n in new[] { "Dumbbell", "Weightlifting", "Bike" })
         {
-            var stage = Scene.Go(n, root.transform, new Vector3(n == "Bike" ? 3 : -3, 0)).transform;
+            var stage = Scene.Go(n, root.transform, new Vector3(n == "Bike" ? 3 : -3, n == "Weightlifting" ? 1 : 0)).transform;
             CurveLine line = n == "Dumbbell" ? Curve<DumbbellLine>(stage) : n == "Bike" ? Curve<BikeLine>(stage) : (CurveLine)Curve<WeightingLine>(stage);
             var drag = Spr("handle", stage, line.startT.position, 0.6f).AddComponent<SpriteDragInPolygon>();
             drag.curveLine = line;
@@ -266,6 +266,15 @@ public class MiniGamesATests
         Assert.False(bike.curveEnd(Vector3.zero));
         bike.GetCoord(Arc(Vector3.zero, 0, 176, 1)[1]);
         Assert.True(bike.curveEnd(Vector3.zero));
+        // an end 90° counter-clockwise of the start: a 90° sweep, half done at 45°
+        var quarter = Curve<BikeLine>(null);
+        quarter.endT = quarter.transform.Find("p1");
+        Host.Step(1);
+        Assert.Equal(half, quarter.GetCoord(Arc(Vector3.zero, -90, -45, 1)[1]));
+        quarter.GetCoord(Arc(Vector3.zero, -90, -10, 1)[1]);
+        Assert.False(quarter.curveEnd(Vector3.zero));
+        quarter.GetCoord(Arc(Vector3.zero, -90, -4, 1)[1]);
+        Assert.True(quarter.curveEnd(Vector3.zero));
         Scene.NoErrors();
     }
 
@@ -412,12 +421,14 @@ public class MiniGamesATests
         Scene.Tap(fracture);
         Host.Step(1);
         Assert.False(mg.xray.enabled);
+        Scene.Tap(fracture);   // still clickable: a second tap sets no second end handler
     }
 
+    // Drags the handle to the end and lets go at once, the handle still trailing: the strip shows in full.
     static void Unroll(GameObject strip)
     {
         var h = strip.transform.GetChild(1);
-        Drag(Line(h.position, strip.transform.Find("end").position, 20));
+        Drag(Line(h.position, strip.transform.Find("end").position, 2));
         Assert.Equal(-2f, strip.GetComponent<SpriteMask2>().maskSize.height, 3);
         Assert.False(On(h));
     }
@@ -439,7 +450,7 @@ public class MiniGamesATests
     {
         Assert.True(mg.transform.Find("Armature").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("happy_boy"));
         Assert.False(On(mg.transform.Find("boy")) || On(mg.xray));
-        Assert.True(Shown("LevelupStar"));
+        Assert.Single(Object.FindObjectsOfType<Particle2DSystem>(), p => p.name == "LevelupStar(Clone)");
         Assert.Equal(0, LevelUps);
         Host.StepSeconds(1.05f);
         Assert.Equal(1, LevelUps);
@@ -491,7 +502,7 @@ public class MiniGamesATests
             Assert.Equal(slot, bone.position);
         }
         Host.StepSeconds(0.7f);
-        Assert.True(Shown("InLevel"));
+        Assert.Single(Object.FindObjectsOfType<Particle2DSystem>(), p => p.name == "InLevel(Clone)");
         Host.StepSeconds(4.9f);
         Assert.True(On(leg.Find("legplaster")) && !On(leg.Find("legpuzzle")));
         Host.Step(1);
@@ -511,8 +522,8 @@ public class MiniGamesATests
     }
 
     [Theory]
-    [InlineData(0, Sex.eBoy, "hand", 1, "girlcry")]
-    [InlineData(1, Sex.eGirl, "leg", 2, "cry")]
+    [InlineData(0, Sex.eBoy, "hand", 1, "cry")]
+    [InlineData(1, Sex.eGirl, "leg", 2, "girlcry")]
     public void SkeletonAlternatesHandAndLegAndCries(int stored, Sex sex, string depart, int saved, string cry)
     {
         PlayerPrefs.SetInt("HurtDepartmentKey", stored);
@@ -543,6 +554,10 @@ public class MiniGamesATests
         var scissors = t.Find("toolbar/scissors");
         scissors.position = line.position;
         scissors.GetComponent<SpriteDrag>().enabled = true;
+        Host.Step(60);
+        scissors.position = line.position + new Vector3(-3, 0);   // off the line: the cut so far is lost
+        Host.Step(2);
+        scissors.position = line.position;
         Host.Step(100);   // the enter, then 99 stays
         Assert.True(On(line));
         Host.Step(1);

@@ -540,6 +540,26 @@ public class MiniGamesBTests
     }
 
     [Fact]
+    public void BreathingOverlappingStepsLevelUpOnceAfterTheLast()
+    {
+        var game = Scene.Stage();
+        var b = BuildBreathing();
+        Host.Step(2);
+        DragTo(b.balloon, b.mouth.position);
+        // hovers while an item plays count nothing
+        b.ui.OnDragItemMatch(b.mouth.gameObject, b.cake.gameObject, "mouth");
+        b.ui.OnDragItemMatch(b.mouth.gameObject, b.bubble.gameObject, "mouth");
+        Assert.Equal(1, StarsOn(b.ui.stats));
+        DragTo(b.cake, b.mouth.position);
+        DragTo(b.bubble, b.mouth.position);
+        Host.StepSeconds(3f);   // the bubble's and the cake's sequences are over, the balloon's is not
+        Assert.Equal(0, game.levelUps);
+        Host.StepSeconds(2.5f);
+        Assert.Equal(1, game.levelUps);
+        Scene.NoErrors();
+    }
+
+    [Fact]
     public void BreathingRepeatedItemAddsNoStep()
     {
         var game = Scene.Stage();

@@ -222,6 +222,8 @@ public class MiniGamesCTests
             var drink = cups[i].Find("target/drink").GetComponent<SpriteMask>();
             DragHold(cups[i], mg.mouth.position);
             Assert.True(Playing(mg.armature, "drink_boy"));
+            mg.miniUI.OnDragItemMatch(mg.mouth.gameObject, cups[i].gameObject, "mouth");   // a hover while drinking counts nothing
+            Assert.False(mg.miniUI.stats[i].activeSelf);
             Host.Step(1);
             Assert.False(es.enabled);
             Host.PointerUp(null, Vector2.zero);

@@ -15,13 +15,14 @@ namespace RespiratorySystem
         public Transform mouth;
         public Transform bubblePrefab;
         public Transform balloonPrefab;
-        private bool playing;
+        // Item sequences still running; several can overlap.
+        private int playing;
         private MiniGameUI miniGameUI;
 
         private Dictionary<string, int> playedStep;
         private Bones2D.Armature armature;
 
-        public bool Playing { get { return playing; } }
+        public bool Playing { get { return playing > 0; } }
 
         void Awake()
         {
@@ -59,8 +60,10 @@ namespace RespiratorySystem
         // 结束
         void StepEnd()
         {
-            // The level goes up only after the final step's animation sequence has finished.
-            if (playedStep.Count >= 3)
+            // The level goes up once, when three steps are done and the last sequence in play has
+            // finished.
+            playing--;
+            if (playedStep.Count >= 3 && playing == 0)
             {
                 // 完成 吹气球游戏
                 GameObject game = GameObject.Find("Game");
@@ -100,6 +103,7 @@ namespace RespiratorySystem
                     // Dragging is off during the sequence so the item cannot touch the mouth
                     // again; it is turned back on at the end.
                     other.transform.parent.parent.GetComponent<UGUIDrag>().enabled = false;
+                    playing++;
 
                     other.GetComponent<BoxCollider2D>().enabled = false;
                     SpriteRenderer[] candles = other.transform.parent.GetComponentsInChildren<SpriteRenderer>();
@@ -150,6 +154,7 @@ namespace RespiratorySystem
                     CheckStep();
                     miniGameUI.ComplateStep(playedStep.Count);
                     other.transform.parent.parent.GetComponent<UGUIDrag>().enabled = false;
+                    playing++;
 
                     other.GetComponent<CircleCollider2D>().enabled = false;
                     Debug.Log("吹泡泡");
@@ -190,6 +195,7 @@ namespace RespiratorySystem
 
                     Debug.Log("吹气球");
                     other.transform.parent.parent.GetComponent<UGUIDrag>().enabled = false;
+                    playing++;
                     other.GetComponent<BoxCollider2D>().enabled = false;
                     var balloon = Instantiate(balloonPrefab.gameObject).transform;
                     balloon.gameObject.SetActive(true);

@@ -49,9 +49,8 @@ namespace Skeleton
 			AnimationEventUtil aeu = transform.Find("Armature").GetComponent<AnimationEventUtil>();
 			aeu.onAnimationEnd += OnAnimationEnd;
 
-			// The clip names are taken as the code has them: a boy plays "girlcry", anything else
-			// plays "cry".
-			if (GameData.instance.sex == Sex.eBoy) {
+			// A girl plays "girlcry", a boy "cry".
+			if (GameData.instance.sex == Sex.eGirl) {
 				AudioPlayer.Instance.PlaySound ("girlcry");
 			} else {
 				AudioPlayer.Instance.PlaySound ("cry");
@@ -162,18 +161,17 @@ namespace Skeleton
 			// Turns off x-ray dragging once treatment starts.
 			xray.enabled = false;
 
-			// Each click adds another handler, so a second click would make the end callback run
-			// twice.
+			// The end handlers are set, not added, so a second click does not make them run twice.
 			switch (department) {
 			case HurtDepart.eHand:
 				transform.Find("hand").gameObject.SetActive(true);
 				HandHurt hh = transform.Find("hand").GetComponent<HandHurt>();
-				hh.onHandHurtEnd += OnHandHurtEnd;
+				hh.onHandHurtEnd = OnHandHurtEnd;
 				break;
 			case HurtDepart.eLeg:				
 				transform.Find("leg").gameObject.SetActive(true);
 				LegPuzzle lp = transform.Find ("leg/legpuzzle").GetComponent<LegPuzzle> ();
-				lp.onLegPuzzleEnd += OnLegPuzzleEnd;
+				lp.onLegPuzzleEnd = OnLegPuzzleEnd;
 				break;
 			default:
 				break;

@@ -21,8 +21,9 @@ namespace UrinarySystem
         public Transform pop;
         public Transform mouth;
         public Transform urine;
-        public bool Playing { get { return playing; } }
-        bool playing;
+        public bool Playing { get { return playing > 0; } }
+        // Cups still drinking or going back; several can overlap.
+        int playing;
         public Armature armature;
         public Armature armatureFront;
         public Transform wcDoor;
@@ -109,6 +110,7 @@ namespace UrinarySystem
                     // Dragging stays off until the fade callback restores it, so the cup cannot be
                     // dropped twice while drinking.
                     other.transform.parent.parent.parent.GetComponent<UGUIDrag>().enabled = false;
+                    playing++;
                     other.GetComponent<BoxCollider2D>().enabled = false;
                     drinkJuice = () =>
                     {
@@ -144,6 +146,7 @@ namespace UrinarySystem
 
                         var drag = other.transform.parent.parent.parent.GetComponent<UGUIDrag>();
                         drag.enabled = true;
+                        playing--;
                         // Re-enabled before returning so the cup goes back to its slot and can be
                         // dragged again.
                         drag.BackPosition();
