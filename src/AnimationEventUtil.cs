@@ -44,22 +44,22 @@ public class AnimationEventUtil : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A missing animator or empty clip list ends the whole scan, not just this armature. Clips are
-	/// assets, so each Start adds one more event to the same clip.
+	/// An armature with no animator or an empty clip list is skipped. Clips are assets shared by every
+	/// instance, so a clip that already has this end event is left as it is.
 	/// </summary>
 	void AddAnimationEndEvents() {
 		Bones2D.Armature[] armatrues = GetComponentsInChildren<Bones2D.Armature>();
 		for( int i=0; i<armatrues.Length; i++ ) {
 			Animator animator = armatrues[i].animator;
 			if( null == animator || null == animator.runtimeAnimatorController )
-				return;
+				continue;
 			RuntimeAnimatorController controller = animator.runtimeAnimatorController;
 			AnimationClip[] clips = controller.animationClips;
 			if( null == clips || clips.Length <= 0 )
-				return;
+				continue;
 
 			foreach( AnimationClip clip in clips ) {
-				if( null != clip ) {
+				if( null != clip && !HasEndEvent( clip ) ) {
 					AnimationEvent evt = new AnimationEvent();
 					// Fires animationLenthDelta seconds after the clip ends; with a 2.0s clip and
 					// delta -0.1 it fires at 1.9s.
@@ -85,7 +85,7 @@ public class AnimationEventUtil : MonoBehaviour {
 			return;
 		
 		foreach( AnimationClip clip in clips ) {
-			if( null != clip ) {
+			if( null != clip && !HasEndEvent( clip ) ) {
 				AnimationEvent evt = new AnimationEvent();
 				evt.time = clip.length+animationLenthDelta;
 				evt.functionName = "OnAnimationEnd";
@@ -93,6 +93,10 @@ public class AnimationEventUtil : MonoBehaviour {
 				clip.AddEvent( evt );
 			}
 		}
+	}
+	
+	bool HasEndEvent( AnimationClip clip ) {
+		return System.Array.Exists( clip.events, e => e.functionName == "OnAnimationEnd" && e.time == clip.length+animationLenthDelta );
 	}
 	
 	/// <summary>

@@ -68,6 +68,8 @@ public class Localization
                 }
             }
             while (excelDataReader.NextResult());
+            excelDataReader.Close();
+            stream.Close();
         }
     }
 

@@ -18,6 +18,8 @@ public class NewBehaviourScript : MonoBehaviour
         Excel.IExcelDataReader excelReader = Excel.ExcelReaderFactory.CreateOpenXmlReader(mStream);
 
         System.Data.DataSet result = excelReader.AsDataSet();
+        excelReader.Close();
+        mStream.Close();
 
         // Only the first worksheet is read; a workbook with no sheets fails here.
         int columns = result.Tables[0].Columns.Count;

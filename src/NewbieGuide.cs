@@ -87,18 +87,24 @@ public class NewbieGuide : MonoBehaviour
     public void Touch(Transform parent, Vector3 pos,float deltaX=0,float deltaY=-0.1f,float deltaZ=0)
     {
         CreateNewbieGuide();
+        // The finger of an earlier Touch or Drag goes back to where its endless tween started; that
+        // tween is killed below.
+        newbieGuide.transform.Find("finger").DORewind();
         newbieGuide.transform.parent = parent;
         newbieGuide.transform.localScale = Vector3.one;
         newbieGuide.transform.localPosition = pos;
         finger = newbieGuide.transform.Find("finger");
         clickEffect = newbieGuide.transform.Find("click");
         clickEffect.gameObject.SetActive(false);
+        finger.gameObject.SetActive(true);
+        finger.DOKill();
         finger.DOMove(finger.position + new Vector3(deltaX, deltaY, deltaZ), 0.5f).SetLoops(-1, LoopType.Yoyo);
     }
 
     public void Drag(Transform parent, Vector3 pos, Vector3 to)
     {
         CreateNewbieGuide();
+        newbieGuide.transform.Find("finger").DORewind();
 
         newbieGuide.transform.parent = parent;
         newbieGuide.transform.localScale = Vector3.one;
@@ -111,12 +117,14 @@ public class NewbieGuide : MonoBehaviour
         to += new Vector3(deltaX, -deltaY, 0);
         clickEffect = newbieGuide.transform.Find("click");
         clickEffect.gameObject.SetActive(false);
+        finger.gameObject.SetActive(true);
+        finger.DOKill();
         finger.DOMove(to, 1).SetLoops(-1, LoopType.Yoyo);
     }
 
     public void HideFinger()
     {
-        // Hides only the finger; the guide object stays in place.
+        // Hides only the finger, until the next Touch or Drag; the guide object stays in place.
         if(newbieGuide!=null)
         {
             newbieGuide.transform.Find("finger").gameObject.SetActive(false);

@@ -80,7 +80,7 @@ public class SpriteFollow : MonoBehaviour
                 if (hit.collider.gameObject.name == "red1" || hit.collider.gameObject.name == "red2")
                 {
                     //计算相机的坐标
-                    Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                    Vector3 position = rayCastCamera.ScreenToWorldPoint(Input.mousePosition);
                     position.z = transform.position.z;
 
                     // Moves only when the pointer is within 0.5 units, so the object can't jump
@@ -102,7 +102,7 @@ public class SpriteFollow : MonoBehaviour
                 else if (hit.collider.gameObject.name == "blue")
                 {
                     //计算相机的坐标
-                    Vector3 position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                    Vector3 position = rayCastCamera.ScreenToWorldPoint(Input.mousePosition);
                     position.z = transform.position.z;
 
                     if (Vector3.Distance(transform.position, position) < 0.5f)

@@ -248,6 +248,11 @@ public class MiniGamesBTests
         Assert.Equal(1 << 8, (int)red.GetComponent<SpriteFollow>().dragRayCastMask);
         Assert.Equal(6, red.GetComponent<SpriteRenderer>().sortingOrder);
         Assert.Equal(7, red.Find("O2").GetComponent<SpriteRenderer>().sortingOrder);
+        // an assigned ray camera a unit right of the main one: the pointer is read through it alone
+        red.GetComponent<SpriteFollow>().rayCastCamera = Scene.Go("Ray", null, new Vector3(1, 0, -10)).AddComponent<Camera>();
+        p = red.position;
+        MouseDrag(p - Vector3.right, V(6, 3.5f));
+        Assert.True(Vector3.Distance(V(7, 3.5f), red.position) < 1e-3f);
         Scene.NoErrors();
     }
 

@@ -452,8 +452,8 @@ public class SceneFlowTests : System.IDisposable
         Assert.Equal(0.9f, finger.position.y, 3);
         Host.StepSeconds(0.5f);
         Assert.Equal(1f, finger.position.y, 3);
+        Host.StepSeconds(0.25f);   // mid-bounce: the next step starts from the finger's rest, with one tween
 
-        finger.DOKill();
         NewbieGuide.instance.Drag(b, Vector3.zero, new Vector3(1, 2, 0));
         Assert.Same(b, guide.parent);
         Assert.Empty(a.Cast<Transform>());
@@ -462,9 +462,40 @@ public class SceneFlowTests : System.IDisposable
         Assert.True(Vector3.Distance(new Vector3(2f, 1.5f, 0), finger.position) < 1e-3f);
         NewbieGuide.instance.HideFinger();
         Assert.False(finger.gameObject.activeSelf);
+        NewbieGuide.instance.Touch(a, Vector3.zero);
+        Assert.True(finger.gameObject.activeSelf);
+        Host.StepSeconds(0.5f);
+        Assert.True(Vector3.Distance(new Vector3(1f, 0.9f, 0), finger.position) < 1e-3f);
+        Assert.Equal(1, finger.DOKill());   // the earlier tweens were killed
         Assert.False(NewbieGuide.instance.IsNewbieGuided());
         NewbieGuide.instance.CloseNewbieGuided();
         Assert.True(NewbieGuide.instance.IsNewbieGuided());
+        Scene.NoErrors();
+    }
+
+    [Fact]
+    public void AnimationEndFiresOncePerEndOnSharedClipsAndReachesLaterArmatures()
+    {
+        var jump = Scene.Clip("jump");   // one clip asset under both figures
+        int ends = 0;
+        for (int i = 0; i < 2; i++)
+        {
+            var arm = Scene.Go("Figure" + i);
+            arm.AddComponent<Armature>();
+            Scene.Go("slots", arm.transform);
+            arm.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController(jump);
+            arm.AddComponent<AnimationEventUtil>().onAnimationEnd += ae => ends++;
+        }
+        var wave = Scene.Clip("wave");
+        var root = Scene.Go("Props");
+        Scene.Go("slots", Scene.Go("Still", root.transform).AddComponent<Armature>().transform);   // no animator
+        var hand = Scene.Go("Hand", root.transform);
+        hand.AddComponent<Armature>();
+        hand.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController(wave);
+        root.AddComponent<AnimationEventUtil>();
+        Host.StepSeconds(1.5f);
+        Assert.Equal(2, ends);
+        Assert.Equal("OnAnimationEnd", Assert.Single(wave.events).functionName);
         Scene.NoErrors();
     }
 

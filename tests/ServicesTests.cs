@@ -347,6 +347,7 @@ public class ServicesTests
             new[] { "Key", "English" }, new[] { "Yes", null, "Oui" });
         Localization.Instance.ShowXml();
         Assert.Equal(new[] { "Texts", "Key", "English", "", "Yes", "", "Oui" }, Debug.logs.ToArray());
+        File.Open(Application.streamingAssetsPath + "/Humanbody.xlsx", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();   // let go
     }
 
     // ---------- job 11: NewBehaviourScript ----------
@@ -359,6 +360,7 @@ public class ServicesTests
         Scene.Add<NewBehaviourScript>("Reader");
         Host.Step();
         Assert.Equal(new[] { "Level", "Score", "1", "", "2", "30" }, Debug.logs.ToArray());
+        File.Open(Application.dataPath + "/UserLevel.xlsx", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();   // let go
         Scene.NoErrors();
     }
 

@@ -68,6 +68,15 @@ namespace DG.Tweening
         }
 
         public static int Kill(object targetOrId, bool complete = false) { return ForEach(targetOrId ?? new object(), t => t.Kill(complete)); }
+        /// <summary>Puts the tweens back to their start values and pauses them.</summary>
+        public static int Rewind(object targetOrId)
+        {
+            return ForEach(targetOrId ?? new object(), t =>
+            {
+                if (t.started) { if (t is Sequence) t.RewindValues(); else t.ShowQuiet(0f); }
+                t.ResetState(); t.playing = false;
+            });
+        }
     }
 
     /// <summary>DOTween's chained settings (SetEase, SetLoops, OnComplete ...), each returning the tween.</summary>

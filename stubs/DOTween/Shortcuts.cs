@@ -148,5 +148,6 @@ namespace DG.Tweening
 
         // ---- control by target ----
         public static int DOKill(this Component target, bool complete = false) { return DOTween.Kill(target, complete); }
+        public static int DORewind(this Component target) { return DOTween.Rewind(target); }
     }
 }

@@ -16,6 +16,8 @@ namespace Excel
         bool NextResult();
         bool IsDBNull(int i);
         string GetString(int i);
+        /// <summary>Closes the reader and the workbook stream under it.</summary>
+        void Close();
         /// <summary>Every sheet as a table (columns Column1..N, one row per sheet row, blank cells DBNull).</summary>
         DataSet AsDataSet();
     }
@@ -44,6 +46,7 @@ namespace Excel
             public bool Read() { return inner.Read(); }
             public bool NextResult() { return inner.NextResult(); }
             public bool IsDBNull(int i) { return inner.IsDBNull(i); }
+            public void Close() { inner.Close(); }
 
             /// <summary>The cell as text, whatever its type (null for a blank cell).</summary>
             public string GetString(int i)
