@@ -421,18 +421,7 @@ public class SpriteDragLine : MonoBehaviour {
             }
 
             Vector3 _v = new Vector3(startT.position.x, y, 0);
-            // In single-direction mode, a point is accepted only if it is closer to endT than the
-            // last one; otherwise the last point is kept, so the sprite cannot move back.
-            if (singleDirection) {
-                if (Vector3.Distance(_v, endT.position) < Vector3.Distance(lastVector, endT.position)) {
-                    lastVector = _v;
-                } else {
-                    _v = lastVector;
-                }
-            }
-            _v.z = pos.z;
-
-            return _v;
+            return KeepDirection(_v, pos.z);
         }
         // 直线是垂直于y轴的。即斜率为0的情况
         if (Mathf.Abs(startT.transform.position.y - endT.transform.position.y) <= 0.01f) {
@@ -444,15 +433,7 @@ public class SpriteDragLine : MonoBehaviour {
                 temp_x = startT.position.x;
             }
             Vector3 _h = new Vector3(temp_x, startT.position.y, 0);
-            if (singleDirection) {
-                if (Vector3.Distance(_h, endT.position) < Vector3.Distance(lastVector, endT.position)) {
-                    lastVector = _h;
-                } else {
-                    _h = lastVector;
-                }
-            }
-            _h.z = pos.z;
-            return _h;
+            return KeepDirection(_h, pos.z);
         }
         // 求直线方程
         float k = (endT.transform.position.y - startT.transform.position.y) / (endT.transform.position.x - startT.transform.position.x);
@@ -468,6 +449,14 @@ public class SpriteDragLine : MonoBehaviour {
 
         }
         Vector3 v = new Vector3(x, k * x + b, 0);
+        return KeepDirection(v, pos.z);
+    }
+
+    /// <summary>
+    /// In single-direction mode, a point is accepted only if it is closer to endT than the last one;
+    /// otherwise the last point is kept, so the sprite cannot move back. The point then takes depth z.
+    /// </summary>
+    Vector3 KeepDirection(Vector3 v, float z) {
         if (singleDirection) {
             if (Vector3.Distance(v, endT.position) < Vector3.Distance(lastVector, endT.position)) {
                 lastVector = v;
@@ -475,7 +464,7 @@ public class SpriteDragLine : MonoBehaviour {
                 v = lastVector;
             }
         }
-        v.z = pos.z;
+        v.z = z;
         return v;
     }
 
