@@ -61,23 +61,23 @@ public class MiniStoreUI : StoreUI
                     shoppingPrefab = Resources.Load<GameObject>("Prefabs/MainStore");
                 }
 
-                GameObject obj = (GameObject)Instantiate(shoppingPrefab);
+                GameObject mainStore = Instantiate(shoppingPrefab);
 
-                obj.transform.SetParent(this.transform.parent);
-                obj.transform.localScale = Vector3.one;
+                mainStore.transform.SetParent(this.transform.parent);
+                mainStore.transform.localScale = Vector3.one;
 
-                MainStoreUI script = obj.GetComponent<MainStoreUI>();
+                MainStoreUI script = mainStore.GetComponent<MainStoreUI>();
                 // Adds MainStoreUI if the prefab lacks it, so the main store always has its
                 // script.
                 if (script == null)
                 {
-                    obj.AddComponent<MainStoreUI>();
+                    mainStore.AddComponent<MainStoreUI>();
                 }
-                obj.gameObject.SetActive(true);
+                mainStore.gameObject.SetActive(true);
 
                 // Zero offsets stretch the new store to fill its parent.
-                obj.GetComponent<RectTransform>().offsetMax = Vector2.zero;
-                obj.GetComponent<RectTransform>().offsetMin = Vector2.zero;
+                mainStore.GetComponent<RectTransform>().offsetMax = Vector2.zero;
+                mainStore.GetComponent<RectTransform>().offsetMin = Vector2.zero;
 
                 // This small store is destroyed once the main store replaces it.
                 Destroy(this.gameObject);
