@@ -84,25 +84,25 @@ public class Localization
         for (int i = 0; i < LocalString.localStrings.Length; i++)
         {
             string content = LocalString.localStrings[i];
-            JsonData jd = JsonMapper.ToObject(content);
-            for (int j = 0; j < jd.Count; j++)
+            JsonData rows = JsonMapper.ToObject(content);
+            for (int j = 0; j < rows.Count; j++)
             {
-                JsonData jdItem = jd[j];
-                string temp = string.Empty;
-                if (jdItem.ContainsKey("Key"))
+                JsonData row = rows[j];
+                string rowKey = string.Empty;
+                if (row.ContainsKey("Key"))
                 {
-                    temp = jdItem["Key"].ToString();
+                    rowKey = row["Key"].ToString();
                 }
-                else if (jdItem.ContainsKey("Level"))
+                else if (row.ContainsKey("Level"))
                 {
-                    temp = jdItem["Level"].ToString();
+                    rowKey = row["Level"].ToString();
                 }
-                if (key == temp)
+                if (key == rowKey)
                 {
                     //需要获得当前所用的语言
-                    if (jdItem.ContainsKey(GetLanguage()))
+                    if (row.ContainsKey(GetLanguage()))
                     {
-                        result = jdItem[GetLanguage()].ToString();
+                        result = row[GetLanguage()].ToString();
                     }
                     return result;
                 }
@@ -217,7 +217,6 @@ public class Localization
             default:
                 break;
         }
-        Font m_fountBg = Resources.Load<Font>("Font/" + fontName);
-        return m_fountBg;
+        return Resources.Load<Font>("Font/" + fontName);
     }
 }
