@@ -532,18 +532,17 @@ public class GameSettingCon : MonoBehaviour {
 
 		transform.Find ("number/btn_check").GetComponent<Button> ().onClick.AddListener (() => {
 			AudioPlayer.Instance.PlayUIButtonSound();
-			int t;
-			// The return value is ignored, so on failure t simply stays 0 and the range check
+			int birthYear;
+			// The return value is ignored, so on failure birthYear simply stays 0 and the range check
 			// below rejects it.
-			int.TryParse(date.ToString(), out t);
-			// Round-tripping the year through a string yields the same int as DateTime.Now.Year,
-			// read from the device clock.
-			int u = int.Parse(DateTime.Now.Year.ToString());
-			// A blank or unparsable entry leaves t at 0, so u - t equals the whole current year,
-			// which is far above 100, and the check fails. Only birth years from 100 to 16 years
-			// before the current year pass, both ends included. For a current year Y, Y-16 and
-			// Y-100 are accepted, but Y-15 and Y-101 are not.
-			if((u - t) >= 16 && (u - t) <= 100){
+			int.TryParse(date.ToString(), out birthYear);
+			// The current year is read from the device clock.
+			int currentYear = DateTime.Now.Year;
+			// A blank or unparsable entry leaves birthYear at 0, so currentYear - birthYear equals the
+			// whole current year, which is far above 100, and the check fails. Only birth years from
+			// 100 to 16 years before the current year pass, both ends included. For a current year Y,
+			// Y-16 and Y-100 are accepted, but Y-15 and Y-101 are not.
+			if((currentYear - birthYear) >= 16 && (currentYear - birthYear) <= 100){
 				//通过网址的方式去跳出去
 				JumpToOther();
 				transform.Find ("number").gameObject.SetActive (false);
