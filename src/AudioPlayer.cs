@@ -53,8 +53,7 @@ public class AudioPlayer {
 	}
 	
 	protected string GetBgMusicPath(string fileName) {
-		string path = "Sound/BgMusic/" + fileName;
-		return path;
+		return "Sound/BgMusic/" + fileName;
 	}
 	
 	//根据语言名称获取语言的文件夹路径
@@ -65,8 +64,7 @@ public class AudioPlayer {
 	}
 	
 	protected string GetSoundEffectPath(string fileName) {
-		string path = "Sound/Effect/" + fileName;
-		return path;
+		return "Sound/Effect/" + fileName;
 	}
 
 	#region music
