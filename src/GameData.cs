@@ -88,8 +88,7 @@ public class GameData
 	}
 	
 	public string getOriVideoSavePath(){
-		string path =   instance.getVideoSaveDir() + getVideoName() + ".avi";
-		return path;
+		return instance.getVideoSaveDir() + getVideoName() + ".avi";
 	}
 	
 	/// <summary>
@@ -133,9 +132,7 @@ public class GameData
 		float y = float.Parse(xyz[1]);
 		float z = float.Parse(xyz[2]);
 		
-		Vector3 v = new Vector3(x, y, z);
-		
-		return v;
+		return new Vector3(x, y, z);
 	}
 	
 	
