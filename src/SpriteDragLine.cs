@@ -420,20 +420,20 @@ public class SpriteDragLine : MonoBehaviour {
                 y = min;
             }
 
-            Vector3 _v = new Vector3(startT.position.x, y, 0);
-            return KeepDirection(_v, pos.z);
+            Vector3 vertical = new Vector3(startT.position.x, y, 0);
+            return KeepDirection(vertical, pos.z);
         }
         // 直线是垂直于y轴的。即斜率为0的情况
         if (Mathf.Abs(startT.transform.position.y - endT.transform.position.y) <= 0.01f) {
-            float temp_x = pos.x;
-            if (temp_x > endT.position.x) {
-                temp_x = endT.position.x;
+            float clampedX = pos.x;
+            if (clampedX > endT.position.x) {
+                clampedX = endT.position.x;
             }
-            else if (temp_x < startT.position.x) {
-                temp_x = startT.position.x;
+            else if (clampedX < startT.position.x) {
+                clampedX = startT.position.x;
             }
-            Vector3 _h = new Vector3(temp_x, startT.position.y, 0);
-            return KeepDirection(_h, pos.z);
+            Vector3 horizontal = new Vector3(clampedX, startT.position.y, 0);
+            return KeepDirection(horizontal, pos.z);
         }
         // 求直线方程
         float k = (endT.transform.position.y - startT.transform.position.y) / (endT.transform.position.x - startT.transform.position.x);
@@ -469,8 +469,8 @@ public class SpriteDragLine : MonoBehaviour {
     }
 
     public bool LineEnd() {
-        float m_distance = Vector3.Distance(endT.position, dragTarget.position);
-        if (m_distance <= lineEndDistance) {
+        float distance = Vector3.Distance(endT.position, dragTarget.position);
+        if (distance <= lineEndDistance) {
             return true;
         }
         return false;
@@ -517,12 +517,12 @@ public class SpriteDragLine : MonoBehaviour {
         if (sendHoverEvent) {
             Collider2D[] colliders = null;
             if (triggerType == TriggerType.Point) {
-                colliders = Physics2D.OverlapPointAll(triggerPos.position, (int)dropRayCastMask, -raycastDepth, raycastDepth);
+                colliders = Physics2D.OverlapPointAll(triggerPos.position, dropRayCastMask, -raycastDepth, raycastDepth);
             } else if (triggerType == TriggerType.Circle) {
-                colliders = Physics2D.OverlapCircleAll(triggerPos.position, triggerRadius, (int)dropRayCastMask, -raycastDepth, raycastDepth);
+                colliders = Physics2D.OverlapCircleAll(triggerPos.position, triggerRadius, dropRayCastMask, -raycastDepth, raycastDepth);
             } else if (triggerType == TriggerType.Range) {
                 colliders = Physics2D.OverlapBoxAll(triggerPos.position, triggerRange * 2,
-                    triggerPos.eulerAngles.z, (int)dropRayCastMask, -raycastDepth, raycastDepth);
+                    triggerPos.eulerAngles.z, dropRayCastMask, -raycastDepth, raycastDepth);
             }
 
             if (colliders != null && colliders.Length > 0) {
@@ -548,9 +548,9 @@ public class SpriteDragLine : MonoBehaviour {
         if (OnDragAction != null) { OnDragAction(this); }
     }
 
-    void OnApplicationFocus(bool flag) {
+    void OnApplicationFocus(bool hasFocus) {
         //如果当前是按下的，而且拖动状态，则强制结束
-        if (!flag && m_canDrag && m_isDragging) {
+        if (!hasFocus && m_canDrag && m_isDragging) {
             OnPointerUpHandler();
         }
     }
@@ -589,12 +589,12 @@ public class SpriteDragLine : MonoBehaviour {
         if (sendHoverEvent) {
             Collider2D[] colliders = null;
             if (triggerType == TriggerType.Point) {
-                colliders = Physics2D.OverlapPointAll(triggerPos.position, (int)dropRayCastMask, -raycastDepth, raycastDepth);
+                colliders = Physics2D.OverlapPointAll(triggerPos.position, dropRayCastMask, -raycastDepth, raycastDepth);
             } else if (triggerType == TriggerType.Circle) {
-                colliders = Physics2D.OverlapCircleAll(triggerPos.position, triggerRadius, (int)dropRayCastMask, -raycastDepth, raycastDepth);
+                colliders = Physics2D.OverlapCircleAll(triggerPos.position, triggerRadius, dropRayCastMask, -raycastDepth, raycastDepth);
             } else if (triggerType == TriggerType.Range) {
                 colliders = Physics2D.OverlapBoxAll(triggerPos.position, triggerRange * 2,
-                    triggerPos.eulerAngles.z, (int)dropRayCastMask, -raycastDepth, raycastDepth);
+                    triggerPos.eulerAngles.z, dropRayCastMask, -raycastDepth, raycastDepth);
             }
 
             if (colliders != null && colliders.Length > 0) {
@@ -618,12 +618,12 @@ public class SpriteDragLine : MonoBehaviour {
     /// Temporarily overrides backEffect for one return, then restores the configured value.
     /// </summary>
     public void BackPosition(DragBackEffect effect) {
-        DragBackEffect temp = backEffect;
+        DragBackEffect configuredEffect = backEffect;
         this.backEffect = effect;
 
         BackPosition();
 
-        this.backEffect = temp;
+        this.backEffect = configuredEffect;
     }
 
     /// <summary>
