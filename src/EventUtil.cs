@@ -6,18 +6,18 @@ using System;
 /// Enable method returns true whatever happens.
 /// </summary>
 public class EventUtil {
-	protected static EventUtil eu=null;
+	protected static EventUtil instance=null;
 	
 	public EventUtil()
 	{}
 	
 	public static EventUtil Instance()
 	{
-		if(eu==null)
+		if(instance==null)
 		{
-			eu=new EventUtil();
+			instance=new EventUtil();
 		}
-		return eu;
+		return instance;
 	}
 
 	//add event to dragItem
@@ -25,21 +25,20 @@ public class EventUtil {
 	                                 System.Action<SpriteDrag> onBeginDragAction = null, 
 	                                 System.Action<SpriteDrag> onDragAction = null,
 	                                 System.Action<SpriteDrag> onEndDragAction = null) {
-		SpriteDrag spriteDrag = dragItem;
-		if( spriteDrag != null ) {
+		if( dragItem != null ) {
 			if( onPrevBeginDragAction != null ) {
-				spriteDrag.OnPrevBeginDragAction += onPrevBeginDragAction;
+				dragItem.OnPrevBeginDragAction += onPrevBeginDragAction;
 			}
 			if( onBeginDragAction != null ) {
-				spriteDrag.OnBeginDragAction += onBeginDragAction;
+				dragItem.OnBeginDragAction += onBeginDragAction;
 			}
 			
 			if( onDragAction != null ) {
-				spriteDrag.OnDragAction += onDragAction;
+				dragItem.OnDragAction += onDragAction;
 			}
 			
 			if( onEndDragAction != null ) {
-				spriteDrag.OnEndDragAction += onEndDragAction;
+				dragItem.OnEndDragAction += onEndDragAction;
 			}
 		}
 		return true;
@@ -112,42 +111,41 @@ public class EventUtil {
 	                                System.Action< UGUIDrag, UnityEngine.EventSystems.PointerEventData > onEndDragAction = null
 	                                )
 	{
-		UGUIDrag _dragItem = dragItem;
-		if( _dragItem != null ) {
+		if( dragItem != null ) {
 			if( onPrevBeginDragAction != null ) {
-				_dragItem.OnPrevBeginDragAction += onPrevBeginDragAction;
+				dragItem.OnPrevBeginDragAction += onPrevBeginDragAction;
 			}
 			if( onBeginDragAction != null ) {
-				_dragItem.OnBeginDragAction += onBeginDragAction;
+				dragItem.OnBeginDragAction += onBeginDragAction;
 			}
 			
 			if( onDragAction != null ) {
-				_dragItem.OnDragAction += onDragAction;
+				dragItem.OnDragAction += onDragAction;
 			}
 			
 			if( onEndDragAction != null ) {
-				_dragItem.OnEndDragAction += onEndDragAction;
+				dragItem.OnEndDragAction += onEndDragAction;
 			}
 		}
 		return true;
 	}
 	
 	private UGUIDrag GetUGUIDrag( Transform dragItem, Level level = Level.eInSelf ) {
-		UGUIDrag _dragItem = null;
+		UGUIDrag uguiDrag = null;
 		switch( level ) {
 		case Level.eInSelf:
-			_dragItem = dragItem.GetComponent<UGUIDrag>();
+			uguiDrag = dragItem.GetComponent<UGUIDrag>();
 			break;
 		case Level.eInParent:
-			_dragItem = dragItem.GetComponentInParent<UGUIDrag>();
+			uguiDrag = dragItem.GetComponentInParent<UGUIDrag>();
 			break;
 		case Level.eInChild:
-			_dragItem = dragItem.GetComponentInChildren<UGUIDrag>();
+			uguiDrag = dragItem.GetComponentInChildren<UGUIDrag>();
 			break;
 		default:
 			break;
 		}
-		return _dragItem;
+		return uguiDrag;
 	}
 	
 	public bool AddUGUIDragAction(Transform[] dragItems, Level level = Level.eInSelf, 
@@ -156,9 +154,9 @@ public class EventUtil {
 	                            System.Action<UGUIDrag, UnityEngine.EventSystems.PointerEventData> onDragAction = null,
 	                            System.Action<UGUIDrag, UnityEngine.EventSystems.PointerEventData> onEndDragAction = null) {
 		for( int i=0; i<dragItems.Length; i++ ) {
-			UGUIDrag _dragItem = GetUGUIDrag( dragItems[i], level );
-			if( _dragItem != null ) {
-				AddUGUIDragAction( _dragItem, onPrevBeginDragAction, onBeginDragAction, onDragAction, onEndDragAction );
+			UGUIDrag uguiDrag = GetUGUIDrag( dragItems[i], level );
+			if( uguiDrag != null ) {
+				AddUGUIDragAction( uguiDrag, onPrevBeginDragAction, onBeginDragAction, onDragAction, onEndDragAction );
 			}
 		}
 		return true;
@@ -169,64 +167,63 @@ public class EventUtil {
 	                           UnityEngine.Events.UnityAction<TriggerEvent, Collider2D> onTriggerEventEnter = null,
 	                           UnityEngine.Events.UnityAction<TriggerEvent, Collider2D>onTriggerEventStay = null,
 	                           UnityEngine.Events.UnityAction<TriggerEvent, Collider2D> onTriggerEventExit = null) {
-		TriggerEvent _triggerEvent = triggerEvent;
-		if( _triggerEvent != null ) {
+		if( triggerEvent != null ) {
 			if( onTriggerEventEnter != null ) {
-				_triggerEvent.onTriggerEnter2D = onTriggerEventEnter;
+				triggerEvent.onTriggerEnter2D = onTriggerEventEnter;
 			}
 			if( onTriggerEventExit != null )
 			{
-				_triggerEvent.onTriggerExit2D = onTriggerEventExit;
+				triggerEvent.onTriggerExit2D = onTriggerEventExit;
 			}
 			if( onTriggerEventStay != null )
 			{
-				_triggerEvent.onTriggerStay2D = onTriggerEventStay;
+				triggerEvent.onTriggerStay2D = onTriggerEventStay;
 			}
 		}
 		return true;
 	}
 	
 	private TriggerEvent GetTriggerEvent( Transform triggerItem, Level level = Level.eInSelf ) {
-		TriggerEvent _triggerEvent = null;
+		TriggerEvent trigger = null;
 		switch( level ) {
 		case Level.eInSelf:
-			_triggerEvent = triggerItem.GetComponent<TriggerEvent>();
+			trigger = triggerItem.GetComponent<TriggerEvent>();
 			break;
 		case Level.eInParent:
-			_triggerEvent = triggerItem.GetComponentInParent<TriggerEvent>();
+			trigger = triggerItem.GetComponentInParent<TriggerEvent>();
 			break;
 		case Level.eInChild:
-			_triggerEvent = triggerItem.GetComponentInChildren<TriggerEvent>();
+			trigger = triggerItem.GetComponentInChildren<TriggerEvent>();
 			break;
 		default:
 			break;
 		}
-		return _triggerEvent;
+		return trigger;
 	}
 	
 	/// <summary>
 	/// The handler order here is enter, stay, exit, matching the single-item overload below.
 	/// </summary>
-	public bool AddTriggerEvent(Transform[] triggerEvent, Level level = Level.eInSelf, 
+	public bool AddTriggerEvent(Transform[] triggerItems, Level level = Level.eInSelf, 
 	                            UnityEngine.Events.UnityAction<TriggerEvent, Collider2D> onTriggerEventEnter = null,
 	                            UnityEngine.Events.UnityAction<TriggerEvent, Collider2D> onTriggerEventStay = null, 
 	                            UnityEngine.Events.UnityAction<TriggerEvent, Collider2D> onTriggerEventExit = null) {
-		for( int i=0; i<triggerEvent.Length; i++ ) {
-			TriggerEvent _triggerEvent = GetTriggerEvent( triggerEvent[i], level );
-			if( _triggerEvent != null ) {
-				AddTriggerEvent( _triggerEvent, onTriggerEventEnter, onTriggerEventStay, onTriggerEventExit);
+		for( int i=0; i<triggerItems.Length; i++ ) {
+			TriggerEvent trigger = GetTriggerEvent( triggerItems[i], level );
+			if( trigger != null ) {
+				AddTriggerEvent( trigger, onTriggerEventEnter, onTriggerEventStay, onTriggerEventExit);
 			}
 		}
 		return true;
 	}
 	
-	public bool AddTriggerEvent(Transform triggerEvent, Level level = Level.eInSelf, 
+	public bool AddTriggerEvent(Transform triggerItem, Level level = Level.eInSelf, 
 	                            UnityEngine.Events.UnityAction<TriggerEvent, Collider2D> onTriggerEventEnter = null, 
 	                            UnityEngine.Events.UnityAction<TriggerEvent, Collider2D> onTriggerEventStay = null,
 	                            UnityEngine.Events.UnityAction<TriggerEvent, Collider2D> onTriggerEventExit = null) {
-		TriggerEvent _triggerEvent = GetTriggerEvent( triggerEvent, level );
-		if( _triggerEvent != null ) {
-			AddTriggerEvent( _triggerEvent, onTriggerEventEnter, onTriggerEventStay, onTriggerEventExit);
+		TriggerEvent trigger = GetTriggerEvent( triggerItem, level );
+		if( trigger != null ) {
+			AddTriggerEvent( trigger, onTriggerEventEnter, onTriggerEventStay, onTriggerEventExit);
 		}
 		return true;
 	}
