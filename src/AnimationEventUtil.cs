@@ -48,9 +48,9 @@ public class AnimationEventUtil : MonoBehaviour {
 	/// instance, so a clip that already has this end event is left as it is.
 	/// </summary>
 	void AddAnimationEndEvents() {
-		Bones2D.Armature[] armatrues = GetComponentsInChildren<Bones2D.Armature>();
-		for( int i=0; i<armatrues.Length; i++ ) {
-			Animator animator = armatrues[i].animator;
+		Bones2D.Armature[] armatures = GetComponentsInChildren<Bones2D.Armature>();
+		for( int i=0; i<armatures.Length; i++ ) {
+			Animator animator = armatures[i].animator;
 			if( null == animator || null == animator.runtimeAnimatorController )
 				continue;
 			RuntimeAnimatorController controller = animator.runtimeAnimatorController;
