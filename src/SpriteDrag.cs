@@ -178,9 +178,9 @@ public class SpriteDrag : MonoBehaviour {
         if (OnDragAction != null) { OnDragAction(this); }
     }
 
-    void OnApplicationFocus(bool flag) {
+    void OnApplicationFocus(bool hasFocus) {
         //如果当前是按下的，而且拖动状态，则强制结束
-        if (!flag && m_isDragging) {
+        if (!hasFocus && m_isDragging) {
             OnPointerUpHandler();
         }
     }
