@@ -27,8 +27,8 @@ public class SpriteTouchHandle : MonoBehaviour
     
     void Start()
     {
-        var _spriteTouch = GetComponent<SpriteTouch>();
-        _spriteTouch.onClick.AddListener(OnSpriteTouchClick);
+        var spriteTouch = GetComponent<SpriteTouch>();
+        spriteTouch.onClick.AddListener(OnSpriteTouchClick);
 
         IapManager.instance.onPurchaseItemsSuccess += OnPurchaseItemSuccess;
 
@@ -52,8 +52,8 @@ public class SpriteTouchHandle : MonoBehaviour
 
     void OnDestroy()
     {
-        var _spriteTouch = GetComponent<SpriteTouch>();
-        _spriteTouch.onClick.RemoveAllListeners();
+        var spriteTouch = GetComponent<SpriteTouch>();
+        spriteTouch.onClick.RemoveAllListeners();
 
         IapManager.instance.onPurchaseItemsSuccess -= OnPurchaseItemSuccess;
     }
