@@ -168,8 +168,8 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         if (cam == null) {
             return new Vector3(screen.x, screen.y, transform.position.z);
         }
-        Vector3 p = cam.WorldToScreenPoint(transform.position);
-        return cam.ScreenToWorldPoint(new Vector3(screen.x, screen.y, p.z));
+        Vector3 elementScreen = cam.WorldToScreenPoint(transform.position);
+        return cam.ScreenToWorldPoint(new Vector3(screen.x, screen.y, elementScreen.z));
     }
 
     void SendHover(PointerEventData eventData) {
@@ -189,13 +189,13 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     /// Colliders at a world point, leaving out the dragged object's own.
     /// </summary>
     Collider2D[] CollidersAt(Vector3 world) {
-        List<Collider2D> list = new List<Collider2D>();
+        List<Collider2D> colliders = new List<Collider2D>();
         foreach (Collider2D col in Physics2D.OverlapPointAll(world, -1)) {
             if (col.transform.IsChildOf(transform)) {
                 continue;
             }
-            list.Add(col);
+            colliders.Add(col);
         }
-        return list.ToArray();
+        return colliders.ToArray();
     }
 }
