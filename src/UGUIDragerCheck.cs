@@ -28,10 +28,8 @@ public class UGUIDragerCheck : MonoBehaviour {
     void OnHover(Collider2D[] cols) {
 		for (int i = 0; i < cols.Length; i++) {
 			m_Current.Add(cols[i]);
-			string colName = cols[i].gameObject.name;
             if (gameObject != null) {
 
-                string colRectName = gameObject.name;
                 print("Hover: "+ cols[0].gameObject.name);
 				Debug.Log("Body department img: " + gameObject.name);
     			if(onHover != null)
