@@ -12,9 +12,9 @@ public class UI_AboutUs : MonoBehaviour
     /// </summary>
     void Start()
     {
-        Transform number = transform.Find("btn_wechat");
+        Transform wechatButton = transform.Find("btn_wechat");
         bool show = IapManager.instance.SwitchState("wechat");
-        number.gameObject.SetActive(show);
+        wechatButton.gameObject.SetActive(show);
     }
 
 
