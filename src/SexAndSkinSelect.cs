@@ -117,7 +117,7 @@ public class SexAndSkinSelect : MonoBehaviour {
 		default:
 			break;
 		}
-		ChangeSkin2 (skinName);
+		ChangeSkinFrames (skinName);
 	}
 
 	public void ChangeSkin()
@@ -156,18 +156,18 @@ public class SexAndSkinSelect : MonoBehaviour {
 		ShowSlots ();
 	}
 
-	void ChangeSkin2(string skinName)
+	void ChangeSkinFrames(string skinName)
 	{
 		Transform slots = armature.transform.Find ("slots");
 
-		// Every child of "slots" must carry a Slot component, or slot1 is null here.
+		// Every child of "slots" must carry a Slot component, or slotComponent is null here.
 		foreach (Transform slot in slots) {
-			Slot slot1 = slot.GetComponent<Slot> ();
+			Slot slotComponent = slot.GetComponent<Slot> ();
 
-			for (int i = 0; i < slot1.transform.childCount; i++) {
-				Transform fri = slot1.transform.GetChild (i);
-				if (fri != null) {
-					SpriteFrame sf = fri.GetComponent<SpriteFrame> ();
+			for (int i = 0; i < slotComponent.transform.childCount; i++) {
+				Transform frameNode = slotComponent.transform.GetChild (i);
+				if (frameNode != null) {
+					SpriteFrame sf = frameNode.GetComponent<SpriteFrame> ();
 					if (sf != null && sf.frame != null) {
 						Debug.Log ("------------old name: " + sf.frame.name);
 
