@@ -36,7 +36,7 @@ public class GameSelectPuzzle : MonoBehaviour
     float timeAdd = 0;                  
     int frameCount = 20;
 
-    string dir = string.Empty;
+    string handFrameName = string.Empty;
     int fps = 10;
 
     Texture2D lastTexture;
@@ -152,10 +152,10 @@ public class GameSelectPuzzle : MonoBehaviour
         eye.sprite = Resources.Load<Sprite>("GameSelectPuzzle/frameAnimation/"+ eyeAnimationName);
 
         // This seeds the hand sprite with frame 00 before the animation coroutine takes over.
-        dir = GetHandFrameName() + string.Format("{0:D2}", 0);
-        string mPath = "GameSelectPuzzle/frameAnimation/" + GetSkinFolderName() + "/hand/" + dir;
+        handFrameName = GetHandFrameName() + string.Format("{0:D2}", 0);
+        string handPath = "GameSelectPuzzle/frameAnimation/" + GetSkinFolderName() + "/hand/" + handFrameName;
 
-        boy.transform.Find("hand").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(mPath);
+        boy.transform.Find("hand").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(handPath);
 
         if (GameData.instance.bodyPart == BodyPart.eBodyDepartment)
         {
@@ -558,7 +558,7 @@ public class GameSelectPuzzle : MonoBehaviour
         
         Texture2D texture = Capture();
 
-        byte[] m_bytes = texture.EncodeToJPG(90);
+        byte[] jpgBytes = texture.EncodeToJPG(90);
         Destroy(texture);
 
         // The JPG is saved only if permission is granted. The callback holds on to the encoded
@@ -567,7 +567,7 @@ public class GameSelectPuzzle : MonoBehaviour
         {
             if (value)
             {
-                PluginManager.Instance.sharePlugin.SaveImage("HumanBody", m_bytes, m_bytes.Length);
+                PluginManager.Instance.sharePlugin.SaveImage("HumanBody", jpgBytes, jpgBytes.Length);
             }
             else
             {
@@ -591,25 +591,25 @@ public class GameSelectPuzzle : MonoBehaviour
         GameObject right = GameObject.Find("RightTop");
         GameObject root = GameObject.Find("Root");
 
-        Vector3 pos1 = Camera.main.WorldToScreenPoint(left.transform.position);
+        Vector3 leftBottom = Camera.main.WorldToScreenPoint(left.transform.position);
 
         // The lower-left corner is clamped to the screen. The width and height are then cut off at
         // the screen's right and top edges.
-        pos1.x = pos1.x < 0 ? 0 : pos1.x;
-        pos1.y = pos1.y < 0 ? 0 : pos1.y;
-        Vector3 pos2 = Camera.main.WorldToScreenPoint(right.transform.position);
+        leftBottom.x = leftBottom.x < 0 ? 0 : leftBottom.x;
+        leftBottom.y = leftBottom.y < 0 ? 0 : leftBottom.y;
+        Vector3 rightTop = Camera.main.WorldToScreenPoint(right.transform.position);
 
-        // For example, pos1.x 100 and pos2.x 2100 on a 1920 wide screen give a width of 1920 - 100
-        // = 1820.
-        float width = pos2.x > Screen.width ? Screen.width - pos1.x : pos2.x - pos1.x;
-        float height = pos2.y > Screen.height ? Screen.height - pos1.y : pos2.y - pos1.y;
+        // For example, leftBottom.x 100 and rightTop.x 2100 on a 1920 wide screen give a width of
+        // 1920 - 100 = 1820.
+        float width = rightTop.x > Screen.width ? Screen.width - leftBottom.x : rightTop.x - leftBottom.x;
+        float height = rightTop.y > Screen.height ? Screen.height - leftBottom.y : rightTop.y - leftBottom.y;
 
-        Debug.Log("Ori: " + pos1.x + ", " + pos1.y + "width: " + width + " height: " + height);
+        Debug.Log("Ori: " + leftBottom.x + ", " + leftBottom.y + "width: " + width + " height: " + height);
         Debug.Log("Screen size: width " + Screen.width + " hegiht " + Screen.height);
 
         Texture2D readablePhoto = new Texture2D((int)width, (int)height, TextureFormat.RGB24, false);
 
-        Rect readableLocation = new Rect(pos1.x, pos1.y, width, height);
+        Rect readableLocation = new Rect(leftBottom.x, leftBottom.y, width, height);
         readablePhoto.ReadPixels(readableLocation, (int)0, (int)0,false);//从屏幕指定区域读取数据存到Texture2D里面 
         readablePhoto.Apply(); 
 
@@ -840,10 +840,10 @@ public class GameSelectPuzzle : MonoBehaviour
 
         // Hand frames step by two, so with 20 frames the names run from suffix 00 to 38 and always
         // have two digits.
-        dir = GetHandFrameName() + string.Format("{0:D2}", (currentFrame * 2));
-        string mPath = "GameSelectPuzzle/frameAnimation/"+ GetSkinFolderName() + "/hand/" + dir;
+        handFrameName = GetHandFrameName() + string.Format("{0:D2}", (currentFrame * 2));
+        string handPath = "GameSelectPuzzle/frameAnimation/"+ GetSkinFolderName() + "/hand/" + handFrameName;
 
-        Sprite bodySprite = Resources.Load<Sprite>(mPath);
+        Sprite bodySprite = Resources.Load<Sprite>(handPath);
 
         handAnimation.sprite = bodySprite;
     }
