@@ -610,7 +610,7 @@ public class GameSelectPuzzle : MonoBehaviour
         Texture2D readablePhoto = new Texture2D((int)width, (int)height, TextureFormat.RGB24, false);
 
         Rect readableLocation = new Rect(leftBottom.x, leftBottom.y, width, height);
-        readablePhoto.ReadPixels(readableLocation, (int)0, (int)0,false);//从屏幕指定区域读取数据存到Texture2D里面 
+        readablePhoto.ReadPixels(readableLocation, 0, 0,false);//从屏幕指定区域读取数据存到Texture2D里面 
         readablePhoto.Apply(); 
 
         return readablePhoto;
@@ -827,7 +827,7 @@ public class GameSelectPuzzle : MonoBehaviour
         }
         // The eye overlay shows only on frames 15 to 19 of each 20-frame cycle. At 10 fps that is
         // 0.5 s out of every 2 s.
-        if ((currentFrame % 20) < 15)
+        if ((currentFrame % frameCount) < 15)
         {
             eye.gameObject.SetActive(false);
         }
@@ -843,8 +843,6 @@ public class GameSelectPuzzle : MonoBehaviour
         handFrameName = GetHandFrameName() + string.Format("{0:D2}", (currentFrame * 2));
         string handPath = "GameSelectPuzzle/frameAnimation/"+ GetSkinFolderName() + "/hand/" + handFrameName;
 
-        Sprite bodySprite = Resources.Load<Sprite>(handPath);
-
-        handAnimation.sprite = bodySprite;
+        handAnimation.sprite = Resources.Load<Sprite>(handPath);
     }
 }
