@@ -46,16 +46,16 @@ public class GameSelect : MonoBehaviour {
 			magnifier.gameObject.SetActive (false);
 		}
 
-		string boyName = string.Empty;
+		string figureName = string.Empty;
 		string color = GetColorName (GameData.instance.skin);
 		// With a sex other than boy or girl the name stays empty and the load gets
 		// "BodyPartSelect/" with no file name.
 		if (GameData.instance.sex == Sex.eBoy) {
-			boyName = "boy_" + color;
+			figureName = "boy_" + color;
 		} else if (GameData.instance.sex == Sex.eGirl) {
-			boyName = "girl_" + color;
+			figureName = "girl_" + color;
 		}
-		boy.sprite = Resources.Load<Sprite> ("BodyPartSelect/" + boyName);
+		boy.sprite = Resources.Load<Sprite> ("BodyPartSelect/" + figureName);
 
         EventUtil.Instance ().AddSpriteDragAction (magnifier, OnPrevBeginDrag, null, null, OnEndDrag);
 		magnifier.OnTweenBackAction += OnTweenBack;
@@ -265,7 +265,7 @@ public class GameSelect : MonoBehaviour {
 		
 		RenderTexture.active = rt;
 		Texture2D texture = Capture ();
-		byte[] m_bytes = texture.EncodeToJPG (90);
+		byte[] jpgBytes = texture.EncodeToJPG (90);
 		Destroy (texture);
 
 		// The handler is set before the request so it is in place when the permission result
@@ -273,7 +273,7 @@ public class GameSelect : MonoBehaviour {
 		PluginManager.Instance.OnPermissionAction = (bool value) => {
 			if (value)
 			{
-				PluginManager.Instance.sharePlugin.SaveImage("HumanBody" , m_bytes , m_bytes.Length);
+				PluginManager.Instance.sharePlugin.SaveImage("HumanBody" , jpgBytes , jpgBytes.Length);
 			}
 			else
 			{
