@@ -42,14 +42,14 @@ public class CaptureScene : MonoBehaviour
 
         // The bytes are encoded now so the permission callback, which may run later, saves this
         // exact photo.
-        byte[] m_bytes = texture.EncodeToJPG(90);
+        byte[] jpgBytes = texture.EncodeToJPG(90);
 
         // The scene only changes when saving is permitted; a denial leaves the player in this
         // scene.
         PluginManager.Instance.OnPermissionAction = (value) => {
             if (value == true)
             {
-                PluginManager.Instance.sharePlugin.SaveImage("HumanBody", m_bytes, m_bytes.Length);
+                PluginManager.Instance.sharePlugin.SaveImage("HumanBody", jpgBytes, jpgBytes.Length);
                 SceneManager.LoadScene("GameSelectPuzzle");
 
                 Debug.Log("ImageSaveSucced");
@@ -76,15 +76,15 @@ public class CaptureScene : MonoBehaviour
     /// <returns></returns>
     Texture2D Capture()
     {
-        GameObject leftHomeObj = GameObject.Find("LeftBottom");
-        GameObject rightOffObj = GameObject.Find("RightTop");
-        GameObject cameraObj = GameObject.Find("Root");
+        GameObject leftBottomObj = GameObject.Find("LeftBottom");
+        GameObject rightTopObj = GameObject.Find("RightTop");
+        GameObject rootObj = GameObject.Find("Root");
 
-        Vector3 oriPoint = Camera.main.WorldToScreenPoint(leftHomeObj.transform.position);
+        Vector3 oriPoint = Camera.main.WorldToScreenPoint(leftBottomObj.transform.position);
 
         oriPoint.x = oriPoint.x < 0? 0 : oriPoint.x;
         oriPoint.y = oriPoint.y < 0? 0 : oriPoint.y;
-        Vector3 targetPoint = Camera.main.WorldToScreenPoint(rightOffObj.transform.position);
+        Vector3 targetPoint = Camera.main.WorldToScreenPoint(rightTopObj.transform.position);
 
         // A right corner that falls left of the origin gives a negative width, and the Texture2D
         // constructor then throws.
@@ -93,12 +93,12 @@ public class CaptureScene : MonoBehaviour
         Debug.Log("Ori: " + oriPoint.x + ", " + oriPoint.y + "width: " + width + " height: " + height);
         Debug.Log("Screen size: width " + Screen.width + " hegiht " + Screen.height);
 
-        Texture2D t1 = new Texture2D((int)width, (int)height, TextureFormat.RGB24, false);
+        Texture2D screenShot = new Texture2D((int)width, (int)height, TextureFormat.RGB24, false);
         Rect rect = new Rect(oriPoint.x, oriPoint.y, width, height); //leftbottom is 0,0 of the resulting texture
 
-        t1.ReadPixels(rect, 0, 0, false);
-        t1.Apply();
-        return t1;
+        screenShot.ReadPixels(rect, 0, 0, false);
+        screenShot.Apply();
+        return screenShot;
     }
     void Awake()
     {
@@ -300,12 +300,12 @@ public class CaptureScene : MonoBehaviour
     {
         // The skin is taken from the parent object's name (Item1 to Item5); any other name gives
         // empty resource paths.
-        string skinColor = button.transform.parent.name;
+        string itemName = button.transform.parent.name;
         string normalIcon = "CaptureScene/Image/";
         string maskIcon = "CaptureScene/Image/";
         string maskMat = "Mat/CameraHeadMaskByTextureMat_";
         string iconName = string.Empty;
-        switch (skinColor)
+        switch (itemName)
         {
             case "Item1":
                 iconName += "bla";
