@@ -61,12 +61,12 @@ public class WebCamTextureHelper : MonoBehaviour {
 	{
 		yield return new WaitForEndOfFrame();
 
-		Texture2D t = new Texture2D(400, 300);
+		Texture2D texture = new Texture2D(400, 300);
 		// The 360-wide read fills only part of the 400-wide texture.
-		t.ReadPixels(new Rect(Screen.width / 2 - 200, Screen.height / 2  -50, 360, 300), 0, 0, false);
-		t.Apply();
-		byte[] byt = t.EncodeToPNG();
-		Destroy(t);
+		texture.ReadPixels(new Rect(Screen.width / 2 - 200, Screen.height / 2  -50, 360, 300), 0, 0, false);
+		texture.Apply();
+		byte[] pngBytes = texture.EncodeToPNG();
+		Destroy(texture);
 		webCamTexture.Play();
 	}
 
@@ -75,12 +75,12 @@ public class WebCamTextureHelper : MonoBehaviour {
 		while (true) 
 		{
 			yield return new WaitForEndOfFrame ();
-			Texture2D t = new Texture2D (400, 300, TextureFormat.RGB24, true);	
-			t.ReadPixels (new Rect (Screen.width / 2 - 180, Screen.height / 2 - 50, 360, 300), 0, 0, false);
-			t.Apply ();
-			print(t);
-			byte[] byt = t.EncodeToPNG ();
-			Destroy (t);
+			Texture2D texture = new Texture2D (400, 300, TextureFormat.RGB24, true);	
+			texture.ReadPixels (new Rect (Screen.width / 2 - 180, Screen.height / 2 - 50, 360, 300), 0, 0, false);
+			texture.Apply ();
+			print(texture);
+			byte[] pngBytes = texture.EncodeToPNG ();
+			Destroy (texture);
 			// Waits 300 ms between photos without blocking the main thread.
 			yield return new WaitForSeconds (0.3f);
 		}
