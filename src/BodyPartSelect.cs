@@ -13,7 +13,7 @@ public class BodyPartSelect : MonoBehaviour
     /// <summary>
     /// Maps system names to indices in alphabetical order; this method never reads it.
     /// </summary>
-    static Dictionary<string, int> dg = new Dictionary<string, int>
+    static Dictionary<string, int> systemIndices = new Dictionary<string, int>
     {
         {"circulatorysystem",0 },
         {"digestivesystem",1 },

@@ -163,8 +163,8 @@ public class ParentalGate : MonoBehaviour {
 	/// </summary>
 	public void RefreshText()
 	{
-		GameObject g= GameObject.Find("Game");
-		g.SendMessage("OnLanguageChanged");
+		GameObject game= GameObject.Find("Game");
+		game.SendMessage("OnLanguageChanged");
 		date.Remove(0,date.Length);
 		transform.Find("number/bg_txt/txt_date").GetComponent<Text>().text=date.ToString();
 		if (Localization.Instance.GetLanguage() == "Arabic") {
