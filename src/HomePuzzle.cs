@@ -230,9 +230,9 @@ public class HomePuzzle : MonoBehaviour {
         UIManager.instance.LockScreen();
         // The incoming image is made transparent immediately so its fade-in starts from zero.
         skinColors[idx].GetComponent<Image>().DOFade(0, 0f);
-        Transform lk = skinColors[idx].Find("[LOCK]");
-        if (lk != null) {
-            lk.gameObject.SetActive(false);
+        Transform lockIcon = skinColors[idx].Find("[LOCK]");
+        if (lockIcon != null) {
+            lockIcon.gameObject.SetActive(false);
         }
         // Hiding the outgoing lock icon keeps it from lingering while its skin fades out.
         if (curSkin.Find("[LOCK]") != null) {
@@ -244,8 +244,8 @@ public class HomePuzzle : MonoBehaviour {
         }));
         sequence.AppendCallback(delegate () {
             skinColors[idx].gameObject.SetActive(true);
-            if (lk != null) {
-                lk.gameObject.SetActive(true);
+            if (lockIcon != null) {
+                lockIcon.gameObject.SetActive(true);
             }
         });
         sequence.Append(skinColors[idx].GetComponent<Image>().DOFade(1, 1f));
@@ -349,13 +349,13 @@ public class HomePuzzle : MonoBehaviour {
 
     private void ScrollToView() {
         RectTransform itemsParentRectTranform = itemsParent.GetComponent<RectTransform>();
-        float vpw = scrollRect.GetComponent<RectTransform>().sizeDelta.x;
+        float viewportWidth = scrollRect.GetComponent<RectTransform>().sizeDelta.x;
         // Starts with the strip's right end at mid-viewport, then slides over 2 s until its left
         // edge sits at mid-viewport.
-        itemsParentRectTranform.DOAnchorPosX(-itemsParentRectTranform.sizeDelta.x + vpw / 2, 0);
+        itemsParentRectTranform.DOAnchorPosX(-itemsParentRectTranform.sizeDelta.x + viewportWidth / 2, 0);
 
         Sequence sequence = DOTween.Sequence();
-        sequence.Append(itemsParentRectTranform.DOAnchorPosX(-vpw / 2, 2f));
+        sequence.Append(itemsParentRectTranform.DOAnchorPosX(-viewportWidth / 2, 2f));
     }
 
     protected virtual Sprite GetIconSprite(int idx) {
