@@ -152,10 +152,10 @@ public class UIManager : MonoBehaviour {
 
     public void ShowParticle(Transform parent, Vector3 pos, string path)
     {
-        Transform fire = Instantiate(Resources.Load<GameObject>(path)).transform;
-        fire.parent = parent;
-        fire.position = pos;
-        Particle2DSystem system = fire.GetComponent<Particle2DSystem>();
+        Transform effect = Instantiate(Resources.Load<GameObject>(path)).transform;
+        effect.parent = parent;
+        effect.position = pos;
+        Particle2DSystem system = effect.GetComponent<Particle2DSystem>();
         // Systems set to play on awake already start when instantiated, so Play is only called for
         // the others.
         if (!system.playOnAwake)
@@ -166,11 +166,11 @@ public class UIManager : MonoBehaviour {
 
     public void ShowParticle3D(Transform parent, Vector3 pos, string path)
     {
-        Transform fire = Instantiate(Resources.Load<GameObject>(path)).transform;
-        fire.parent = parent;
+        Transform effect = Instantiate(Resources.Load<GameObject>(path)).transform;
+        effect.parent = parent;
         // Unlike ShowParticle, the position here is local to the parent.
-        fire.localPosition = pos;
-        ParticleSystem[] systems = fire.GetComponentsInChildren<ParticleSystem>();
+        effect.localPosition = pos;
+        ParticleSystem[] systems = effect.GetComponentsInChildren<ParticleSystem>();
 
         for (int i = 0; i < systems.Length; i++)
         {
