@@ -93,7 +93,7 @@ namespace Digestion
             AudioPlayer.Instance.PlaySound("fooddown",1,3);
             armature.animator.Play("drink_boy");
             Transform drinkObject = transform.Find("drinkPrefab");
-            Transform drink = (Instantiate(drinkObject.gameObject) as GameObject).transform;
+            Transform drink = Instantiate(drinkObject.gameObject).transform;
             drink.transform.parent = drinkObject.parent;
             drink.transform.position = drinkObject.position;
             drink.transform.localScale = drinkObject.localScale;
@@ -167,8 +167,8 @@ namespace Digestion
             // The level only goes up when the UI says all foods are done.
             if (gameUI.GameEnd())
             {
-                GameObject gameObject = GameObject.Find("Game");
-                gameObject.SendMessage("LevelUp");
+                GameObject game = GameObject.Find("Game");
+                game.SendMessage("LevelUp");
             }
         }
 
@@ -210,16 +210,16 @@ namespace Digestion
                     sodaInEsophagusAction += delegate () {
                         sodaCounter++;
                         Transform food = esophagus.Find("food");
-                        GameObject tmp = Instantiate(food.gameObject) as GameObject;
-                        tmp.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Level4/" + name + "_esophagus");
-                        tmp.name = name;
-                        tmp.transform.parent = food.parent;
-                        tmp.transform.position = food.position;
-                        tmp.transform.localScale = new Vector3(0.5f, 0.5f, 1);
-                        tmp.SetActive(true);
+                        GameObject piece = Instantiate(food.gameObject);
+                        piece.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Level4/" + name + "_esophagus");
+                        piece.name = name;
+                        piece.transform.parent = food.parent;
+                        piece.transform.position = food.position;
+                        piece.transform.localScale = new Vector3(0.5f, 0.5f, 1);
+                        piece.SetActive(true);
                         // Each soda piece is tracked so the hiccup only plays once the last one
                         // has faded.
-                        sodaInStomach.Add(tmp.transform);
+                        sodaInStomach.Add(piece.transform);
                     };
                 }
                 // Runs once, 0.5 seconds later.
@@ -228,12 +228,12 @@ namespace Digestion
             else
             {
                 Transform food = esophagus.Find("food");
-                GameObject tmp = Instantiate(food.gameObject) as GameObject;
-                tmp.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Level4/" + name + "_esophagus");
-                tmp.name = name;
-                tmp.transform.parent = food.parent;
-                tmp.transform.position = food.position;
-                tmp.SetActive(true);
+                GameObject piece = Instantiate(food.gameObject);
+                piece.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Level4/" + name + "_esophagus");
+                piece.name = name;
+                piece.transform.parent = food.parent;
+                piece.transform.position = food.position;
+                piece.SetActive(true);
             }
         }
 
@@ -287,13 +287,13 @@ namespace Digestion
         public void DigestInSmallIntestine(Transform food)
         {
             Transform smallIntestineFood = smallIntestine.Find("food");
-            GameObject tmp = Instantiate(smallIntestineFood.gameObject) as GameObject;
+            GameObject piece = Instantiate(smallIntestineFood.gameObject);
             // The name carries the food type through each stage, where OnDigestInBigIntestineEnd
             // picks the reaction.
-            tmp.name = food.name;
-            tmp.transform.parent = smallIntestineFood.parent;
-            tmp.transform.position = smallIntestineFood.position;
-            tmp.SetActive(true);
+            piece.name = food.name;
+            piece.transform.parent = smallIntestineFood.parent;
+            piece.transform.position = smallIntestineFood.position;
+            piece.SetActive(true);
         }
 
         public void OnDigestInSmallIntestineEnd(Transform food)
@@ -307,11 +307,11 @@ namespace Digestion
         void DigestInBigIntestine(Transform food)
         {
             Transform bigIntestineFood = bigIntestine.Find("food");
-            GameObject tmp = Instantiate(bigIntestineFood.gameObject) as GameObject;
-            tmp.name = food.name;
-            tmp.transform.parent = bigIntestineFood.parent;
-            tmp.transform.position = bigIntestineFood.position;
-            tmp.SetActive(true);
+            GameObject piece = Instantiate(bigIntestineFood.gameObject);
+            piece.name = food.name;
+            piece.transform.parent = bigIntestineFood.parent;
+            piece.transform.position = bigIntestineFood.position;
+            piece.SetActive(true);
         }
 
         public void OnDigestInBigIntestineEnd(Transform food)
