@@ -23,10 +23,10 @@ namespace EndocrineSystem
 	        weighing.onGameEnd += OnGameEnd;
 			growthPuzzle.onGameEnd += OnGameEnd;
 
-	        // flag is always 0 here, so the growth puzzle is shown and the insulin branch never
+	        // branch is always 0 here, so the growth puzzle is shown and the insulin branch never
 	        // runs.
-	        int flag = 0;
-	        if (flag == 0)
+	        int branch = 0;
+	        if (branch == 0)
 	        {
 				growthPuzzle.transform.parent.gameObject.SetActive(true);
 					insulin.transform.parent.gameObject.SetActive (false);
