@@ -22,11 +22,11 @@ namespace Muscle
 
             // Only bike and dumbbell report animation ends. Weightlifting reports back through
             // OnWeightliftingEnd instead.
-            var ae = bikeGame.transform.Find("Armature").GetComponent<AnimationEventUtil>();
-            ae.onAnimationEnd += this.OnAnimationEnd;
+            var bikeEvents = bikeGame.transform.Find("Armature").GetComponent<AnimationEventUtil>();
+            bikeEvents.onAnimationEnd += this.OnAnimationEnd;
 
-            var ae1 = dumbbellGame.transform.Find("Armature").GetComponent<AnimationEventUtil>();
-            ae1.onAnimationEnd += this.OnAnimationEnd;
+            var dumbbellEvents = dumbbellGame.transform.Find("Armature").GetComponent<AnimationEventUtil>();
+            dumbbellEvents.onAnimationEnd += this.OnAnimationEnd;
 
             weightGame.Find("switch").GetComponent<WeightliftingSwitch>().miniGame = this;
 
