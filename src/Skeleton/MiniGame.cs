@@ -149,11 +149,11 @@ namespace Skeleton
 
 			// For example, "right" + "leg" gives "boy/skin/rightleg_hurt" and
 			// "boy/skeleton/rightleg_fracture".
-			string path = "boy/skin/" + direct + depart + "_hurt";
-			string path2 = "boy/skeleton/" + direct + depart + "_fracture";
+			string hurtPath = "boy/skin/" + direct + depart + "_hurt";
+			string fracturePath = "boy/skeleton/" + direct + depart + "_fracture";
 
-			transform.Find (path).gameObject.SetActive(true);
-			transform.Find (path2).gameObject.SetActive(true);
+			transform.Find (hurtPath).gameObject.SetActive(true);
+			transform.Find (fracturePath).gameObject.SetActive(true);
 		}
 
 		public void OnSingleClick(SpriteTouch st)
@@ -213,9 +213,9 @@ namespace Skeleton
 		{
 			// The level only goes up after the happy animation that GameEnd starts has finished.
 			if (ae.stringParameter == "happy_boy") {
-				GameObject gameObject = GameObject.Find ("Game");
+				GameObject game = GameObject.Find ("Game");
 				// Relies on a scene object named "Game" with a LevelUp method.
-				gameObject.SendMessage ("LevelUp");
+				game.SendMessage ("LevelUp");
 			}
 		}
 	}
