@@ -36,9 +36,9 @@ namespace RespiratorySystem
 
         void Start()
         {
-            var okCutOut = mouth.GetComponent<TriggerEvent>();
+            var mouthTrigger = mouth.GetComponent<TriggerEvent>();
 
-            EventUtil.Instance().AddTriggerEvent(okCutOut, OnTriggerEventEnter, OnTriggerEventStay, OnTriggerEventExit);
+            EventUtil.Instance().AddTriggerEvent(mouthTrigger, OnTriggerEventEnter, OnTriggerEventStay, OnTriggerEventExit);
         }
 
         // Update is called once per frame
@@ -108,11 +108,11 @@ namespace RespiratorySystem
                     other.GetComponent<BoxCollider2D>().enabled = false;
                     SpriteRenderer[] candles = other.transform.parent.GetComponentsInChildren<SpriteRenderer>();
 
-                    Sequence mySequence = DOTween.Sequence();
+                    Sequence cakeSequence = DOTween.Sequence();
                     // The candles go out 0.5 s after the blow, then the cake and candles fade
                     // together over 1 s.
-                    mySequence.AppendInterval(0.5f);
-                    mySequence.AppendCallback(() =>
+                    cakeSequence.AppendInterval(0.5f);
+                    cakeSequence.AppendCallback(() =>
                     {
                         Debug.Log("吹蛋糕蜡烛");
                         Transform candleContainer = other.transform.parent.Find("candle");
@@ -125,19 +125,19 @@ namespace RespiratorySystem
                             }
                         }
                     });
-                    mySequence.AppendInterval(1);
-                    mySequence.AppendCallback(() =>
+                    cakeSequence.AppendInterval(1);
+                    cakeSequence.AppendCallback(() =>
                     {
                         armature.animator.Play("common_boy");
                         AudioPlayer.Instance.PlaySound("cake", 1, 0);}
                         );
-                    mySequence.Append(other.transform.parent.GetComponent<SpriteRenderer>().DOFade(0, 1));
+                    cakeSequence.Append(other.transform.parent.GetComponent<SpriteRenderer>().DOFade(0, 1));
                     // Each Join runs that candle's fade at the same time as the cake's fade.
                     for (int i = 0; i < candles.Length; i++)
                     {
-                        mySequence.Join(candles[i].DOFade(0, 1));
+                        cakeSequence.Join(candles[i].DOFade(0, 1));
                     }
-                    mySequence.AppendCallback(() =>
+                    cakeSequence.AppendCallback(() =>
                     {
                         UGUIDrag drag = other.transform.parent.parent.GetComponent<UGUIDrag>();
                         drag.enabled = true;
@@ -164,19 +164,19 @@ namespace RespiratorySystem
                     // of up to 0.2 on each axis.
                     bubbleClone.parent = bubblePrefab.parent;
                     bubbleClone.position = bubblePrefab.position;
-                    float xforce1 = Random.Range(-0.2f, 0.2f);
-                    float yforce1 = Random.Range(-0.2f, 0.2f);
-                    bubbleClone.GetComponent<Rigidbody2D>().AddForce(new Vector2(xforce1, yforce1), ForceMode2D.Impulse);
+                    float bubbleForceX = Random.Range(-0.2f, 0.2f);
+                    float bubbleForceY = Random.Range(-0.2f, 0.2f);
+                    bubbleClone.GetComponent<Rigidbody2D>().AddForce(new Vector2(bubbleForceX, bubbleForceY), ForceMode2D.Impulse);
 
 
-                    Sequence mySequence2 = DOTween.Sequence();
-                    mySequence2.Append(bubbleClone.DOScale(Vector3.one, 0.5f));
-                    mySequence2.AppendCallback(() =>
+                    Sequence bubbleSequence = DOTween.Sequence();
+                    bubbleSequence.Append(bubbleClone.DOScale(Vector3.one, 0.5f));
+                    bubbleSequence.AppendCallback(() =>
                     {
                         armature.animator.Play("common_boy");
                     });
-                    mySequence2.Append(other.transform.parent.GetComponent<SpriteRenderer>().DOFade(0, 0.1f));
-                    mySequence2.AppendCallback(() =>
+                    bubbleSequence.Append(other.transform.parent.GetComponent<SpriteRenderer>().DOFade(0, 0.1f));
+                    bubbleSequence.AppendCallback(() =>
                     {
                         UGUIDrag drag = other.transform.parent.parent.GetComponent<UGUIDrag>();
                         drag.enabled = true;
@@ -203,13 +203,13 @@ namespace RespiratorySystem
                     // so both appear at one spot.
                     balloon.parent = bubblePrefab.parent;
                     balloon.position = bubblePrefab.position;
-                    float xforce2 = Random.Range(-0.2f, 0.2f);
-                    float yforce2 = Random.Range(-0.2f, 0.2f);
+                    float balloonForceX = Random.Range(-0.2f, 0.2f);
+                    float balloonForceY = Random.Range(-0.2f, 0.2f);
                     // A zero-length fade hides the balloon item at once.
                     other.transform.parent.GetComponent<SpriteRenderer>().DOFade(0, 0);
-                    Sequence mySequence3 = DOTween.Sequence();
-                    mySequence3.Append(balloon.DOScale(Vector3.one, 2f));
-                    mySequence3.OnComplete(() =>
+                    Sequence balloonSequence = DOTween.Sequence();
+                    balloonSequence.Append(balloon.DOScale(Vector3.one, 2f));
+                    balloonSequence.OnComplete(() =>
                     {
                         armature.animator.Play("common_boy");
 
