@@ -244,11 +244,11 @@ namespace Digestion
 			itemRect.anchorMin = pivot;
 			itemRect.anchorMax = pivot;
 
-			Vector3 vector = itemRect.anchoredPosition;
+			Vector3 position = itemRect.anchoredPosition;
 			// Starts the content shifted so its right edge lines up with the view's right edge;
 			// ScrollToLeft then moves it.
-			vector.x = scrollRect.GetComponent<RectTransform>().rect.width - itemRect.rect.width;
-			itemRect.anchoredPosition = vector;
+			position.x = scrollRect.GetComponent<RectTransform>().rect.width - itemRect.rect.width;
+			itemRect.anchoredPosition = position;
 
 		}
 
@@ -256,16 +256,16 @@ namespace Digestion
 
         void ScrollToLeft()
         {
-            RectTransform viewRect = itemsParent.GetComponent<RectTransform>();
+            RectTransform contentRect = itemsParent.GetComponent<RectTransform>();
 
-            viewRect.anchoredPosition = new Vector2(0, viewRect.anchoredPosition.y);
+            contentRect.anchoredPosition = new Vector2(0, contentRect.anchoredPosition.y);
 
 
             RectTransform rect = itemsParent.GetComponent<RectTransform>();
             float rectW = rect.sizeDelta.x;
 
-            RectTransform screenItem = scrollRect.GetComponent<RectTransform>();
-            float screenW = screenItem.rect.width;
+            RectTransform screenRect = scrollRect.GetComponent<RectTransform>();
+            float screenW = screenRect.rect.width;
 
 
             Debug.Log("srollW: " + rectW);
@@ -293,36 +293,32 @@ namespace Digestion
 
 		Sprite GetIconSprite(int idx)
 		{
-			Sprite sp = null;
-
 			// Icons load from Resources under Level4/UI/Tool_ plus the food name; a missing file
 			// returns null.
-			string Path = "Level4/UI/Tool_";
-			Path = Path + allFoods[idx].ToString();
-			sp = Resources.Load<Sprite>(Path);
-
-			return sp;
+			string path = "Level4/UI/Tool_";
+			path = path + allFoods[idx];
+			return Resources.Load<Sprite>(path);
 		}
 
 
 		bool FullVisible(Transform subRect, Transform rect)
 		{
-			bool r = false;
+			bool visible = false;
 
-			Vector3[] arr = new Vector3[4];
-			Vector3[] rr = new Vector3[4];
+			Vector3[] subCorners = new Vector3[4];
+			Vector3[] rectCorners = new Vector3[4];
 
-			subRect.GetComponent<RectTransform>().GetWorldCorners(arr);
-			rect.GetComponent<RectTransform>().GetWorldCorners(rr);
+			subRect.GetComponent<RectTransform>().GetWorldCorners(subCorners);
+			rect.GetComponent<RectTransform>().GetWorldCorners(rectCorners);
 
 			// Allows 0.2 world units of slack on each side when judging if the item is
 			// horizontally inside the view.
-			if (arr[0].x > rr[0].x - 0.2f && arr[2].x < rr[2].x + 0.2f)
+			if (subCorners[0].x > rectCorners[0].x - 0.2f && subCorners[2].x < rectCorners[2].x + 0.2f)
 			{
-				r = true;
+				visible = true;
 			}
 
-			return r;
+			return visible;
 		}
 
 
