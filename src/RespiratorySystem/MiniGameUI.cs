@@ -41,23 +41,23 @@ namespace RespiratorySystem
         // Use this for initialization
         void Start()
         {
-            string[] allArr = { "balloon", "BlowBubble", "cake" };
+            string[] foodNames = { "balloon", "BlowBubble", "cake" };
             allFoods = new List<string>();
-            for (int i = 0; i < allArr.Length; i++)
+            for (int i = 0; i < foodNames.Length; i++)
             {
-                allFoods.Add(allArr[i]);
+                allFoods.Add(foodNames[i]);
             }
             eatedFoods = new List<string>();
 
             // Items already under the content get drag callbacks here; InitItems registers its own
             // clones separately.
-            UGUIDrag[] ugui = itemsParent.GetComponentsInChildren<UGUIDrag>();
-            for (int i = 0; i < ugui.Length; i++)
+            UGUIDrag[] drags = itemsParent.GetComponentsInChildren<UGUIDrag>();
+            for (int i = 0; i < drags.Length; i++)
             {
-                UGUIDrag dg = ugui[i];
+                UGUIDrag dg = drags[i];
                 EventUtil.Instance().AddUGUIDragAction(dg, OnPreBeginDrag, null, null, OnEndDrag);
 
-                ugui[i].OnTweenOverAction += OnTweenOver;
+                drags[i].OnTweenOverAction += OnTweenOver;
             }
         }
 
@@ -102,14 +102,14 @@ namespace RespiratorySystem
             // The count of distinct eaten foods picks the stat slot, so repeating a food shows the
             // same slot again; a fourth distinct name would index past three stats if stats holds
             // only three.
-            GameObject food = stats[eatedFoods.Count - 1];
-            food.SetActive(true);
-            food.transform.localScale = Vector3.zero;
+            GameObject stat = stats[eatedFoods.Count - 1];
+            stat.SetActive(true);
+            stat.transform.localScale = Vector3.zero;
 
             // Pop-in: grow from zero to 1.1 in 0.3 s, then settle to 1 in 0.2 s.
             Sequence seq = DOTween.Sequence();
-            seq.Append(food.transform.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.3f));
-            seq.Append(food.transform.DOScale(Vector3.one, 0.2f));
+            seq.Append(stat.transform.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.3f));
+            seq.Append(stat.transform.DOScale(Vector3.one, 0.2f));
         }
 
         public void OnDragItemOut(GameObject target, GameObject player, string name)
@@ -140,22 +140,22 @@ namespace RespiratorySystem
                     newItem.name = i.ToString();
                     newItem.SetActive(true);
 
-                    Transform Child = newItemTf.Find("Icon");
-                    Child.GetComponentInChildren<Image>().sprite = sp;
-                    Child.GetComponentInChildren<Image>().SetNativeSize();
+                    Transform icon = newItemTf.Find("Icon");
+                    icon.GetComponentInChildren<Image>().sprite = sp;
+                    icon.GetComponentInChildren<Image>().SetNativeSize();
 
-                    UGUIDragerCheck drag = Child.GetComponent<UGUIDragerCheck>();
+                    UGUIDragerCheck drag = icon.GetComponent<UGUIDragerCheck>();
                     drag.onHover = OnDragItemMatch;
                     drag.onHoverOut = OnDragItemOut;
-                    UGUIDrag dg = Child.GetComponent<UGUIDrag>();
+                    UGUIDrag dg = icon.GetComponent<UGUIDrag>();
                     dg.DragValidCheckEvent += DragValidCheck;
                     EventUtil.Instance().AddUGUIDragAction(dg, OnPreBeginDrag, null, null, OnEndDrag);
 
                     // The icon child takes the food name because the drag handlers switch on
                     // drag.name.
-                    Child.name = allFoods[i];
+                    icon.name = allFoods[i];
 
-                    ScrollRectItemClickHandle clickHandler = (ScrollRectItemClickHandle)newItemTf.GetComponent<ScrollRectItemClickHandle>();
+                    ScrollRectItemClickHandle clickHandler = newItemTf.GetComponent<ScrollRectItemClickHandle>();
                     if (clickHandler == null) clickHandler = newItem.AddComponent<ScrollRectItemClickHandle>();
                 }
                 else
@@ -173,10 +173,10 @@ namespace RespiratorySystem
             content.sizeDelta = new Vector2((allFoods.Count) * (grouplayout.cellSize.x + grouplayout.spacing.x) + grouplayout.padding.left + grouplayout.padding.right, grouplayout.cellSize.y);
             // Pivot and anchors at the left middle so anchoredPosition.x measures from the view's
             // left edge.
-            Vector2 sizePos = new Vector2(0, 0.5f);
-            content.pivot = sizePos;
-            content.anchorMin = sizePos;
-            content.anchorMax = sizePos;
+            Vector2 pivot = new Vector2(0, 0.5f);
+            content.pivot = pivot;
+            content.anchorMin = pivot;
+            content.anchorMax = pivot;
             Vector3 anchorPos = content.anchoredPosition;
             // Setting x to view width minus content width aligns the content's right edge with the
             // view.
@@ -195,13 +195,11 @@ namespace RespiratorySystem
 
         private Sprite GetIconSprite(int idx)
         {
-            Sprite sp = null;
             // Icon in content.
             string resPath = "Level5/UI/Tool_";
             // Icons load from Resources by food name, e.g. "Level5/UI/Tool_cake".
             resPath += allFoods[idx];
-            sp = Resources.Load<Sprite>(resPath);
-            return sp;
+            return Resources.Load<Sprite>(resPath);
         }
 
         #region Scroll Rect Event
@@ -215,14 +213,14 @@ namespace RespiratorySystem
         private bool FullVisible(Transform subRect, Transform rect)
         {
             bool overlap = false;
-            Vector3[] wordCorners = new Vector3[4];
+            Vector3[] worldCorners = new Vector3[4];
             Vector3[] parentWorldCorners = new Vector3[4];
 
-            subRect.GetComponent<RectTransform>().GetWorldCorners(wordCorners);
+            subRect.GetComponent<RectTransform>().GetWorldCorners(worldCorners);
             rect.GetComponent<RectTransform>().GetWorldCorners(parentWorldCorners);
 
             // subRect is in rect.
-            if (wordCorners[0].x > parentWorldCorners[0].x - 0.2f && wordCorners[2].x < parentWorldCorners[2].x + 0.2f)
+            if (worldCorners[0].x > parentWorldCorners[0].x - 0.2f && worldCorners[2].x < parentWorldCorners[2].x + 0.2f)
             {
                 overlap = true;
             }
@@ -276,10 +274,10 @@ namespace RespiratorySystem
                     // candle3 or candle4.
                     int ran = UnityEngine.Random.Range(2, 5);
 
-                    string name = "candle/candle" + ran;
-                    target.Find(name).gameObject.SetActive(true);
-                    Transform trans = target.Find(name);
-                    foreach (Transform t in trans)
+                    string candlePath = "candle/candle" + ran;
+                    target.Find(candlePath).gameObject.SetActive(true);
+                    Transform candles = target.Find(candlePath);
+                    foreach (Transform t in candles)
                     {
                         t.Find("FireParticle2D").GetComponent<Particle2DSystem>().Play();
                         t.Find("FireParticle2D").gameObject.SetActive(true);
