@@ -64,9 +64,9 @@ namespace UrinarySystem
         /// </summary>
         protected bool DragValidCheck(PointerEventData eventData)
         {
-            var angel = -Mathf.Atan2(eventData.pressPosition.y - eventData.position.y,
+            var angle = -Mathf.Atan2(eventData.pressPosition.y - eventData.position.y,
                         eventData.pressPosition.x - eventData.position.x) * Mathf.Rad2Deg;
-            if (eventData.delta.y > 0 && angel > 30 && angel < 150)
+            if (eventData.delta.y > 0 && angle > 30 && angle < 150)
             {
                 return true;
             }
@@ -97,8 +97,7 @@ namespace UrinarySystem
             // Matches are ignored while the game reports it is playing.
             if (miniGame.Playing)
                 return;
-            var playerName = player.name;
-            ShowStat(playerName);
+            ShowStat(player.name);
         }
 
         /// <summary>
@@ -187,11 +186,9 @@ namespace UrinarySystem
 
         Sprite GetIconSprite(int idx)
         {
-            Sprite spr = null;
             string path = "Level5/UI/Tool_";
             path += allFoods[idx];
-            spr = Resources.Load<Sprite>(path);
-            return spr;
+            return Resources.Load<Sprite>(path);
         }
 
         /// <summary>
