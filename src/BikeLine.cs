@@ -12,7 +12,7 @@ public class BikeLine : CurveLine
     public List<Transform> gameOjbet_tran = new List<Transform>();
 
     //list录入坐标
-    private List<Vector3> point = new List<Vector3>();
+    private List<Vector3> points = new List<Vector3>();
 
     public float Speed = 1;
     public float Time1 = .1f;
@@ -23,15 +23,14 @@ public class BikeLine : CurveLine
 
     void Start()
     {
-        Vector3 p2 = (this.startT.position - transform.position);
         // Sets the starting direction that GetAngle compares against to tell forward movement from
         // backward.
-        lastVector = p2;
+        lastVector = this.startT.position - transform.position;
     }
 
     void Init()
     {
-        point = new List<Vector3>();
+        points = new List<Vector3>();
         for (int j = 0; j < 200; j++)
         {
             Vector3 V1 = Vector3.Lerp(gameOjbet_tran[0].position, gameOjbet_tran[1].position, j * 1.00f / 100);
@@ -44,7 +43,7 @@ public class BikeLine : CurveLine
             Vector3 V8 = Vector3.Lerp(V5, V6, j * 1.00f / 100);
             Vector3 V9 = Vector3.Lerp(V6, V7, j * 1.00f / 100);
             Vector3 V10 = Vector3.Lerp(V8, V9, j * 1.00f / 100);
-            point.Add(V10);
+            points.Add(V10);
         }
 
     }
@@ -62,16 +61,15 @@ public class BikeLine : CurveLine
         Vector3 V8 = Vector3.Lerp(V5, V6, t);
         Vector3 V9 = Vector3.Lerp(V6, V7, t);
 
-        Vector3 V10 = Vector3.Lerp(V8, V9, t);
-        return V10;
+        return Vector3.Lerp(V8, V9, t);
     }
     private float GetTotalAngle()
     {
-        Vector3 p2 = (startT.position - transform.position);
-        Vector3 p3 = (endT.position - transform.position);
+        Vector3 startDir = (startT.position - transform.position);
+        Vector3 endDir = (endT.position - transform.position);
 
-        float angle = Vector3.Angle(p2, p3); //点乘积  p1,p2 点乘
-        Vector3 cross = Vector3.Cross(p2, p3);//向量的叉乘 获取两个向量的z 方向
+        float angle = Vector3.Angle(startDir, endDir); //点乘积  p1,p2 点乘
+        Vector3 cross = Vector3.Cross(startDir, endDir);//向量的叉乘 获取两个向量的z 方向
         angle *= Mathf.Sign(Vector3.Dot(cross, Vector3.forward)); //点乘 
 
         // Example: an end direction 90° clockwise of the start gives -90 + 360 = 270 degrees of
@@ -89,12 +87,12 @@ public class BikeLine : CurveLine
     {
 
 
-        Vector3 p2 = (this.startT.position - transform.position);
+        Vector3 startDir = (this.startT.position - transform.position);
 
-        Vector3 p3 = (pos - transform.position);
+        Vector3 dragDir = (pos - transform.position);
 
         // The sign of the cross product's z tells which way the drag turned since the last frame.
-        Vector3 c = Vector3.Cross(this.lastVector, p3);
+        Vector3 c = Vector3.Cross(this.lastVector, dragDir);
         float sign = Mathf.Sign(Vector3.Dot(c, Vector3.forward));
         if (sign >= 0)
         {
@@ -103,12 +101,12 @@ public class BikeLine : CurveLine
         {
             // When the drag turns back, the last direction is kept, so the angle never moves
             // backwards along the path.
-            p3 = this.lastVector;
+            dragDir = this.lastVector;
         }
 
 
-        float angle = Vector3.Angle(p2, p3); //点乘积  p1,p2 点乘
-        Vector3 cross = Vector3.Cross(p2, p3);//向量的叉乘 获取两个向量的z 方向
+        float angle = Vector3.Angle(startDir, dragDir); //点乘积  p1,p2 点乘
+        Vector3 cross = Vector3.Cross(startDir, dragDir);//向量的叉乘 获取两个向量的z 方向
         angle *= Mathf.Sign(Vector3.Dot(cross, Vector3.forward)); //点乘
 
         // Maps the angle into 0–360, so it can be divided by the total sweep.
@@ -116,7 +114,7 @@ public class BikeLine : CurveLine
         {
             angle += 360;
         }
-      this.  lastVector = p3;
+      this.  lastVector = dragDir;
 
         return angle;
 
@@ -154,9 +152,9 @@ public class BikeLine : CurveLine
         // up in the editor.
         Init();
         Gizmos.color = Color.white;
-        for (int j = 0; j < point.Count - 1; j++)
+        for (int j = 0; j < points.Count - 1; j++)
         {
-            Gizmos.DrawLine(point[j], point[j + 1]);
+            Gizmos.DrawLine(points[j], points[j + 1]);
         }
 
 
