@@ -11,7 +11,7 @@ public class DumbbellLine : CurveLine
     public List<Transform> gameOjbet_tran = new List<Transform>();
 
     //list录入坐标
-    private List<Vector3> point = new List<Vector3>();
+    private List<Vector3> points = new List<Vector3>();
 
     public float Speed = 1;
     public float Time1 = .1f;
@@ -23,7 +23,7 @@ public class DumbbellLine : CurveLine
     {
         // Quartic Bezier through five control points, so gameOjbet_tran needs at least five
         // entries.
-        point = new List<Vector3>();
+        points = new List<Vector3>();
         for (int j = 0; j < 200; j++)
         {
             Vector3 V1 = Vector3.Lerp(gameOjbet_tran[0].position, gameOjbet_tran[1].position, j * 1.00f / 100);
@@ -36,7 +36,7 @@ public class DumbbellLine : CurveLine
             Vector3 V8 = Vector3.Lerp(V5, V6, j * 1.00f / 100);
             Vector3 V9 = Vector3.Lerp(V6, V7, j * 1.00f / 100);
             Vector3 V10 = Vector3.Lerp(V8, V9, j * 1.00f / 100);
-            point.Add(V10);
+            points.Add(V10);
         }
 
     }
@@ -54,8 +54,7 @@ public class DumbbellLine : CurveLine
         Vector3 V8 = Vector3.Lerp(V5, V6, t);
         Vector3 V9 = Vector3.Lerp(V6, V7, t);
 
-        Vector3 V10 = Vector3.Lerp(V8, V9, t);
-        return V10;
+        return Vector3.Lerp(V8, V9, t);
     }
 
     public override Vector3 GetCoord(Vector3 pos)
@@ -82,9 +81,9 @@ public class DumbbellLine : CurveLine
     {
         Init();
         Gizmos.color = Color.white;
-        for (int j = 0; j < point.Count - 1; j++)
+        for (int j = 0; j < points.Count - 1; j++)
         {
-            Gizmos.DrawLine(point[j], point[j + 1]);
+            Gizmos.DrawLine(points[j], points[j + 1]);
         }
 
 
