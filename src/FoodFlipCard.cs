@@ -23,14 +23,14 @@ public class FoodFlipCard : MonoBehaviour {
 		game = GameObject.Find("Game").transform;
 
 		GameObject asset = Resources.Load<GameObject>("Animation/boy_girl2_ske_1/Armature");
-		GameObject armature = Instantiate(asset) as GameObject;
-		armature.transform.parent = game.Find("FoodFlipCard");
-		armature.transform.position = new Vector3(0, 0.9f, 0);
-		armature.transform.localScale = new Vector3(0.5f, 0.5f, 1.0f);
-		this.armature = armature.GetComponent<Armature>();
-		AnimationEventUtil aeUtil = armature.GetComponent<AnimationEventUtil>();
+		GameObject armatureObject = Instantiate(asset);
+		armatureObject.transform.parent = game.Find("FoodFlipCard");
+		armatureObject.transform.position = new Vector3(0, 0.9f, 0);
+		armatureObject.transform.localScale = new Vector3(0.5f, 0.5f, 1.0f);
+		this.armature = armatureObject.GetComponent<Armature>();
+		AnimationEventUtil aeUtil = armatureObject.GetComponent<AnimationEventUtil>();
 		if(aeUtil == null) {
-			aeUtil = armature.AddComponent<AnimationEventUtil>();
+			aeUtil = armatureObject.AddComponent<AnimationEventUtil>();
 		}
 		// Ending the animation event 0.1 s early lets the next round begin before the eat clip has
 		// quite finished.
@@ -38,7 +38,7 @@ public class FoodFlipCard : MonoBehaviour {
 		aeUtil.onAnimationEnd += OnAnimationEnd;
 
 
-		armature.AddComponent<SexAndSkinSelect>();
+		armatureObject.AddComponent<SexAndSkinSelect>();
 
 		game.Find("Food/boy").GetComponent<SpriteRenderer>().enabled = false;
 
@@ -152,13 +152,13 @@ public class FoodFlipCard : MonoBehaviour {
 			displayItems.Add(foodItem);
 
 
-			float s = Random.Range(5.0f, 8.0f);
-			foodItem.localScale = new Vector3(s, s, 1.0f);
+			float scale = Random.Range(5.0f, 8.0f);
+			foodItem.localScale = new Vector3(scale, scale, 1.0f);
 
-			SpriteRenderer[] sr2 = foodItem.GetComponentsInChildren<SpriteRenderer>();
-			for(int j = 0; j < sr2.Length; j ++) {
+			SpriteRenderer[] cardRenderers = foodItem.GetComponentsInChildren<SpriteRenderer>();
+			for(int j = 0; j < cardRenderers.Length; j ++) {
 				// Cards start fully transparent so DisplayIcons can fade them in.
-				sr2[j].DOFade(0, 0);
+				cardRenderers[j].DOFade(0, 0);
 			}
 			foodItem.gameObject.SetActive(false);
 
@@ -195,15 +195,15 @@ public class FoodFlipCard : MonoBehaviour {
 		foreach(Transform itemPlaceholder in iconPanel) {
 			Transform icon = itemPlaceholder.Find("icon");
 
-			SpriteRenderer sr = icon.GetComponent<SpriteRenderer>();
+			SpriteRenderer iconRenderer = icon.GetComponent<SpriteRenderer>();
 			// The brand is sorted above the icon (305 over 303), so every card starts face down.
-			sr.sortingOrder = 303;
+			iconRenderer.sortingOrder = 303;
 
 			Transform brand = itemPlaceholder.Find("brand");
 
-			SpriteRenderer sr2 = brand.GetComponent<SpriteRenderer>();
-			sr2.sprite = Resources.Load<Sprite>("FlipCard/brand2");
-			sr2.sortingOrder = 305;
+			SpriteRenderer brandRenderer = brand.GetComponent<SpriteRenderer>();
+			brandRenderer.sprite = Resources.Load<Sprite>("FlipCard/brand2");
+			brandRenderer.sortingOrder = 305;
 		}
 	}
 
@@ -212,12 +212,12 @@ public class FoodFlipCard : MonoBehaviour {
 			// The card turns to 90 degrees, where it is edge-on, before the sprites swap, so the
 			// change is hidden mid-turn.
 			card.DOLocalRotate(new Vector3(0, 90, 0), 0.2f).OnComplete(delegate() {
-				SpriteRenderer sr = card.Find("icon").GetComponent<SpriteRenderer>();
-				sr.sortingOrder = 305;
+				SpriteRenderer iconRenderer = card.Find("icon").GetComponent<SpriteRenderer>();
+				iconRenderer.sortingOrder = 305;
 
-				SpriteRenderer sr2 = card.Find("brand").GetComponent<SpriteRenderer>();
-				sr2.sprite = Resources.Load<Sprite>("FlipCard/brand1");
-				sr2.sortingOrder = 303;
+				SpriteRenderer brandRenderer = card.Find("brand").GetComponent<SpriteRenderer>();
+				brandRenderer.sprite = Resources.Load<Sprite>("FlipCard/brand1");
+				brandRenderer.sortingOrder = 303;
 				card.DOLocalRotate(new Vector3(0, 180, 0), 0.2f).OnComplete(delegate() {
 					if(onFlipEnd != null) {
 						onFlipEnd();
@@ -228,12 +228,12 @@ public class FoodFlipCard : MonoBehaviour {
 			// Here the rotation is added to the current angle, so a card showing 180 passes
 			// through 270; the second tween then returns it to 180 with the back showing.
 			card.DOLocalRotate(new Vector3(0, 90, 0), 0.2f, RotateMode.LocalAxisAdd).OnComplete(delegate() {
-				SpriteRenderer sr = card.Find("icon").GetComponent<SpriteRenderer>();
-				sr.sortingOrder = 303;
+				SpriteRenderer iconRenderer = card.Find("icon").GetComponent<SpriteRenderer>();
+				iconRenderer.sortingOrder = 303;
 
-				SpriteRenderer sr2 = card.Find("brand").GetComponent<SpriteRenderer>();
-				sr2.sprite = Resources.Load<Sprite>("FlipCard/brand2");
-				sr2.sortingOrder = 305;
+				SpriteRenderer brandRenderer = card.Find("brand").GetComponent<SpriteRenderer>();
+				brandRenderer.sprite = Resources.Load<Sprite>("FlipCard/brand2");
+				brandRenderer.sortingOrder = 305;
 				card.DOLocalRotate(new Vector3(0, 180, 0), 0.2f).OnComplete(delegate() {
 					onFlipEnd();
 				});
@@ -257,13 +257,13 @@ public class FoodFlipCard : MonoBehaviour {
 
 			// Copies fly to the mouth so the originals can be hidden and reused as placeholders
 			// next round; sorting orders 401-412 draw the copies above all other cards.
-			Transform foodItem1 = Instantiate(leftIcon) as Transform;
+			Transform foodItem1 = Instantiate(leftIcon);
 			foodItem1.position = leftIcon.position;
 			foodItem1.localScale = leftIcon.localScale;
 			foodItem1.Find("brand").GetComponent<SpriteRenderer>().sortingOrder = 401;
 			foodItem1.Find("icon").GetComponent<SpriteRenderer>().sortingOrder = 402;
 
-			Transform foodItem2 = Instantiate(rightIcon) as Transform;
+			Transform foodItem2 = Instantiate(rightIcon);
 			foodItem2.position = rightIcon.position;
 			foodItem2.localScale = rightIcon.localScale;
 			foodItem2.Find("brand").GetComponent<SpriteRenderer>().sortingOrder = 411;
