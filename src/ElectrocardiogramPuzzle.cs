@@ -67,9 +67,9 @@ public class ElectrocardiogramPuzzle : MonoBehaviour
              
             Sequence seq = DOTween.Sequence();
             seq.AppendCallback(() => { te.GetComponentInParent<SpriteRenderer>().DOFade(0,0);
-                                           Transform line1 = line.Find(other.transform.parent.name);
-                                           line1.GetComponent<SpriteRenderer>().enabled = true;
-                                           line1.Find("mask").gameObject.SetActive(false);
+                                           Transform filledLine = line.Find(other.transform.parent.name);
+                                           filledLine.GetComponent<SpriteRenderer>().enabled = true;
+                                           filledLine.Find("mask").gameObject.SetActive(false);
                                        });
             // The callback runs three times with the same effect; onGameEnd fires once after the
             // loops.
