@@ -66,15 +66,13 @@ public class HandHurt : MonoBehaviour
 				Transform end = sd.transform.parent.Find ("end");
 				// Divides by the start-to-end height, so the two markers must differ in y.
 				float ratio = (sd.transform.position.y - start.position.y) / (end.position.y - start.position.y);
-				Rect r = sd.GetComponentInParent<SpriteMask2> ().maskSize;
 				sd.GetComponentInParent<SpriteMask2> ().maskSize.height = -2f * ratio;
 				break;
 			case "bandage":
-				Transform starty = sd.transform.parent.Find ("start");
-				Transform endy = sd.transform.parent.Find ("end");
-				float ratioy = (sd.transform.position.y - starty.position.y) / (endy.position.y - starty.position.y);
-				Rect ry = sd.GetComponentInParent<SpriteMask2> ().maskSize;
-				sd.GetComponentInParent<SpriteMask2> ().maskSize.height = -2f * ratioy;
+				Transform bandageStart = sd.transform.parent.Find ("start");
+				Transform bandageEnd = sd.transform.parent.Find ("end");
+				float bandageRatio = (sd.transform.position.y - bandageStart.position.y) / (bandageEnd.position.y - bandageStart.position.y);
+				sd.GetComponentInParent<SpriteMask2> ().maskSize.height = -2f * bandageRatio;
 				break;
 			default:
 				break;
@@ -263,10 +261,10 @@ public class HandHurt : MonoBehaviour
 				// The end callback fires one second after the cut so the finished state shows
 				// first.
 				ScheduleManager.Schedule (
-					new UnityEngine.Events.UnityAction (() => {
+					() => {
 					if (onHandHurtEnd != null)
 						onHandHurtEnd.Invoke (this.transform);
-				}), 1, false, 1);
+				}, 1, false, 1);
 			}
 		}
 	}
@@ -274,17 +272,17 @@ public class HandHurt : MonoBehaviour
 	/// <summary>
 	/// Children without a SpriteDragLine are skipped.
 	/// </summary>
-	private void AddDragLineActions(GameObject[] target)
+	private void AddDragLineActions(GameObject[] strips)
 	{
-		for (int i = 0; i < target.Length; i++)
+		for (int i = 0; i < strips.Length; i++)
 		{
-			var component = target[i].GetComponentInChildren<SpriteDragLine>(true);
-			if (component == null)
+			var dragLine = strips[i].GetComponentInChildren<SpriteDragLine>(true);
+			if (dragLine == null)
 				continue;
 			
-			component.OnBeginDragAction += OnBeginDrag;
-			component.OnDragAction += OnDrag;
-			component.OnEndDragAction += OnEndDrag;
+			dragLine.OnBeginDragAction += OnBeginDrag;
+			dragLine.OnDragAction += OnDrag;
+			dragLine.OnEndDragAction += OnEndDrag;
 		}
 	}
 
@@ -295,13 +293,13 @@ public class HandHurt : MonoBehaviour
 	{
 		for (int i = 0; i < gauze.Length; i++)
 		{
-			var component = gauze[i].GetComponentInChildren<SpriteDragLine>();
-			if (component == null)
+			var dragLine = gauze[i].GetComponentInChildren<SpriteDragLine>();
+			if (dragLine == null)
 				continue;
 
-			component.OnBeginDragAction -= OnBeginDrag;
-			component.OnDragAction -= OnDrag;
-			component.OnEndDragAction -= OnEndDrag;
+			dragLine.OnBeginDragAction -= OnBeginDrag;
+			dragLine.OnDragAction -= OnDrag;
+			dragLine.OnEndDragAction -= OnEndDrag;
 		}
 	}
 }
