@@ -81,15 +81,15 @@ public class LegLaster : MonoBehaviour
 	void OnTriggerEventEnter(TriggerEvent te, Collider2D other)
 	{
 		Transform self = te.transform.parent;
-		Transform teParent = other.transform.parent;
+		Transform target = other.transform.parent;
 
-		Debug.Log("OnTriggerEventEnter: "+self.name+", te: "+teParent.name);
+		Debug.Log("OnTriggerEventEnter: "+self.name+", te: "+target.name);
 		AudioPlayer.Instance.PlaySound("bandage_cut");
 		
 		// 石膏
-		if (teParent.name == "gypsum")
+		if (target.name == "gypsum")
 		{
-			self.DOMove(teParent.position, 0.5f)
+			self.DOMove(target.position, 0.5f)
 				.OnComplete(delegate()
 				{
 					other.transform.GetComponentInParent<SpriteRenderer>().enabled = true;
@@ -127,7 +127,7 @@ public class LegLaster : MonoBehaviour
 		}
 
 		// 剪
-		if (self.name == "leg" && teParent.name == "cuttingLine")
+		if (self.name == "leg" && target.name == "cuttingLine")
 		{
 			AudioPlayer.Instance.PlaySound("bandage_cut");
 		}
@@ -149,9 +149,9 @@ public class LegLaster : MonoBehaviour
 	{
 		Transform self = te.transform.parent;
 		// Here the other collider itself is checked, while Enter checks its parent.
-		Transform teParent = other.transform;
+		Transform target = other.transform;
 
-		if (teParent.name == "cuttingLine")
+		if (target.name == "cuttingLine")
 		{
 			// Adds 0.1 per stay call; 100 calls reach the threshold of 10.
 			cutTime += 0.1f;
@@ -164,10 +164,10 @@ public class LegLaster : MonoBehaviour
 
 				// The end callback runs one second after cutting finishes.
 				ScheduleManager.Schedule (
-					new UnityEngine.Events.UnityAction (() => {
+					() => {
 					if (onLegLasterEnd != null)
 						onLegLasterEnd.Invoke (this.transform);
-				}), 1, false, 1);
+				}, 1, false, 1);
 			}
 		}
 	}
