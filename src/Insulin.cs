@@ -59,15 +59,14 @@ public class Insulin : MonoBehaviour {
             //---------------------------------
             int index = i % 2;
 
-            Transform clone = (Transform)Instantiate(redBloodCellPrefab[index].gameObject).transform;
+            Transform clone = Instantiate(redBloodCellPrefab[index].gameObject).transform;
             redBloodCells.Add(clone);
             clone.name = "RedBloodCell" + (i + 1);
             // Each cell gets its own path duration, 5 to 10 seconds, so they spread out instead of
             // moving in lockstep.
             clone.GetComponent<DOTweenPath>().duration = Random.Range(5f, 10f);
             clone.parent = redBloodCellPrefab[index].parent;
-            Vector3 position = redBloodCellPrefab[index].position;
-            clone.position = position;
+            clone.position = redBloodCellPrefab[index].position;
         }
 
         // Activates one clone per tick and unschedules itself after the last, so the index never
@@ -89,13 +88,12 @@ public class Insulin : MonoBehaviour {
 
         for (int i = 0; i < 3; ++i)
         {
-            Transform clone = (Transform)Instantiate(insulinPrefab.gameObject).transform;
+            Transform clone = Instantiate(insulinPrefab.gameObject).transform;
             insulins.Add(clone);
 
             clone.GetComponent<DOTweenPath>().duration = 10f;
             clone.parent = insulinPrefab.parent;
-            Vector3 position = insulinPrefab.position;
-            clone.position = position;
+            clone.position = insulinPrefab.position;
         }
 
         actActiveInsulin = () =>
