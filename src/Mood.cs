@@ -166,7 +166,7 @@ public class Mood : MonoBehaviour
         var count = list.Count;
         for (var i = 0; i < count; i++)
         {
-            var randomIndex = UnityEngine.Random.Range(0, (int)list.Count);
+            var randomIndex = UnityEngine.Random.Range(0, list.Count);
             randomList.Add(list[randomIndex]);
             list.RemoveAt(randomIndex);
 
