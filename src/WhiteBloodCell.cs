@@ -11,13 +11,13 @@ public class WhiteBloodCell : MonoBehaviour {
 	public int                   	cellIndex = 1;
 	private List<Transform>         bacteriaInCell;
 	public int                      eatBacteriaNumber;
-	private const int               maxEatBacteriaNumbe = 10;
+	private const int               maxEatBacteriaNumber = 10;
 	public Transform                bacteriaPrefab;
-	private List<Transform>         bacterial;
+	private List<Transform>         spawnedBacteria;
     private UnityAction             genBacteriaAction;
 
 	void Start () {
-		bacterial = new List<Transform>();
+		spawnedBacteria = new List<Transform>();
 		bacteriaInCell = new List<Transform>();
 		EventUtil.Instance().AddTriggerEvent(
 			GetComponent<TriggerEvent>(),
@@ -54,7 +54,7 @@ public class WhiteBloodCell : MonoBehaviour {
 				// Removing inside the callback, not during the loop, keeps the foreach from
 				// changing its own list.
 				bacteriaInCell.Remove(tf);
-				bacterial.Remove(tf);
+				spawnedBacteria.Remove(tf);
 				DestroyImmediate(tf.gameObject);
 				eatBacteriaNumber++;
 				if (Died())
@@ -67,7 +67,7 @@ public class WhiteBloodCell : MonoBehaviour {
 	}
 
 	public bool Died() {
-		return eatBacteriaNumber >= maxEatBacteriaNumbe;
+		return eatBacteriaNumber >= maxEatBacteriaNumber;
 	}
 
 	/// <summary>
@@ -75,19 +75,19 @@ public class WhiteBloodCell : MonoBehaviour {
 	/// skipped.
 	/// </summary>
 	public void Clear () {
-		for (int i = 0; i < bacterial.Count; i++) {
-			if (bacterial[i] != null) {
-				bacterial[i].gameObject.SetActive(false);
+		for (int i = 0; i < spawnedBacteria.Count; i++) {
+			if (spawnedBacteria[i] != null) {
+				spawnedBacteria[i].gameObject.SetActive(false);
 			}
 		}
-		bacterial.Clear();
+		spawnedBacteria.Clear();
 	}
 
 	/// <summary>
 	/// Remaining bacteria to eat, e.g. 10 - 3 = 7 is shown after three.
 	/// </summary>
 	public int Counter () {
-		return maxEatBacteriaNumbe - eatBacteriaNumber;
+		return maxEatBacteriaNumber - eatBacteriaNumber;
 	}
 
 	public void OnSpriteTouchUp(SpriteTouch st) {
@@ -114,12 +114,11 @@ public class WhiteBloodCell : MonoBehaviour {
 	/// </summary>
 	public void GenerateBacterial(float delayTime, float loopTime) {
 		genBacteriaAction = () => {
-			Transform tempBacteriaPrefab = bacteriaPrefab;
-			Transform newPrefab = GameObject.Instantiate(tempBacteriaPrefab.gameObject).transform;
-			newPrefab.parent = tempBacteriaPrefab.parent;
-			newPrefab.position = tempBacteriaPrefab.position;
-			newPrefab.gameObject.SetActive(true);
-			bacterial.Add(newPrefab);
+			Transform bacterium = GameObject.Instantiate(bacteriaPrefab.gameObject).transform;
+			bacterium.parent = bacteriaPrefab.parent;
+			bacterium.position = bacteriaPrefab.position;
+			bacterium.gameObject.SetActive(true);
+			spawnedBacteria.Add(bacterium);
 			// Spawning stops only once the quota is met; the check runs after each spawn.
 			if (Died()) {
                 ScheduleManager.UnSchedule(genBacteriaAction);
