@@ -41,10 +41,10 @@ namespace UrinarySystem
             // Overwrites the inspector value with the child named "Armature", so that child must
             // exist.
             armature = transform.Find("Armature").GetComponent<Armature>();
-            var at = armature.GetComponent<AnimationEventUtil>();
-            at.onAnimationEnd += OnAnimationEnd;
-            var atf = armatureFront.GetComponent<AnimationEventUtil>();
-            atf.onAnimationEnd += OnAnimationEnd;
+            var armatureEvents = armature.GetComponent<AnimationEventUtil>();
+            armatureEvents.onAnimationEnd += OnAnimationEnd;
+            var frontEvents = armatureFront.GetComponent<AnimationEventUtil>();
+            frontEvents.onAnimationEnd += OnAnimationEnd;
         }
         void Update()
         {
