@@ -26,9 +26,9 @@ namespace BloodCirculation
             Electrocardiograph ecg = eCG.Find("Electrocardiograph").GetComponent<Electrocardiograph>();
             ecg.onStepEnd += OnStepEnd;
 
-            ElectrocardiogramPuzzle emp = eCG.Find("ElectrocardiogramPuzzle").GetComponent<ElectrocardiogramPuzzle>();
+            ElectrocardiogramPuzzle puzzle = eCG.Find("ElectrocardiogramPuzzle").GetComponent<ElectrocardiogramPuzzle>();
 
-            emp.onGameEnd += OnGameEnd;
+            puzzle.onGameEnd += OnGameEnd;
 
             // Range(1,10) gives 1 to 9, so an even idx comes from 4 of the 9 values and the ECG
             // shows a little less often than BloodOxygen.
