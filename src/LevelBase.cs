@@ -20,8 +20,8 @@ public class LevelBase : MonoBehaviour
 	{
 		UIManager.instance.ShowParticle (this.transform, Vector3.zero, "Particle/Prefab/InLevel");
 
-		GameObject obj = Resources.Load<GameObject>("Prefabs/LevelUp2/LevelUp2");
-		GameObject levelUp = Instantiate(obj) as GameObject;
+		GameObject levelUpPrefab = Resources.Load<GameObject>("Prefabs/LevelUp2/LevelUp2");
+		GameObject levelUp = Instantiate(levelUpPrefab);
 		levelUp.SetActive(true);
 		levelUp.transform.SetParent(transform);
 		levelUp.transform.localScale = Vector3.one;
@@ -104,7 +104,7 @@ public class LevelBase : MonoBehaviour
 			buttonsTop = 100;
 			// The Description panel is created from a prefab rather than found, so it is not in
 			// gameNames and is not hidden by the loop above.
-			Transform trans = ((GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/Description"))).transform;
+			Transform trans = Instantiate(Resources.Load<GameObject>("Prefabs/Description")).transform;
 			Transform ui = GameObject.Find("Canvas/UI").transform;
 			trans.parent = ui;
 			trans.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
@@ -112,8 +112,8 @@ public class LevelBase : MonoBehaviour
 			trans.GetComponent<RectTransform>().offsetMin = new Vector2(-1000f, -1000f);
 			trans.GetComponent<RectTransform>().offsetMax = new Vector2(1000f, 1000f);
 			trans.GetComponent<RectTransform>().SetLocalPosZ(0f);
-			DescriptionUIBase lvlBase = trans.gameObject.AddComponent<DescriptionUIBase>();
-			lvlBase.ShowDescription(GetLevel());
+			DescriptionUIBase descriptionUI = trans.gameObject.AddComponent<DescriptionUIBase>();
+			descriptionUI.ShowDescription(GetLevel());
 			break;
 		default:
 			break;
