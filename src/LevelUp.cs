@@ -39,8 +39,8 @@ public class LevelUp : MonoBehaviour
 		normalArmature = transform.Find("ArmatureLevelUpNormal");
 		AnimationEventUtil muscleAEU = muscleArmature.GetComponent<AnimationEventUtil>();
 		muscleAEU.onAnimationEnd += OnAnimationEnd;
-		AnimationEventUtil diaeAEU = normalArmature.GetComponent<AnimationEventUtil>();
-		diaeAEU.onAnimationEnd += OnAnimationEnd;
+		AnimationEventUtil normalAEU = normalArmature.GetComponent<AnimationEventUtil>();
+		normalAEU.onAnimationEnd += OnAnimationEnd;
 		
 
 		// Both start hidden so only the armature picked below is visible.
