@@ -11,7 +11,7 @@ public class LevelUp2 : MonoBehaviour
 	public Transform bubblePrefab;
 	public Armature armature;
 	public SpriteRenderer koala;
-	string dir = string.Empty;
+	string frameName = string.Empty;
 	/// <summary>
 	/// 15 frames at 10 fps: 0.1 s per frame, 1.5 s per loop.
 	/// </summary>
@@ -35,8 +35,8 @@ public class LevelUp2 : MonoBehaviour
 	public void ShowLevelUp()
 	{
 		// The integer maximum is excluded: 20 to 25 balloons, colours 1 to 7.
-		int randy = Random.Range(20, 26);
-		for (int i = 0; i < randy; i++)
+		int balloonCount = Random.Range(20, 26);
+		for (int i = 0; i < balloonCount; i++)
 		{
 			Transform bubble = Instantiate(bubblePrefab.gameObject).transform;
 
@@ -90,11 +90,10 @@ public class LevelUp2 : MonoBehaviour
 		}
 		Resources.UnloadUnusedAssets();
 		// D2 pads to two digits: frame 3 loads "Armature_newAnimation_03".
-		dir = string.Format("Armature_newAnimation_{0:D2}", currentFrame);
+		frameName = string.Format("Armature_newAnimation_{0:D2}", currentFrame);
 		{
-			string imgPath = "Prefabs/LevelUp2/koalaFrame/" + dir;
-			Sprite currentSprits = Resources.Load<Sprite>(imgPath);
-			koala.sprite = currentSprits;
+			string imgPath = "Prefabs/LevelUp2/koalaFrame/" + frameName;
+			koala.sprite = Resources.Load<Sprite>(imgPath);
 		}
 	}
 }
