@@ -22,14 +22,14 @@ public class MiniGameUIBase : MonoBehaviour {
     /// </summary>
     public void ComplateStep(int step)
     {
-        Transform state = stats[step - 1].transform;
-        if (state.gameObject.activeSelf)
+        Transform stat = stats[step - 1].transform;
+        if (stat.gameObject.activeSelf)
         {
             return;
         }
-        state.gameObject.SetActive(true);
+        stat.gameObject.SetActive(true);
         // Snaps to zero scale first so the pop-in always starts from nothing.
-        state.transform.DOScale(Vector3.zero, 0f);
-        state.transform.DOScale(Vector3.one, 0.5f);
+        stat.transform.DOScale(Vector3.zero, 0f);
+        stat.transform.DOScale(Vector3.one, 0.5f);
     }
 }
