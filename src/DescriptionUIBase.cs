@@ -38,8 +38,7 @@ public class DescriptionUIBase : MonoBehaviour
     {
         img.sprite = Resources.Load<Sprite>("Description/caption_" + level);
         img.SetNativeSize();
-        string levelStr = Localization.Instance.LocalizedString(level.ToString());
-        description.text = levelStr;
+        description.text = Localization.Instance.LocalizedString(level.ToString());
         description.font = Resources.Load<Font>("Font/DescriptionFont/" + Localization.Instance.LocalizedString("DescriptFont"));
     }
 }
