@@ -107,7 +107,7 @@ public class SplicingUIBase : MonoBehaviour
     /// </summary>
     protected virtual GameObject CreateTarget(GameObject target)
     {
-        GameObject newTarget = (GameObject)GameObject.Instantiate(target);
+        GameObject newTarget = GameObject.Instantiate(target);
         newTarget.transform.parent = target.transform.parent;
         if (newTarget.GetComponent<BoxCollider2D>() != null)
         {
@@ -141,10 +141,10 @@ public class SplicingUIBase : MonoBehaviour
     /// </summary>
     public virtual void OnDragItemMatch(GameObject target, GameObject player, string name)
     {
-        string a = target.name;
-        string b = player.name;
+        string targetName = target.name;
+        string playerName = player.name;
 
-        if (a != b)
+        if (targetName != playerName)
         {
             return;
         }
@@ -172,9 +172,8 @@ public class SplicingUIBase : MonoBehaviour
             }
         });
 
-        AudioPlayer.Instance.PlayVoice(a, 1.0f, 1f);
-        string effectName = "rightpuzzle";
-        AudioPlayer.Instance.PlaySound(effectName, 1.0f, 0f);
+        AudioPlayer.Instance.PlayVoice(targetName, 1.0f, 1f);
+        AudioPlayer.Instance.PlaySound("rightpuzzle", 1.0f, 0f);
 
         // Removes the strip slot, then shrinks the content to the pieces still left.
         if (dragedItem != null)
@@ -272,7 +271,7 @@ public class SplicingUIBase : MonoBehaviour
             // counts every part.
             if (sprite != null)
             {
-                go = Instantiate(scrollItem.gameObject) as GameObject;
+                go = Instantiate(scrollItem.gameObject);
                 child_t = go.transform;
                 child_t.SetParent(itemsParent);
                 child_t.localScale = Vector3.one;
@@ -296,9 +295,9 @@ public class SplicingUIBase : MonoBehaviour
                 drag_icon.releaseAutoBack = true;
                 drag_icon.OnTweenOverAction += OnTweenOverAction;
 
-                ScrollRectDragItem drag_p = iconTf.gameObject.AddComponent<ScrollRectDragItem>();
-                drag_p.tool_default_Image = iconTf.GetComponentInChildren<Image>();
-                drag_p.onToolClick.AddListener(() =>
+                ScrollRectDragItem scrollDragItem = iconTf.gameObject.AddComponent<ScrollRectDragItem>();
+                scrollDragItem.tool_default_Image = iconTf.GetComponentInChildren<Image>();
+                scrollDragItem.onToolClick.AddListener(() =>
                 {
                     OnToolClick(iconTf.transform);
                 });
@@ -308,14 +307,14 @@ public class SplicingUIBase : MonoBehaviour
                 // The drag offset moves the grab point. Width 240 gives -120. Any width under 100
                 // uses -100. Height 80 gives 40.
                 float ox = 0;
-                if (((Sprite)sprite).textureRect.width < 100)
+                if (sprite.textureRect.width < 100)
                 {
                     ox = -100;
                 } else
                 {
-                    ox = -((Sprite)sprite).textureRect.width / 2;
+                    ox = -sprite.textureRect.width / 2;
                 }
-                drag_icon.dragOffset = new Vector2( ox, ((Sprite)sprite).textureRect.height / 2);
+                drag_icon.dragOffset = new Vector2( ox, sprite.textureRect.height / 2);
 
                 ScrollRectItemClickHandle clickHandle = child_t.transform.GetComponent<ScrollRectItemClickHandle>();
                 if (clickHandle == null)
@@ -388,11 +387,11 @@ public class SplicingUIBase : MonoBehaviour
 
         if (scrollRect.GetComponent<ScrollRect>().horizontal)
         {
-            float srollW = rect.sizeDelta.x;
+            float scrollW = rect.sizeDelta.x;
             float screenW = scrollRect.GetComponent<RectTransform>().rect.width;
-            Debug.Log("srollW: " + srollW);
+            Debug.Log("srollW: " + scrollW);
             Debug.Log("screenW: " + screenW);
-            if (srollW < screenW)
+            if (scrollW < screenW)
             {
                 rect.sizeDelta = new Vector2(screenW, rect.sizeDelta.y);
                 ScheduleManager.Schedule(() =>
@@ -430,11 +429,11 @@ public class SplicingUIBase : MonoBehaviour
             rect.anchoredPosition = new Vector2(0, rect.anchoredPosition.y);
             
             RectTransform pRect = itemsParent.GetComponent<RectTransform>();
-            float srollW = pRect.sizeDelta.x;
+            float scrollW = pRect.sizeDelta.x;
             float screenW = scrollRect.GetComponent<RectTransform>().rect.width;
-            Debug.Log("srollW: " + srollW);
+            Debug.Log("srollW: " + scrollW);
             Debug.Log("screenW: " + screenW);
-            if (srollW < screenW)
+            if (scrollW < screenW)
             {
                 return;
             }
@@ -473,28 +472,21 @@ public class SplicingUIBase : MonoBehaviour
     /// </summary>
     protected virtual Sprite GetIconSprite(int idx)
     {
-        Sprite iconSprite = null;
-
         string level = GetLevelFolderName();
         if (level == null)
         {
             return null;
         }
         string path = level + "/UI/Splicing/" + bodyDepartment[idx];
-        iconSprite = Resources.Load<Sprite>(path);
-
-        return iconSprite;
+        return Resources.Load<Sprite>(path);
     }
 
     protected virtual Sprite GetPuzzleSprite(int idx)
     {
-        Sprite puzzleSprite = null;
         string level = GetLevelFolderName();
         // The path is "<level>/Image/Splicing/<part>", the full-size image shown while dragging.
         string path = level + "/Image/Splicing/" + bodyDepartment[idx];
-        puzzleSprite = Resources.Load<Sprite>(path);
-
-        return puzzleSprite;
+        return Resources.Load<Sprite>(path);
     }
 
     /// <summary>
@@ -505,18 +497,18 @@ public class SplicingUIBase : MonoBehaviour
     
     private bool FullVisible(Transform subRect, Transform rect)
     {
-        bool b = false;
-        Vector3[] retv = new Vector3[4];
-        Vector3[] retrect = new Vector3[4];
-        subRect.GetComponent<RectTransform>().GetWorldCorners(retv);
-        rect.GetComponent<RectTransform>().GetWorldCorners(retrect);
+        bool fullVisible = false;
+        Vector3[] subCorners = new Vector3[4];
+        Vector3[] rectCorners = new Vector3[4];
+        subRect.GetComponent<RectTransform>().GetWorldCorners(subCorners);
+        rect.GetComponent<RectTransform>().GetWorldCorners(rectCorners);
 
-        if (retv[0].x > (retrect[0].x - 0.2f) && retv[2].x < (retrect[2].x + 0.2f))
+        if (subCorners[0].x > (rectCorners[0].x - 0.2f) && subCorners[2].x < (rectCorners[2].x + 0.2f))
         {
-            b = true;
+            fullVisible = true;
         }
 
-        return b;
+        return fullVisible;
     }
 
     public void OnScrollRect(Vector2 v2)
