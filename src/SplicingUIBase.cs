@@ -19,7 +19,7 @@ public class SplicingUIBase : MonoBehaviour
     protected List<string> completedDepartment;
 
     private Vector2 lastPos = Vector2.zero;
-    protected Transform ha;
+    protected Transform bodyRoot;
 
     // Use this for initialization
     protected void Awake()
@@ -37,8 +37,8 @@ public class SplicingUIBase : MonoBehaviour
         Transform game = GameObject.Find("Game").transform;
 
         // Every child of the figure that has a BoxCollider2D gets a 1x1 size.
-        ha = game.Find("Splicing/body");
-        foreach(Transform t in ha)
+        bodyRoot = game.Find("Splicing/body");
+        foreach(Transform t in bodyRoot)
         {
             if(t.GetComponent<BoxCollider2D>() != null)
             {

@@ -21,11 +21,11 @@ namespace BodyDepartment{
 				break;
 			}
 
-			ha.GetComponent<SpriteRenderer>().sprite = GetPuzzleSprite(puzzleName);
+			bodyRoot.GetComponent<SpriteRenderer>().sprite = GetPuzzleSprite(puzzleName);
 
 			// Only two levels below the parent get sprites; each child is looked up by its own
 			// object name.
-			foreach (Transform tf1 in ha) {
+			foreach (Transform tf1 in bodyRoot) {
 				if (tf1.GetComponent<SpriteRenderer>() != null) {
 					tf1.GetComponent<SpriteRenderer>().sprite = GetPuzzleSprite(tf1.name);
 				}
@@ -85,8 +85,8 @@ namespace BodyDepartment{
 
 			// Both "hair/hair1" and "hair/hair2" must exist under the parent, or Find returns null
 			// and this throws.
-			ha.Find("hair/hair1").localPosition = positionHair1;
-			ha.Find("hair/hair2").localPosition = positionHair2;
+			bodyRoot.Find("hair/hair1").localPosition = positionHair1;
+			bodyRoot.Find("hair/hair2").localPosition = positionHair2;
 		}
 
 		/// <summary>

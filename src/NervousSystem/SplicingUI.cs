@@ -18,10 +18,10 @@ namespace NervousSystem
         // Use this for initialization
         void Start()
         {
-            // The base setup has to come first because ha and itemsParent are used below.
+            // The base setup has to come first because bodyRoot and itemsParent are used below.
             base.Start();
 
-            Transform part = ha.Find("brain");
+            Transform part = bodyRoot.Find("brain");
             curTarget = part;
             CheckNewbieGuid();
         }
@@ -77,11 +77,11 @@ namespace NervousSystem
 
                 Vector3 pos = otherTransform.TransformPoint(Vector3.zero);
 
-                // Both end points are converted into ha's local space, as Drag expects.
-                Vector3 pos2 = ha.transform.InverseTransformPoint(pos);
+                // Both end points are converted into bodyRoot's local space, as Drag expects.
+                Vector3 pos2 = bodyRoot.transform.InverseTransformPoint(pos);
 
-                Vector3 pos3 = ha.transform.InverseTransformPoint(curTarget.position);
-                NewbieGuide.instance.Drag(ha, pos2, pos3);
+                Vector3 pos3 = bodyRoot.transform.InverseTransformPoint(curTarget.position);
+                NewbieGuide.instance.Drag(bodyRoot, pos2, pos3);
             }
 
  
