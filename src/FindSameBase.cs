@@ -81,8 +81,7 @@ public class FindSameBase : MonoBehaviour
     {
         GameObject bg = GameObject.Find("bg");
         bg.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("UI/bgFindSame");
-        var scale = 1;
-        bg.transform.position = new Vector3(0 * scale, 0 * scale, 0 * scale);
+        bg.transform.position = new Vector3(0, 0, 0);
     }
     private  IEnumerator DisplayIcons()
     {
@@ -95,21 +94,21 @@ public class FindSameBase : MonoBehaviour
             float deltaPos = 1;
             float deltaPos2 = 3;
             yield return new WaitForSeconds(deltaTime);
-            var foodItem = displayItems[i];
-            foodItem.gameObject.SetActive(true);
-            var pos = foodItem.position;
-            foodItem.position += new Vector3(UnityEngine.Random.Range(-deltaPos, deltaPos), UnityEngine.Random.Range(-deltaPos, deltaPos), 0);
+            var item = displayItems[i];
+            item.gameObject.SetActive(true);
+            var pos = item.position;
+            item.position += new Vector3(UnityEngine.Random.Range(-deltaPos, deltaPos), UnityEngine.Random.Range(-deltaPos, deltaPos), 0);
             var pos2 = new Vector3(UnityEngine.Random.Range(-deltaPos2, deltaPos2), UnityEngine.Random.Range(-deltaPos2, deltaPos2), 0);
             var sequence = DOTween.Sequence();
-            sequence.Append(foodItem.DOMove(pos2, displayTime));
-            sequence.Append(foodItem.DOMove(pos, 0.1f));
-            var sr = foodItem.GetComponentsInChildren<SpriteRenderer>();
+            sequence.Append(item.DOMove(pos2, displayTime));
+            sequence.Append(item.DOMove(pos, 0.1f));
+            var sr = item.GetComponentsInChildren<SpriteRenderer>();
             for (var o = 0; o < sr.Length; o++)
             {
                 sr[o].DOFade(1, displayTime);
             }
-            foodItem.DOScale(1, displayTime);
-            foodItem.gameObject.SetActive(true);
+            item.DOScale(1, displayTime);
+            item.gameObject.SetActive(true);
         }
     }
 
@@ -121,9 +120,9 @@ public class FindSameBase : MonoBehaviour
         string findName = iconNames[0];
         //打乱顺序
         iconNames = MathUtil.RandomSort(iconNames);
-        var list = transform.Find("FindSamePanel");
+        var panel = transform.Find("FindSamePanel");
         var findItems = new List<Transform>();
-        foreach (Transform findItem in list)
+        foreach (Transform findItem in panel)
         {
             findItem.gameObject.SetActive(false);
             findItem.localScale = Vector3.one;
@@ -177,9 +176,9 @@ public class FindSameBase : MonoBehaviour
             {
                 for (int i = 0; i < hintItems.Count; i++)
                 {
-                    var transform = hintItems[i];
+                    var hintItem = hintItems[i];
                     var sequence = DOTween.Sequence();
-                    sequence.Append(transform.DOShakeRotation(2, 45, 5, 45));
+                    sequence.Append(hintItem.DOShakeRotation(2, 45, 5, 45));
                     sequence.AppendInterval(2);
                     sequence.SetLoops(-1);
                 }
