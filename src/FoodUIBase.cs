@@ -142,9 +142,9 @@ public class FoodUIBase : MonoBehaviour
         go.transform.localScale = Vector3.one;
         
         scrollRect = transform.Find("FoodItemView/box1/ScrollRect");
-        ScrollRect scrollTemp = scrollRect.GetComponent<ScrollRect>();
-        scrollTemp.onValueChanged.AddListener(OnScrollRect);
-        itemsParent = scrollTemp.content;
+        ScrollRect scrollView = scrollRect.GetComponent<ScrollRect>();
+        scrollView.onValueChanged.AddListener(OnScrollRect);
+        itemsParent = scrollView.content;
         scrollItem = scrollRect.Find("ItemPrefab");
         scrollItem.gameObject.SetActive(false);
 
@@ -200,9 +200,9 @@ public class FoodUIBase : MonoBehaviour
 
     void OnEnable()
     {
-        GameObject bgo = GameObject.Find("bg");
-        bgo.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("UI/bgFood");
-        bgo.transform.position = new Vector3(0, 0, 0);
+        GameObject bg = GameObject.Find("bg");
+        bg.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("UI/bgFood");
+        bg.transform.position = new Vector3(0, 0, 0);
     }
 
     /// <summary>
@@ -446,9 +446,9 @@ public class FoodUIBase : MonoBehaviour
                 GameObject stat = transform.Find("StatsBar/Stat" + (foodEatNumber + 1)).gameObject;
                 stat.SetActive(true);
                 stat.transform.localScale = Vector3.zero;
-                var state = DOTween.Sequence();
-                state.Append(stat.transform.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.3f));
-                state.Append(stat.transform.DOScale(Vector3.one, 0.2f));
+                var sequence = DOTween.Sequence();
+                sequence.Append(stat.transform.DOScale(new Vector3(1.1f, 1.1f, 1.1f), 0.3f));
+                sequence.Append(stat.transform.DOScale(Vector3.one, 0.2f));
 
                 // The eaten food leaves the wanted and strip lists, so it is never asked for again
                 // and the next InitItems no longer shows it.
@@ -645,10 +645,10 @@ public class FoodUIBase : MonoBehaviour
                 drag.DragValidCheckEvent += DragValidCheck;
                 icon.gameObject.AddComponent<ScrollRectDragItem>();
 
-                ScrollRectItemClickHandle srh = tGo.GetComponent<ScrollRectItemClickHandle>();
-                if (srh == null)
+                ScrollRectItemClickHandle clickHandle = tGo.GetComponent<ScrollRectItemClickHandle>();
+                if (clickHandle == null)
                 {
-                    srh = go.AddComponent<ScrollRectItemClickHandle>();
+                    clickHandle = go.AddComponent<ScrollRectItemClickHandle>();
                 }
             }
             else
@@ -668,23 +668,23 @@ public class FoodUIBase : MonoBehaviour
             tItemsParent.sizeDelta = new Vector2(grid.cellSize.x, allFoods.Count *
                 (grid.cellSize.y + grid.spacing.y) + grid.padding.top + grid.padding.bottom);
 
-        Vector2 v2 = Vector2.zero;
+        Vector2 pivot = Vector2.zero;
         if (scrollRect.GetComponent<ScrollRect>().horizontal)
         {
-            v2.x = 0;
-            v2.y = 0.5f;
+            pivot.x = 0;
+            pivot.y = 0.5f;
         }
         else if (scrollRect.GetComponent<ScrollRect>().vertical)
         {
-            v2.x = 0.5f;
-            v2.y = 1;
+            pivot.x = 0.5f;
+            pivot.y = 1;
         }
 
         // Pivot and anchors are set to the left-middle edge for horizontal scrolling, or the
         // top-middle edge for vertical. The positions below are measured from that edge.
-        tItemsParent.pivot = v2;
-        tItemsParent.anchorMin = v2;
-        tItemsParent.anchorMax = v2;
+        tItemsParent.pivot = pivot;
+        tItemsParent.anchorMin = pivot;
+        tItemsParent.anchorMax = pivot;
         Vector3 pos = tItemsParent.anchoredPosition;
         if (scrollRect.GetComponent<ScrollRect>().horizontal)
         {
@@ -753,14 +753,12 @@ public class FoodUIBase : MonoBehaviour
 
     Sprite GetIconSprite(int idx)
     {
-        Sprite sp = null;
         string strIcon = "Food/";
         if (idx < allFoods.Count)
             strIcon += allFoods[idx];
         else
             strIcon += "apple";// use first one as the default placeholder
-        sp = Resources.Load<Sprite>(strIcon);
-        return sp;
+        return Resources.Load<Sprite>(strIcon);
     }
 
     bool FullVisible(Transform subRect, Transform rect)
