@@ -22,7 +22,7 @@ namespace BodyDepartment {
         /// The blank line splits the list into two groups of six names.
         /// </summary>
         protected override System.Collections.Generic.List<string> GetIconNames() {
-            List<string> iconNames = new List<string> {
+            return new List<string> {
                 "ear",
                 "eyes",
                 "foot",
@@ -37,16 +37,14 @@ namespace BodyDepartment {
                 "hair",
                 "leg"
             };
-            return iconNames;
         }
     }
 
     public class FoodUI : FoodUIBase {
 
         protected override string[] GetFoodNames() {
-            string[] foodNames = { "steak", "egg", "cheese", "chicken",
+            return new string[] { "steak", "egg", "cheese", "chicken",
             "salmon", "bread", "broccoli"};
-            return foodNames;
         }
     }
 
@@ -74,7 +72,7 @@ namespace BodyDepartment {
         }
 
         protected override string[] GetPuzzleNames() {
-            string[] names = {
+            return new string[] {
                 "chest",
                 "ear",
                 "eyebrows",
@@ -92,7 +90,6 @@ namespace BodyDepartment {
                 "upper_arm",
                 "waist"
             };
-            return names;
         }
 
         public override void OnDragItemMatch(GameObject target, GameObject player, string name) {
@@ -151,7 +148,6 @@ namespace BodyDepartment {
         }
 
         protected override Sprite GetPuzzleSprite(int idx) {
-            Sprite sprite = null;
             string folderName = GetLevelFolderName();
             string path = folderName + "/Image/Splicing/";
             // For eUnknow no colour folder is added, so the path skips that level.
@@ -170,12 +166,10 @@ namespace BodyDepartment {
                     break;
             }
             path += bodyDepartment[idx];
-            sprite = Resources.Load<Sprite>(path);
-            return sprite;
+            return Resources.Load<Sprite>(path);
         }
 
         protected override Sprite GetIconSprite(int idx) {
-            Sprite sprite = null;
             string folderName = GetLevelFolderName();
             if (folderName == null) {
                 return null;
@@ -196,8 +190,7 @@ namespace BodyDepartment {
                     break;
             }
             path += bodyDepartment[idx];
-            sprite = Resources.Load<Sprite>(path);
-            return sprite;
+            return Resources.Load<Sprite>(path);
         }
 
         protected override float GetDragScale() {
