@@ -25,13 +25,13 @@ namespace BodyDepartment{
 
 			// Only two levels below the parent get sprites; each child is looked up by its own
 			// object name.
-			foreach (Transform tf1 in bodyRoot) {
-				if (tf1.GetComponent<SpriteRenderer>() != null) {
-					tf1.GetComponent<SpriteRenderer>().sprite = GetPuzzleSprite(tf1.name);
+			foreach (Transform child in bodyRoot) {
+				if (child.GetComponent<SpriteRenderer>() != null) {
+					child.GetComponent<SpriteRenderer>().sprite = GetPuzzleSprite(child.name);
 				}
-				foreach (Transform tf2 in tf1) {
-					if (tf2.GetComponent<SpriteRenderer>() != null) {
-						tf2.GetComponent<SpriteRenderer>().sprite = GetPuzzleSprite(tf2.name);
+				foreach (Transform grandchild in child) {
+					if (grandchild.GetComponent<SpriteRenderer>() != null) {
+						grandchild.GetComponent<SpriteRenderer>().sprite = GetPuzzleSprite(grandchild.name);
 					}
 				}
 			}
@@ -41,10 +41,9 @@ namespace BodyDepartment{
 		}
 
 		protected override string[] GetPuzzleNames () {
-			string[] puzzleNames = { "chest", "ear", "eyebrows", "eyes", "foot", "hair", "hand",
+			return new string[] { "chest", "ear", "eyebrows", "eyes", "foot", "hair", "hand",
 				"head", "arm", "mouth", "leg", "abdomen", "nose"
 			};
-			return puzzleNames;
 		}
 
 		protected override string GetLevelFolderName () {
@@ -94,7 +93,6 @@ namespace BodyDepartment{
 		/// "Level1/Image/Splicing/boy_yel/head".
 		/// </summary>
 		private Sprite GetPuzzleSprite(string puzzleName) {
-			Sprite returnValue = null;
 			String levelFolder = GetLevelFolderName();
 			// An unhandled sex or skin drops that segment, so Resources.Load returns null rather
 			// than failing.
@@ -126,15 +124,13 @@ namespace BodyDepartment{
 				break;
 			}
 			resourceString += puzzleName;
-			returnValue = Resources.Load<Sprite>(resourceString);
-			return returnValue;
+			return Resources.Load<Sprite>(resourceString);
 		}
 
 		/// <summary>
 		/// Same path as the name overload, but the part name comes from bodyDepartment at idx.
 		/// </summary>
 		protected override Sprite GetPuzzleSprite(int idx) {
-			Sprite returnValue = null;
 			String levelFolder = GetLevelFolderName();
 			string resourceString = levelFolder + "/Image/Splicing/";
 			switch (GameData.instance.sex) {
@@ -164,8 +160,7 @@ namespace BodyDepartment{
 				break;
 			}
 			resourceString += bodyDepartment[idx];
-			returnValue = Resources.Load<Sprite>(resourceString);
-			return returnValue;
+			return Resources.Load<Sprite>(resourceString);
 		}
 
 		/// <summary>
@@ -173,7 +168,6 @@ namespace BodyDepartment{
 		/// "Level1/UI/Splicing/girl_bro/Tool_arm".
 		/// </summary>
 		protected override Sprite GetIconSprite(int idx) {
-			Sprite returnValue = null;
 			String levelFolder = GetLevelFolderName();
 			if (levelFolder == null) {
 				return null;
@@ -207,8 +201,7 @@ namespace BodyDepartment{
 			}
 			resourceString += "Tool_";
 			resourceString += bodyDepartment[idx];
-			returnValue = Resources.Load<Sprite>(resourceString);
-			return returnValue;
+			return Resources.Load<Sprite>(resourceString);
 		}
 	}
 }
