@@ -10,8 +10,7 @@ namespace BloodCirculation
         /// </summary>
         protected override List<string> GetIconNames()
         {
-            List<string> icons = new List<string> { "artery", "heart", "vein2" };
-            return icons;
+            return new List<string> { "artery", "heart", "vein2" };
         }
     }
 }

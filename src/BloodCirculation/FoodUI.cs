@@ -11,8 +11,7 @@ namespace BloodCirculation
         /// </summary>
         protected override string[] GetFoodNames()
         {
-            string[] foodNames = new string[] { "tomatoes", "blueberry", "blackberry-cranberry", "apple", "grapes", "cherry", "carrot" };
-            return foodNames;
+            return new string[] { "tomatoes", "blueberry", "blackberry-cranberry", "apple", "grapes", "cherry", "carrot" };
         }
 
         #endregion

@@ -8,8 +8,7 @@ namespace BloodCirculation
 
         protected override string[] GetPuzzleNames()
         {
-            string[] puzzleNames = new string[] { "artery", "heart", "vein2" };
-            return puzzleNames;
+            return new string[] { "artery", "heart", "vein2" };
         }
 
 
@@ -24,18 +23,15 @@ namespace BloodCirculation
         /// </summary>
         protected override Sprite GetIconSprite(int idx)
         {
-            Sprite icon = null;
             string levelName = GetLevelFolderName();
             if (levelName == null)
             {
                 return null;
             }
-            string str = levelName + "/UI/Splicing/Tool_";
+            string path = levelName + "/UI/Splicing/Tool_";
 
-            str += bodyDepartment[idx];
-            icon = Resources.Load<Sprite>(str);
-
-            return icon;
+            path += bodyDepartment[idx];
+            return Resources.Load<Sprite>(path);
         }
 
         #endregion
