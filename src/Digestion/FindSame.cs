@@ -9,9 +9,8 @@ namespace Digestion
         protected override List<string> GetIconNames()
         {
             // Names are used as asset names and must match the resources as spelled.
-            List<string> iconNames = new List<string>() { "anus", "gallbladder", "largeintestine", "liver",
+            return new List<string>() { "anus", "gallbladder", "largeintestine", "liver",
                     "pancreas", "samallintestine", "stomach","esophagu"};
-			return iconNames;
         }
 
     }

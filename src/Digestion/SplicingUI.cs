@@ -10,8 +10,7 @@ namespace Digestion
        /// </summary>
        protected override string[] GetPuzzleNames()
 		{
-            string[] bodyDepartment = new string[] { "esophagus", "gallbladder", "largeintestine", "liver", "pancreas", "samallintestine", "stomach", "anus" };
-            return bodyDepartment;
+            return new string[] { "esophagus", "gallbladder", "largeintestine", "liver", "pancreas", "samallintestine", "stomach", "anus" };
 		}
 
 		protected override string GetLevelFolderName()
@@ -21,7 +20,6 @@ namespace Digestion
 
 		protected override Sprite GetIconSprite(int idx)
 		{
-			Sprite sp = null;
 			string folderName = GetLevelFolderName();
 
 			// With no folder name there is no path to build, so no icon is returned.
@@ -30,11 +28,9 @@ namespace Digestion
 				return null;
 			}
 
-			string Path = folderName + "/UI/Splicing/Tool_";
-			Path = Path + bodyDepartment[idx].ToString();
-			sp = Resources.Load<Sprite>(Path);
-
-			return sp;
+			string path = folderName + "/UI/Splicing/Tool_";
+			path = path + bodyDepartment[idx].ToString();
+			return Resources.Load<Sprite>(path);
 		}
 
 
