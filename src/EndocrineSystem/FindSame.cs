@@ -12,7 +12,7 @@ namespace EndocrineSystem
         /// </summary>
         protected override List<string> GetIconNames()
         {
-            var iconNames = new List<string>()
+            return new List<string>()
             {
                 "AdrenalGland",
                 "pancreas",
@@ -21,7 +21,6 @@ namespace EndocrineSystem
                 "ThymusGland",
                 "ThyroidGland"
             };
-            return iconNames;
         }
 
     }

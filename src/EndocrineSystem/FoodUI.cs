@@ -12,8 +12,7 @@ namespace EndocrineSystem
         /// </summary>
         protected override string[] GetFoodNames()
         {
-            var arr = new string[] { "CoconutOil", "nuts", "berries", "avocado", "spinach", "apple", "carrot" };
-            return arr;
+            return new string[] { "CoconutOil", "nuts", "berries", "avocado", "spinach", "apple", "carrot" };
         } 
     }
 }

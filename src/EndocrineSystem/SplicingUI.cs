@@ -36,13 +36,11 @@ namespace EndocrineSystem
 	    {
 	        if (GameData.instance.sex == Sex.eBoy)
 	        {
-	            string[] boy = new string[] { "AdrenalGland", "pancreas", "PituitaryGland", "testis", "ThymusGland", "ThyroidGland" };
-	            return boy;
+	            return new string[] { "AdrenalGland", "pancreas", "PituitaryGland", "testis", "ThymusGland", "ThyroidGland" };
 	        }
 	        else if (GameData.instance.sex == Sex.eGirl)
 	        {
-	            string[] girl = new string[] { "AdrenalGland", "ovary", "pancreas", "PituitaryGland", "ThymusGland", "ThyroidGland" };
-	            return girl;
+	            return new string[] { "AdrenalGland", "ovary", "pancreas", "PituitaryGland", "ThymusGland", "ThyroidGland" };
 	        }
 	        return null;
 	    }
@@ -54,7 +52,6 @@ namespace EndocrineSystem
 	    
 	    protected override Sprite GetIconSprite(int idx)
 	    {
-	        Sprite sprite = null;
 	        string levelName = GetLevelFolderName();
 	        if (levelName == null)
 	        {
@@ -65,8 +62,7 @@ namespace EndocrineSystem
 	        string path = levelName + "/UI/Splicing/Tool_";
 	        
 	        path += bodyDepartment[idx];
-	        sprite = Resources.Load<Sprite>(path);
-	        return sprite;
+	        return Resources.Load<Sprite>(path);
 	    }
 
         protected override float GetDragScale()
