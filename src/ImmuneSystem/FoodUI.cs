@@ -4,8 +4,7 @@ namespace ImmuneSystem {
 		/// Names must match the food asset names used by the base class.
 		/// </summary>
 		protected override string[] GetFoodNames () {
-			string[] foodNames = { "blueberry", "blackberry-cranberry", "ginger", "garlic", "yoghurt", "apple", "salmon" };
-			return foodNames;
+			return new string[] { "blueberry", "blackberry-cranberry", "ginger", "garlic", "yoghurt", "apple", "salmon" };
 		}
 	}
 }

@@ -7,8 +7,7 @@ namespace ImmuneSystem {
 		/// The order here sets what each index in bodyDepartment refers to.
 		/// </summary>
 		protected override string[] GetPuzzleNames () {
-			string[] puzzleNames = { "bonemarrow", "epityphlon", "lymph", "lymphaticvessels", "palatinetonsil", "spleen", "thymus" };
-			return puzzleNames;
+			return new string[] { "bonemarrow", "epityphlon", "lymph", "lymphaticvessels", "palatinetonsil", "spleen", "thymus" };
 		}
 
 		protected override string GetLevelFolderName () {
@@ -16,7 +15,6 @@ namespace ImmuneSystem {
 		}
 
 		protected override Sprite GetIconSprite(int idx) {
-			Sprite returnValue = null;
 			String levelFolder = GetLevelFolderName();
 			if (levelFolder == null) {
 				return null;
@@ -24,8 +22,7 @@ namespace ImmuneSystem {
 			// Organ icons do not vary by sex or skin, unlike body-part icons.
 			string resourceString = levelFolder + "/UI/Splicing/Tool_";
 			resourceString += bodyDepartment[idx];
-			returnValue = Resources.Load<Sprite>(resourceString);
-			return returnValue;
+			return Resources.Load<Sprite>(resourceString);
 		}
 	}
 }
