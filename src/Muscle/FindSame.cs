@@ -10,8 +10,7 @@ namespace Muscle
     {
         protected override List<string> GetIconNames()
         {
-            var names = new List<string>() { "bicebrachii", "deltoid", "musculusgastrocnemius", "pectorales", "quadricepsfemoris", "rectusabdominis", "tricepsbrachii" };
-            return names;
+            return new List<string>() { "bicebrachii", "deltoid", "musculusgastrocnemius", "pectorales", "quadricepsfemoris", "rectusabdominis", "tricepsbrachii" };
         
         }
     }

@@ -11,8 +11,7 @@ namespace Muscle
 
         protected override string[] GetFoodNames()
         {
-            var foods = new string[] { "steak", "egg", "cheese", "chicken", "beans", "bread", "spinach" };
-            return foods;
+            return new string[] { "steak", "egg", "cheese", "chicken", "beans", "bread", "spinach" };
         }
 
 

@@ -7,8 +7,7 @@ namespace Muscle
         protected override string[] GetPuzzleNames()
         {
             // There are eight puzzle names, one more than the icons used in FindSame.
-            var names = new string[] { "bicebrachii", "brachioradialis", "deltoid", "musculusgastrocnemius", "pectorales", "quadricepsfemoris", "rectusabdominis", "tricepsbrachii" };
-            return names;
+            return new string[] { "bicebrachii", "brachioradialis", "deltoid", "musculusgastrocnemius", "pectorales", "quadricepsfemoris", "rectusabdominis", "tricepsbrachii" };
         }
 
         protected override string GetLevelFolderName()
@@ -23,8 +22,6 @@ namespace Muscle
         /// </summary>
         protected override Sprite GetIconSprite(int idx)
         {
-            Sprite sprite = null;
-
             var folder = GetLevelFolderName();
             // A subclass that returns no folder gets no icon instead of a malformed path.
             if (folder == null)
@@ -33,9 +30,7 @@ namespace Muscle
             }
             var path = folder + "/UI/Splicing/Tool_";
             path += this.bodyDepartment[idx];
-            sprite = Resources.Load<Sprite>(path);
-
-            return sprite;
+            return Resources.Load<Sprite>(path);
         }
     }
 }
