@@ -8,8 +8,7 @@ namespace NervousSystem
         protected override List<string> GetIconNames()
         {
             // These are the nervous system icon names given to FindSameBase.
-            List<string> icons = new List<string> { "brain", "nerve", "spinalcord" };
-            return icons;
+            return new List<string> { "brain", "nerve", "spinalcord" };
         }
     }
 }

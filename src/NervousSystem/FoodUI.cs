@@ -11,8 +11,7 @@ namespace NervousSystem
         /// </summary>
         protected override string[] GetFoodNames()
         {
-            string[] foodNames = new string[] { "salmon", "apple", "tomatoes", "avocado", "spinach", "egg", "carrot" };
-            return foodNames;
+            return new string[] { "salmon", "apple", "tomatoes", "avocado", "spinach", "egg", "carrot" };
         }
 
         #endregion

@@ -21,15 +21,13 @@ namespace NervousSystem
             // The base setup has to come first because bodyRoot and itemsParent are used below.
             base.Start();
 
-            Transform part = bodyRoot.Find("brain");
-            curTarget = part;
+            curTarget = bodyRoot.Find("brain");
             CheckNewbieGuid();
         }
 
         protected override string[] GetPuzzleNames()
         {
-            string[] puzzleNames = new string[] { "brain", "nerve", "spinalcord" };
-            return puzzleNames;
+            return new string[] { "brain", "nerve", "spinalcord" };
         }
 
         protected override string GetLevelFolderName()
@@ -39,18 +37,15 @@ namespace NervousSystem
 
         protected override Sprite GetIconSprite(int idx)
         {
-            Sprite icon = null;
             string levelName = GetLevelFolderName();
             if (levelName == null)
             {
                 return null;
             }
-            string str = levelName + "/UI/Splicing/Tool_";
+            string path = levelName + "/UI/Splicing/Tool_";
 
-            str += bodyDepartment[idx];
-            icon = Resources.Load<Sprite>(str);
-
-            return icon;
+            path += bodyDepartment[idx];
+            return Resources.Load<Sprite>(path);
         }
         #endregion
 
@@ -73,15 +68,15 @@ namespace NervousSystem
                 float scale = popupCanvas.transform.localScale.x * 100;
                 mask2.transform.localScale = new Vector3(1, 1 / scale, 1);
 
-                Transform otherTransform = itemsParent.GetChild(0);
+                Transform firstItem = itemsParent.GetChild(0);
 
-                Vector3 pos = otherTransform.TransformPoint(Vector3.zero);
+                Vector3 firstItemPos = firstItem.TransformPoint(Vector3.zero);
 
                 // Both end points are converted into bodyRoot's local space, as Drag expects.
-                Vector3 pos2 = bodyRoot.transform.InverseTransformPoint(pos);
+                Vector3 dragFrom = bodyRoot.transform.InverseTransformPoint(firstItemPos);
 
-                Vector3 pos3 = bodyRoot.transform.InverseTransformPoint(curTarget.position);
-                NewbieGuide.instance.Drag(bodyRoot, pos2, pos3);
+                Vector3 dragTo = bodyRoot.transform.InverseTransformPoint(curTarget.position);
+                NewbieGuide.instance.Drag(bodyRoot, dragFrom, dragTo);
             }
 
  
