@@ -10,8 +10,7 @@ namespace RespiratorySystem
 		/// </summary>
 		protected override string[] GetFoodNames()
 		{
-			string[] foodNames = new string[] { "salmon", "spinach", "banana", "blueberry", "blackberry-cranberry","apple","kiwifruit" };
-			return foodNames;
+			return new string[] { "salmon", "spinach", "banana", "blueberry", "blackberry-cranberry","apple","kiwifruit" };
 		}
     }
 }

@@ -24,15 +24,13 @@ namespace RespiratorySystem
 		protected override string[] GetPuzzleNames()
 		{
             // Part names for the respiratory body assembly.
-            string[] names = {"diaphragm", "lunglobe1", "lunglobe2", "weasand"};
-			return names;
+            return new string[] {"diaphragm", "lunglobe1", "lunglobe2", "weasand"};
 		}
 
 		protected override string GetLevelFolderName() { return "Level5"; }
 
 		protected override Sprite GetIconSprite(int idx)
 		{
-			Sprite sp = null;
 			string folderName = GetLevelFolderName();
 			if (folderName == null) { return null;}
 			string resPath = folderName;
@@ -40,8 +38,7 @@ namespace RespiratorySystem
 			// Icon path is built from the level folder and part name, e.g.
 			// "Level5/UI/Splicing/Tool_diaphragm".
 			resPath += bodyDepartment[idx];
-			sp = Resources.Load<Sprite>(resPath);
-			return sp;
+			return Resources.Load<Sprite>(resPath);
 		}
 
         #endregion        
