@@ -9,9 +9,8 @@ namespace Skeleton
     {
         protected override string[] GetPuzzleNames()
         {
-            string[] names = { "fibula", "hipbones"
+            return new string[] { "fibula", "hipbones"
                     ,"humerus","radius","rib","skull","spine","thighbone","tibia","ulnar"};
-            return names;
         }
 
         protected override string GetLevelFolderName()
@@ -21,7 +20,6 @@ namespace Skeleton
 
         protected override Sprite GetIconSprite(int idx)
         {
-            Sprite sp = null;
             var folderName = GetLevelFolderName();
             // GetLevelFolderName here always returns "Level3"; the null check is for overrides.
             if (folderName == null)
@@ -31,8 +29,7 @@ namespace Skeleton
             // For example, an entry "skull" gives "Level3/UI/Splicing/Tool_skull".
             resPath += bodyDepartment[idx];
 
-            sp = Resources.Load<Sprite>(resPath);
-            return sp;
+            return Resources.Load<Sprite>(resPath);
         }
     }
 }
