@@ -8,8 +8,7 @@ namespace UrinarySystem
         protected override List<string> GetIconNames()
         {
             // These are the urinary system icon names given to FindSameBase.
-            List<string> icons = new List<string> { "bladder", "kidney", "ureter", "urethra" };
-            return icons;
+            return new List<string> { "bladder", "kidney", "ureter", "urethra" };
         }
     }
 }

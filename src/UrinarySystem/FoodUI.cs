@@ -11,8 +11,7 @@ namespace UrinarySystem
         /// </summary>
         protected override string[] GetFoodNames()
         {
-            string[] foodNames = new string[] { "grapes", "cherry", "RedPeppers", "cranberry", "apple", "broccoli", "yoghurt" };
-            return foodNames;
+            return new string[] { "grapes", "cherry", "RedPeppers", "cranberry", "apple", "broccoli", "yoghurt" };
         }
     
 

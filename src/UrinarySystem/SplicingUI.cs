@@ -9,27 +9,23 @@ namespace UrinarySystem
     {
         protected override string[] GetPuzzleNames()
         {
-            var arr = new string[] {"bladder", "kidney", "ureter", "urethra" };
-            return arr;
+            return new string[] {"bladder", "kidney", "ureter", "urethra" };
         }
 
         protected override string GetLevelFolderName()
         {
-            var folderName = "Level8";
-            return folderName;
+            return "Level8";
         }
 
         protected override Sprite GetIconSprite(int idx)
         {
-            Sprite spr = null;
             var folderName = GetLevelFolderName();
             if (folderName == null)
                 return null;
             // Example: index 0 of bodyDepartment loads "Level8/UI/Splicing/Tool_" plus its name.
             string path = folderName + "/UI/Splicing/Tool_";
             path += bodyDepartment[idx];
-            spr = Resources.Load<Sprite>(path);
-            return spr;
+            return Resources.Load<Sprite>(path);
         }
 
         protected override float GetDragScale()
