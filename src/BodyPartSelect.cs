@@ -11,7 +11,7 @@ public class BodyPartSelect : MonoBehaviour
 {
     public Transform[] departs;
     /// <summary>
-    /// Maps system names to indices in alphabetical order; this method never reads it.
+    /// Maps system names to indices in alphabetical order; nothing in this class reads it.
     /// </summary>
     static Dictionary<string, int> systemIndices = new Dictionary<string, int>
     {

@@ -121,8 +121,8 @@ public class SpriteTouchHandle : MonoBehaviour
         }
         else
         {
-            GameObject aaa = GameObject.Find("PopupCanvas");
-            if (aaa != null)
+            GameObject popupCanvas = GameObject.Find("PopupCanvas");
+            if (popupCanvas != null)
             {
                 // Può capitare che non ci sia la PopupCanvas perchè il prefab ShopBuilding risiede in una scena diversa.
                 SpriteTouchHandle.curItemIdx = itemIdx;
@@ -133,7 +133,7 @@ public class SpriteTouchHandle : MonoBehaviour
                 GoogleMobileAdsScript.Instance().OnInterstitialClosed = onInterstitialClosed;
                 GoogleMobileAdsScript.Instance().OnInterstitialLoadFailed = onInterstitialLoadFailed;
 
-                UIManager.ShowMiniStoreUI(aaa.transform, storeType);
+                UIManager.ShowMiniStoreUI(popupCanvas.transform, storeType);
             }
         }
     }
